@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Contact_MB : MonoBehaviour
+{
+    public UILabel Text;
+
+    private void Start()
+    {
+        Text.text = GameDataHelper.ConvertSpecialToNewLine("€", GameData.ContactData);
+    }
+}

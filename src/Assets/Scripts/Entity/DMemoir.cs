@@ -1,0 +1,4 @@
+public class DMemoir  {
+
+    public string StarText { get; set; }
+}

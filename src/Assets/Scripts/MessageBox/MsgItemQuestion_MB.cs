@@ -1,0 +1,71 @@
+using UnityEngine;
+using System.Collections;
+using ZGC.Data.Main;
+
+public class MsgItemQuestion_MB : MonoBehaviour
+{
+    public GameObject Main;
+    public UILabel Text;
+
+    void Start()
+    {
+        this.Main.MoveTo(new object[] { "x", 0f, "time", 0.25f, "easetype", "easeOutBack" });
+    }
+
+    IEnumerator Close_Click()
+    {
+        this.Main.MoveTo(new object[] { "x", -720f, "time", 0.25f, "easetype", "easeInBack" });
+        yield return new WaitForSeconds(0.25f);
+        this.GetCrtr("MsgItemQuestion").Remove(this.gameObject.name);
+        GameMsgMgt.Instance.NextQuestion();
+    }
+
+    void OnMsgItemQuestionButtonCreate(GameObject go)
+    {
+        switch (go.name)
+        {
+            case "Yes":
+                go.SetProp("Text", "确定");
+                go.GetComponent<GSUIClick>().MethodName = "Yes_Click";
+                go.transform.localPosition = new Vector3(-120, -80);
+                break;
+            case "No":
+                go.SetProp("Text", "取消");
+                go.GetComponent<GSUIClick>().MethodName = "No_Click";
+                go.transform.localPosition = new Vector3(120, -80);
+                break;
+            default:
+                break;
+        }
+        go.SetProp("Size", new Vector3(180, 60));
+    }
+
+    void OnTextChange()
+    {
+        this.Text.text = this.GetProp<string>("Text");
+    }
+
+    void Yes_Click()
+    {
+        this.Send("Close_Click");
+        if (this.GetProp<System.Action>("Yes") != null)
+        {
+            this.GetProp<System.Action>("Yes")();
+        }
+    }
+
+    void No_Click()
+    {
+        this.Send("Close_Click");
+        if (this.GetProp<System.Action>("No") != null)
+        {
+            this.GetProp<System.Action>("No")();
+        }
+    }
+
+    void OnMsgItemItemCreate(GameObject go)
+    {
+        go.transform.localPosition = new Vector3(-175, 35);
+        go.SetProp("Data", this.GetProp("Data"));
+    }
+}

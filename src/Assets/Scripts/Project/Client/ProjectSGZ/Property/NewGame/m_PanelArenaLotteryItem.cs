@@ -1,0 +1,24 @@
+using GameSeed.Client.Core;
+using MIREZA.Business.Core.Helper;
+using MIREZA.Data.Arena;
+using MIREZA.Data.Base;
+using UnityEngine;
+
+public class ArenaLotteryItem_MB : MonoBehaviour
+{
+    public UISprite Item;
+    void OnDataChange()
+    {
+        DItem item = BaseDataHelper.GetItem(this.GetProp<string>("Data"));
+        this.SetProp("ImageID", item.ImageID);
+    }
+    void OnImageIDChange()
+    {
+        string imageID = this.GetProp<string>("ImageID");
+        SItem sItem = GameSetting.GetItemSetting(imageID);
+        if (sItem != null)
+        {
+            this.Item.spriteName = sItem.ItemSpriteName;
+        }
+    }
+}

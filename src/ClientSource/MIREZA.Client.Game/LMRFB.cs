@@ -1,0 +1,6 @@
+public struct LMRFB
+{
+    public int FrontBehind { get; set; }
+
+    public int LeftMiddleRight { get; set; }
+}

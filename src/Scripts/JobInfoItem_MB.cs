@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+using MIREZA.Common.GVar;
+using MIREZA.Data.Main;
+using MIREZA.Data.Base;
+using MIREZA.Business.Core.Helper;
+
+//职业介绍
+public class JobInfoItem_MB : MonoBehaviour{
+
+    public UISprite Job;
+    public UILabel Name;
+    public UILabel Type;
+    public UILabel Counter;
+    
+    public UISlider AttackPB;
+    public UISlider DefensePB;
+    public UISlider WitPB;
+    public UISlider SpeedPB;
+    public UILabel Description;
+
+    void OnDataChange() {
+        
+        var Data = this.GetProp<DJob>("Data");
+
+    }
+
+}

@@ -1,0 +1,32 @@
+using MIREZA.Business.Core.Helper;
+using MIREZA.Data.Base;
+using MIREZA.Data.Main;
+
+public class MissionItemAward_MB : UnityEngine.MonoBehaviour{
+
+    public UISprite Item;
+    public UILabel Qty;
+
+    void OnDataChange(){
+
+        DMissionInfoAward compentData = this.GetProp<DMissionInfoAward>("Data");
+
+        DItem _DItemData = BaseDataHelper.GetItem(compentData.ItemNr);
+        this.SetProp("DItem", _DItemData);
+        this.SetProp("ImageID", _DItemData.ImageID);
+        Qty.text = string.Format("x {0}", compentData.Qty);
+
+    }
+
+    void OnImageIDChange(){
+
+        var prop = this.GetProp<string>("ImageID");
+        SItem setting = GameSetting.GetItemSetting(prop); 
+        if (setting != null) {            
+            Item.spriteName = setting.ItemSpriteName;
+        }
+        
+    }
+    
+
+}
