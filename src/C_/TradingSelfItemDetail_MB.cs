@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using GameSeed.Communication.Common;
 using UnityEngine;
 using ZGC.Business.Core.Helper;

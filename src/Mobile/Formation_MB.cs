@@ -6,13 +6,13 @@ using System.Text;
 using UnityEngine;
 using GameSeed.Communication.Common;
 using GameSeed.Data;
-using MIREZA.Data;
-using MIREZA.Data.PC;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
-using MIREZA.Data.Battle;
-using MIREZA.Business.Battle;
-using MIREZA.Data.Arena;
+using ZGC.Data;
+using ZGC.Data.PC;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
+using ZGC.Data.Battle;
+using ZGC.Business.Battle;
+using ZGC.Data.Arena;
 
 /// <summary>
 /// <para>阵型 流程处理脚本。</para> 

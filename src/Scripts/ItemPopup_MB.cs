@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MIREZA.Data.Main;
+using ZGC.Data.Main;
 
 public class ItemPopup_MB : MonoBehaviour{
 

@@ -21,12 +21,12 @@ public class ItemSmall_MB : MonoBehaviour{
 
         var Data = this.GetProp("Data");
 
-        if (Data is MIREZA.Data.Main.DPlayerItem) {
+        if (Data is ZGC.Data.Main.DPlayerItem) {
 
-            var dData = (MIREZA.Data.Main.DPlayerItem) Data;
+            var dData = (ZGC.Data.Main.DPlayerItem) Data;
 
             //名称
-            var DItemData = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(dData.Nr);
+            var DItemData = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(dData.Nr);
             Name.text = GameDataHelper.ConvertSpaceToNewLine(DItemData.Name);
             //数量
             this.SetProp("Qty", dData.Qty);
@@ -38,9 +38,9 @@ public class ItemSmall_MB : MonoBehaviour{
             this.SetProp("ImageID", DItemData.ImageID);
 
 
-        } else if (Data is MIREZA.Data.Base.DEquim) {
+        } else if (Data is ZGC.Data.Base.DEquim) {
 
-            var dData = (MIREZA.Data.Base.DEquim) Data;
+            var dData = (ZGC.Data.Base.DEquim) Data;
 
             //名称
             Name.text = GameDataHelper.ConvertSpaceToNewLine(dData.Name);
@@ -51,9 +51,9 @@ public class ItemSmall_MB : MonoBehaviour{
             //物品图片
             this.SetProp("ImageID", dData.ImageID);
 
-        } else if (Data is MIREZA.Data.Base.DItem) {
+        } else if (Data is ZGC.Data.Base.DItem) {
             
-            var dData = (MIREZA.Data.Base.DItem) Data;
+            var dData = (ZGC.Data.Base.DItem) Data;
 
             //名称
             Name.text = GameDataHelper.ConvertSpaceToNewLine(dData.Name);
@@ -62,33 +62,33 @@ public class ItemSmall_MB : MonoBehaviour{
             //物品图片
             this.SetProp("ImageID", dData.ImageID);
 
-        } else if (Data is MIREZA.Data.Store.DStoreItem ) {
+        } else if (Data is ZGC.Data.Store.DStoreItem ) {
             
-            var dData = (MIREZA.Data.Store.DStoreItem) Data;
+            var dData = (ZGC.Data.Store.DStoreItem) Data;
             //名称
-            var DItemData = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(dData.ItemNr);
+            var DItemData = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(dData.ItemNr);
             Name.text = GameDataHelper.ConvertSpaceToNewLine(DItemData.Name);
             //数量(固定为∞)
             this.SetProp("Qty", "∞");
             //物品图片
             this.SetProp("ImageID", DItemData.ImageID);
 
-        } else if (Data is MIREZA.Data.Store.DBStoreItem) {
+        } else if (Data is ZGC.Data.Store.DBStoreItem) {
             
-            var dData = (MIREZA.Data.Store.DBStoreItem) Data;
+            var dData = (ZGC.Data.Store.DBStoreItem) Data;
             //名称
-            var DItemData = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(dData.ItemNr);
+            var DItemData = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(dData.ItemNr);
             Name.text = GameDataHelper.ConvertSpaceToNewLine(DItemData.Name);
             //数量
             this.SetProp("Qty", dData.Qty);
             //物品图片
             this.SetProp("ImageID", DItemData.ImageID);
 
-        } else if (Data is MIREZA.Data.PC.DBattleItem) {
+        } else if (Data is ZGC.Data.PC.DBattleItem) {
 
-            var dData = (MIREZA.Data.PC.DBattleItem) Data;
+            var dData = (ZGC.Data.PC.DBattleItem) Data;
             //名称
-            var DItemData = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(dData.Nr);
+            var DItemData = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(dData.Nr);
             Name.text = GameDataHelper.ConvertSpaceToNewLine(DItemData.Name);
             //数量
             this.SetProp("Qty", dData.Qty);

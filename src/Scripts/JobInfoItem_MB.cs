@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
-using MIREZA.Common.GVar;
-using MIREZA.Data.Main;
-using MIREZA.Data.Base;
-using MIREZA.Business.Core.Helper;
+using ZGC.Common.GVar;
+using ZGC.Data.Main;
+using ZGC.Data.Base;
+using ZGC.Business.Core.Helper;
 
 //职业介绍
 public class JobInfoItem_MB : MonoBehaviour{

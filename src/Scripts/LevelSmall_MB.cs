@@ -1,5 +1,5 @@
 using UnityEngine;
-using MIREZA.Data.Base;
+using ZGC.Data.Base;
 
 public class LevelSmall_MB : MonoBehaviour{
     

@@ -1,6 +1,6 @@
 using UnityEngine;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Base;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Base;
 
 public class MissionCompleteItem_MB : MonoBehaviour{
     

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
 
 public class MissionComplete_MB : MonoBehaviour{
 

@@ -1,6 +1,6 @@
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
 
 public class MissionItemAward_MB : UnityEngine.MonoBehaviour{
 

@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GameSeed.Data;
-using MIREZA.Data.Main;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Msg;
-using MIREZA.Data.Login;
-using MIREZA.Data.Arena;
-using MIREZA.Data.IW;
-using MIREZA.Data.Store;
-using MIREZA.Data.Explore;
-using MIREZA.Data.Base;
-using MIREZA.Data.PC;
-using MIREZA.Data;
-using MIREZA.Data.Friend;
+using ZGC.Data.Main;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Msg;
+using ZGC.Data.Login;
+using ZGC.Data.Arena;
+using ZGC.Data.IW;
+using ZGC.Data.Store;
+using ZGC.Data.Explore;
+using ZGC.Data.Base;
+using ZGC.Data.PC;
+using ZGC.Data;
+using ZGC.Data.Friend;
 
 public static class GameData
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using MIREZA.Data.Main;
-using MIREZA.Data.Login;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data.Main;
+using ZGC.Data.Login;
+using ZGC.Business.Core.Helper;
 
 public static class GameDataValidate
 {

@@ -1,22 +1,22 @@
 using UnityEngine;
-using MIREZA.Business.Core.Res;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Main;
-using MIREZA.Data.Event;
-using MIREZA.Data.Login;
-using MIREZA.Data.Plot;
-using MIREZA.Business.System;
+using ZGC.Business.Core.Res;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Main;
+using ZGC.Data.Event;
+using ZGC.Data.Login;
+using ZGC.Data.Plot;
+using ZGC.Business.System;
 
 using GSS;
-using MIREZA.Business.Core.Enum;
+using ZGC.Business.Core.Enum;
 using System.Security.Cryptography;
-using MIREZA.Business.Core.Umobi.Pay.Alisdk;
+using ZGC.Business.Core.Umobi.Pay.Alisdk;
 
-using Assets_Script.MIREZA.Data.Main;
-using MIREZA.Business.Core;
-using MIREZA.Business.Core.Umobi.Pay._91;
-using MIREZA.Business.Core.Umobi.Pay.IOS;
-using MIREZA.Business.Core.Umobi.Pay;
+using ZGC.Data.Main;
+using ZGC.Business.Core;
+using ZGC.Business.Core.Umobi.Pay._91;
+using ZGC.Business.Core.Umobi.Pay.IOS;
+using ZGC.Business.Core.Umobi.Pay;
 
 public class GameDragDrop : MonoBehaviour
 {

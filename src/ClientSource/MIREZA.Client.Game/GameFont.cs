@@ -1,5 +1,5 @@
 using UnityEngine;
-using MIREZA.Business.Core.Res;
+using ZGC.Business.Core.Res;
 
 public class GameFont : MonoBehaviour
 {

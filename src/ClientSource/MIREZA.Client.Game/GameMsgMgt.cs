@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using MIREZA.Business.Core.Enum;
+using ZGC.Business.Core.Enum;
 
 public class GameMsgMgt : MonoBehaviour
 {

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using GameSeed.Client;
 using GameSeed.Data;
 using GameSeed.Communication.Common;
-using MIREZA.Data;
-using MIREZA.Data.Main;
+using ZGC.Data;
+using ZGC.Data.Main;
 
 // 主菜单
 public class Menu_MB : MonoBehaviour

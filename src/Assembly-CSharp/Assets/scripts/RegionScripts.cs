@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using GameSeed.Client;
 using GameSeed.Data;
 using GameSeed.Communication.Common;
-using MIREZA.Data;
-using MIREZA.Data.Main;
+using ZGC.Data;
+using ZGC.Data.Main;
 
 // 分服
 public class Server_MB : MonoBehaviour

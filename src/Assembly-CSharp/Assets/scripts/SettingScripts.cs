@@ -2,8 +2,8 @@ using UnityEngine;
 using GameSeed.Client;
 using GameSeed.Data;
 using GameSeed.Communication.Common;
-using MIREZA.Data;
-using MIREZA.Data.Main;
+using ZGC.Data;
+using ZGC.Data.Main;
 
 // 设置
 public class Setting_MB : MonoBehaviour 

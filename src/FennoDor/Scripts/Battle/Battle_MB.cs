@@ -3,13 +3,13 @@ using GameSeed.Communication.Common;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MIREZA.Business.Battle;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data;
-using MIREZA.Data.Arena;
-using MIREZA.Data.Battle;
-using MIREZA.Data.Explore;
-using MIREZA.Data.PC;
+using ZGC.Business.Battle;
+using ZGC.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Arena;
+using ZGC.Data.Battle;
+using ZGC.Data.Explore;
+using ZGC.Data.PC;
 
 public class Battle_MB : MonoBehaviour
 {
@@ -1198,7 +1198,7 @@ public class Battle_MB : MonoBehaviour
             this.GetCrtr("BattleRoleDetailRO").Add(
                 "TargetTransform", transform,
                 "CardData", data,
-                "ItemData", MIREZA.Business.Core.Helper.BaseDataHelper.GetItem((data as DBattleRole).Equipment)
+                "ItemData", ZGC.Business.Core.Helper.BaseDataHelper.GetItem((data as DBattleRole).Equipment)
             );
         }
         else
@@ -1229,7 +1229,7 @@ public class Battle_MB : MonoBehaviour
     private void SendReady()
     {
         GameService.Instance.PostGame("B_R");
-        _ReadyWatch = new MIREZA.Business.Core.Helper.TimeWatch(3);
+        _ReadyWatch = new ZGC.Business.Core.Helper.TimeWatch(3);
         InvokeRepeating("UpdateReadyTime", 0f, 0.3f);
     }
 
@@ -1422,7 +1422,7 @@ public class Battle_MB : MonoBehaviour
         this.SetProp("DBattleSkillList", dBattleWaitAction.SkillList);
         if (!dBattleWaitAction.IsAuto)
         {
-            _TimeWatch = new MIREZA.Business.Core.Helper.TimeWatch(dBattleWaitAction.Seconds);
+            _TimeWatch = new ZGC.Business.Core.Helper.TimeWatch(dBattleWaitAction.Seconds);
             InvokeRepeating("UpdateTime", 0f, 0.3f);
         }
     }

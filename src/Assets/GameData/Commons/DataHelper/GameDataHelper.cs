@@ -7,11 +7,11 @@ using GameSeed.Data;
 
 using UnityEngine;
 
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
-using MIREZA.Data.PC;
+using ZGC.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
+using ZGC.Data.PC;
 
 using Convert = System.Convert;
 using Environment = System.Environment;
@@ -408,7 +408,7 @@ public static class GameDataHelper
     /// </summary>
     /// <param name="data">武将。</param>
     /// <returns>检测结果。</returns>
-    public static Boolean CheckInBankJobList(Object data)
+    public static Boolean CheckInBankJobList(object data)
     {
         if (!GameData.BattleForLevel)
             return false;
@@ -453,7 +453,7 @@ public static class GameDataHelper
     /// </summary>
     /// <param name="subLevel">子关卡。</param>
     /// <returns>玩家子关卡状态。</returns>
-    public static DPlayerLevelState GetDPlayerLevelState(DSubLevel subLevel)
+    public static DPlayerLevelState GetDPlayerLevelState(this DSubLevel subLevel)
     {
         if (subLevel == null)
             return null;
@@ -513,7 +513,7 @@ public static class GameDataHelper
     /// <param name="dSubLevel">子关卡。</param>
     /// <param name="index">模式的下标。</param>
     /// <returns>子关卡模式是否已经通过。</returns>
-    public static Boolean GetDSubLevelModePass(DSubLevel dSubLevel, Int32 index)
+    public static Boolean GetDSubLevelModePass(this DSubLevel dSubLevel, Int32 index)
     {
         var result = false;
         var dPlayerLevelState = GameDataHelper.GetDPlayerLevelState(dSubLevel);

@@ -3,12 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using MIREZA.Data;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
-using MIREZA.Data.PC;
-using MIREZA.Data.Arena;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
+using ZGC.Data.PC;
+using ZGC.Data.Arena;
+using ZGC.Business.Core.Helper;
 
 public class CardLarge_MB : MonoBehaviour
 {

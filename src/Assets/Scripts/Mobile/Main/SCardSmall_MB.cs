@@ -1,11 +1,11 @@
 using UnityEngine;
 
-using MIREZA.Data;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
-using MIREZA.Data.PC;
-using MIREZA.Data.Arena;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
+using ZGC.Data.PC;
+using ZGC.Data.Arena;
+using ZGC.Business.Core.Helper;
 
 public class SCardSmall_MB : MonoBehaviour
 {

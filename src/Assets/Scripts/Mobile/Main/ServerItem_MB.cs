@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using MIREZA.Data.Main;
+using ZGC.Data.Main;
 
 
 /// <summary>

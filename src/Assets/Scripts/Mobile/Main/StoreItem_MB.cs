@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Store;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Store;
 
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-using MIREZA.Data.Base;
+using ZGC.Data.Base;
 
 /// <summary>
 /// 故事界面
@@ -38,12 +38,12 @@ public class Story_MB : MonoBehaviour
 
 	private void TextValueUpdate(int value)
 	{
-		Text.text = GetProp<DStory>("DStory").Dialog.Substring(0, value);
+		Text.text = this.GetProp<DStory>("DStory").Dialog.Substring(0, value);
 	}
 
 	private void TextValueComplete()
 	{
-		Text.text = GetProp<DStory>("DStory").Dialog;
+		Text.text = this.GetProp<DStory>("DStory").Dialog;
 		this._Animating = false;
 	}
 

@@ -17,17 +17,17 @@ public class TabItem_MB : MonoBehaviour
 
 	void Awake()
 	{ 
-		SetProp("Enabled", true);
+		this.SetProp("Enabled", true);
 	}
 
 	private void OnTextChange()
 	{
-		Text.text = GetProp<string>("Text");
+		Text.text = this.GetProp<string>("Text");
 	}
 
 	private void OnEnabledChange()
 	{
-		bool enabled = GetProp<bool>("Enabled");
+		bool enabled = this.GetProp<bool>("Enabled");
 		GetComponent<BoxCollider>().enabled = enabled;
 		BG.spriteName = enabled ? BGSpriteName1 : BGSpriteName3;
 		Text.color = enabled ? TextColor1 : TextColor2;
@@ -35,8 +35,8 @@ public class TabItem_MB : MonoBehaviour
 
 	private void OnSelectedChange()
 	{
-		bool selected = GetProp<bool>("Selected");
-		if (GetProp<bool>("Enabled"))
+		bool selected = this.GetProp<bool>("Selected");
+		if (this.GetProp<bool>("Enabled"))
 		{
 			BG.spriteName = selected ? BGSpriteName2 : BGSpriteName1;
 		}

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 
-using MIREZA.Data.Main;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data.Main;
+using ZGC.Business.Core.Helper;
 
 
 /// <summary>

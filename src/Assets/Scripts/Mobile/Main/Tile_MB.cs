@@ -1,9 +1,9 @@
 using UnityEngine;
 
-using MIREZA.Data.Main;
-using MIREZA.Data.Base;
-using MIREZA.Data.Store;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data.Main;
+using ZGC.Data.Base;
+using ZGC.Data.Store;
+using ZGC.Business.Core.Helper;
 
 /// <summary>
 /// 格子物体

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using GameSeed.Communication.Common;
 using UnityEngine;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Main;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Main;
 
 public class MainPlayerInfo_MB : MonoBehaviour
 {

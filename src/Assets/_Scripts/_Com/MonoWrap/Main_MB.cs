@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using GameSeed.Communication.Common;
 using GameSeed.Data;
 using UnityEngine;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data;
-using MIREZA.Data.Main;
+using ZGC.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Main;
 
 public class Main_MB : MonoBehaviour
 {

@@ -2,11 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using GameSeed.Communication.Common;
 using UnityEngine;
-using MIREZA.Business.Core.Helper;
+using ZGC.Business.Core.Helper;
 
-using MIREZA.Data;
-using MIREZA.Data.Base;
-using MIREZA.Data.Main;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.Main;
 
 public class Memoir_MB : MonoBehaviour {
     

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Main;
-using MIREZA.Data.Base;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Main;
+using ZGC.Data.Base;
 
 using GameSeed.Communication.Core;
 

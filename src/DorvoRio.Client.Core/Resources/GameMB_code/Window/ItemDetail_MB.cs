@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using DorvoRio.Communication.Common;
-using DorvoRio.Data;
+using GameSeed.Communication.Common;
+using ZGC.Data;
 
 using ZGC.Data.Main;
 using ZGC.Business.Core.Helper;

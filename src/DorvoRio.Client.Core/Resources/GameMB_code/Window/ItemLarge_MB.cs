@@ -1,5 +1,5 @@
 using UnityEngine;
-using DorvoRio.Communication.Common;
+using GameSeed.Communication.Common;
 using ZGC.Business.Core;
 using ZGC.Data;
 using ZGC.Data.Base;

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using ZGC.Data.Main;
-using DorvoRio.Communication.Common;
-using DorvoRio.Data;
+using GameSeed.Communication.Common;
+using ZGC.Data;
 using ZGC.Data;
 
 /// <summary>

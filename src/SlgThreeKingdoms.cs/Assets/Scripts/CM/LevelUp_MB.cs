@@ -4,13 +4,13 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using GameSeed.Communication.Common;
-using MIREZA.Data;
-using MIREZA.Data.Base;
-using MIREZA.Data.BaseType;
-using MIREZA.Data.IW;
-using MIREZA.Data.Main;
-using MIREZA.Data.MsgException;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.BaseType;
+using ZGC.Data.IW;
+using ZGC.Data.Main;
+using ZGC.Data.MsgException;
+using ZGC.Business.Core.Helper;
 
 public class LevelUp_MB : MonoBehaviour
 {

@@ -3,8 +3,8 @@ using GameSeed.Data;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.PC;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.PC;
 
 public class BattleLose_MB : MonoBehaviour
 {
@@ -103,9 +103,9 @@ public class BattleLose_MB : MonoBehaviour
 
             viewKey = "ChallengeView";
         }
-        else if (data is MIREZA.Data.Arena.DArenaBattleResult)
+        else if (data is ZGC.Data.Arena.DArenaBattleResult)
         {
-            loseEquimList = (data as MIREZA.Data.Arena.DArenaBattleResult).LossEquimList;
+            loseEquimList = (data as ZGC.Data.Arena.DArenaBattleResult).LossEquimList;
             GameData.DArenaMatch = null;
             GameData.DBattleTeamStatus = null;
 
@@ -120,7 +120,7 @@ public class BattleLose_MB : MonoBehaviour
             else
                 viewKey = "MainView";
         }
-        else if (data is MIREZA.Data.Explore.DExploreBattleResult)
+        else if (data is ZGC.Data.Explore.DExploreBattleResult)
         {
             loseEquimList = new List<DPlayLossEquim>();
             viewKey = "ExploreView";

@@ -4,9 +4,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Base;
-using MIREZA.Data.PC;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Base;
+using ZGC.Data.PC;
 
 public class BattleWin_MB : MonoBehaviour
 {
@@ -175,7 +175,7 @@ public class BattleWin_MB : MonoBehaviour
 
             viewKey = "ChallengeView";
         }
-        else if (data is MIREZA.Data.Arena.DArenaBattleResult)
+        else if (data is ZGC.Data.Arena.DArenaBattleResult)
         {
 
             T_BG.transform.localPosition = new Vector3(0, 200, 0);
@@ -184,7 +184,7 @@ public class BattleWin_MB : MonoBehaviour
             Boss.SetActive(false);
 
             yield return new WaitForEndOfFrame();
-            var dd = data as MIREZA.Data.Arena.DArenaBattleResult;
+            var dd = data as ZGC.Data.Arena.DArenaBattleResult;
 
             if (dd.Honor >= 0)
                 Arena_Proverb.text = string.Format("[2bba00]+{0}[-]", dd.Honor);
@@ -232,7 +232,7 @@ public class BattleWin_MB : MonoBehaviour
             else
                 viewKey = "MainView";
         }
-        else if (data is MIREZA.Data.Explore.DExploreBattleResult)
+        else if (data is ZGC.Data.Explore.DExploreBattleResult)
         {
 
             T_BG.transform.localPosition = new Vector3(0, 200, 0);
@@ -241,7 +241,7 @@ public class BattleWin_MB : MonoBehaviour
             Arena.SetActive(false);
 
             yield return new WaitForEndOfFrame();
-            var dd = data as MIREZA.Data.Explore.DExploreBattleResult;
+            var dd = data as ZGC.Data.Explore.DExploreBattleResult;
 
             int index = 1;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using MIREZA.Data.Main;
+using ZGC.Data.Main;
 
 public class ActivityItem_MB : MonoBehaviour
 {

@@ -6,7 +6,7 @@ using GameSeed.Communication.Common;
 
 using System;
 using GameSeed.Framework;
-using MIREZA.Data.Main;
+using ZGC.Data.Main;
 
 public class Activity_MB : MonoBehaviour
 {

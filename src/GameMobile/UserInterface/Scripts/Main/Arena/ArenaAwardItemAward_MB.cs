@@ -1,8 +1,8 @@
 using UnityEngine;
 
-using MIREZA.Data.PC;
+using ZGC.Data.PC;
 
-using MIREZA.Business.Core.Helper;
+using ZGC.Business.Core.Helper;
 using GameSeed.Framework;
 
 public class ArenaAwardItemAward_MB : MonoBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-using MIREZA.Data.PC;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data.PC;
+using ZGC.Business.Core.Helper;
 using GameSeed.Framework;
 
 public class ArenaCheckItemAward_MB : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using MIREZA.Data.Arena;
+using ZGC.Data.Arena;
 
 public class ArenaCheckItem_MB : MonoBehaviour {
     public UISprite BG;

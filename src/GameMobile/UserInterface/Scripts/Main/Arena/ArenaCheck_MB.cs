@@ -1,11 +1,11 @@
 using UnityEngine;
 
-using MIREZA.Data.Arena;
+using ZGC.Data.Arena;
 using GameSeed.Communication.Common;
 using GameSeed.Framework;
-using MIREZA.Data;
+using ZGC.Data;
 using GameSeed.Data;
-using MIREZA.Data.PC;
+using ZGC.Data.PC;
 
 public class ArenaCheck_MB : MonoBehaviour       //查看战功
 {
@@ -115,7 +115,7 @@ public class ArenaCheck_MB : MonoBehaviour       //查看战功
             return;
         }
 
-		var card = MIREZA.Business.Core.Helper.BaseDataHelper.GetCard(((DBattleItem)dPlayerItem).Nr);
+		var card = ZGC.Business.Core.Helper.BaseDataHelper.GetCard(((DBattleItem)dPlayerItem).Nr);
 
 		if (card != null)
 		{

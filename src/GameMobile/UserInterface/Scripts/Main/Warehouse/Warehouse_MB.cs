@@ -3,8 +3,8 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using GameSeed.Communication.Common;
-using MIREZA.Data.Main;
-using MIREZA.Data.Base;
+using ZGC.Data.Main;
+using ZGC.Data.Base;
 
 public class Warehouse_MB : MonoBehaviour
 {
@@ -145,7 +145,7 @@ public class Warehouse_MB : MonoBehaviour
 
                         itemSmall.SetProp("Data", dPlayerItemList[i]);
 
-                        itemSmall.SetProp("ItemState", (ItemStateType)(MIREZA.Business.Core.Helper.BaseDataHelper.GetCard(dPlayerItemList[i].Nr) != null && !GameDataHelper.CheckCardCanUse(dPlayerItemList[i].Nr) ? 3 : 0));
+                        itemSmall.SetProp("ItemState", (ItemStateType)(ZGC.Business.Core.Helper.BaseDataHelper.GetCard(dPlayerItemList[i].Nr) != null && !GameDataHelper.CheckCardCanUse(dPlayerItemList[i].Nr) ? 3 : 0));
                     }
                     else
                     {
@@ -155,7 +155,7 @@ public class Warehouse_MB : MonoBehaviour
 
                         _ItemCreator.GetCache(
                             "Data", dPlayerItemList[i],
-                            "ItemState", (ItemStateType)(MIREZA.Business.Core.Helper.BaseDataHelper.GetCard(dPlayerItemList[i].Nr) != null && !GameDataHelper.CheckCardCanUse(dPlayerItemList[i].Nr) ? 3 : 0)
+                            "ItemState", (ItemStateType)(ZGC.Business.Core.Helper.BaseDataHelper.GetCard(dPlayerItemList[i].Nr) != null && !GameDataHelper.CheckCardCanUse(dPlayerItemList[i].Nr) ? 3 : 0)
                         );
                     }
 
@@ -220,7 +220,7 @@ public class Warehouse_MB : MonoBehaviour
         {
             _ItemCreator.Parent = go.GetComponent<ItemBox_MB>().ItemContain;
             _ItemCreator.GetCache("Data", data,
-                "ItemState", (ItemStateType)(MIREZA.Business.Core.Helper.BaseDataHelper.GetCard(((DPlayerItem)data).Nr) != null && !GameDataHelper.CheckCardCanUse(((DPlayerItem)data).Nr) ? 3 : 0)
+                "ItemState", (ItemStateType)(ZGC.Business.Core.Helper.BaseDataHelper.GetCard(((DPlayerItem)data).Nr) != null && !GameDataHelper.CheckCardCanUse(((DPlayerItem)data).Nr) ? 3 : 0)
             );
         }
 
@@ -244,7 +244,7 @@ public class Warehouse_MB : MonoBehaviour
 
         GameData.DPlayerItem = dPlayerItem;
 
-        var item = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(GameData.DPlayerItem.Nr);
+        var item = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(GameData.DPlayerItem.Nr);
 
         if (item is DEquim)
         {

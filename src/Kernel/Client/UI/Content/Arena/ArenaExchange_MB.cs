@@ -2,10 +2,10 @@ using UnityEngine;
 
 using GameSeed.Communication.Common;
 
-using MIREZA.Business.Core.Helper;
+using ZGC.Business.Core.Helper;
 using GameSeed.Data;
-using MIREZA.Data;
-using MIREZA.Data.Arena;
+using ZGC.Data;
+using ZGC.Data.Arena;
 
 public class ArenaExchange_MB : MonoBehaviour
 {
@@ -66,7 +66,7 @@ public class ArenaExchange_MB : MonoBehaviour
         }
         else
         {
-            GameMsgMgt.Instance.MsgStringInfo(MIREZA.Data.MsgCore.Parse(dExchangeInfoResult.FailReason));
+            GameMsgMgt.Instance.MsgStringInfo(ZGC.Data.MsgCore.Parse(dExchangeInfoResult.FailReason));
         }
     }
 
@@ -79,7 +79,7 @@ public class ArenaExchange_MB : MonoBehaviour
         }
         else
         {
-            GameMsgMgt.Instance.MsgStringInfo(MIREZA.Data.MsgCore.Parse(dExchangeResult.FailReason));
+            GameMsgMgt.Instance.MsgStringInfo(ZGC.Data.MsgCore.Parse(dExchangeResult.FailReason));
         }
     }
 }

@@ -2,8 +2,8 @@ using UnityEngine;
 
 using GameSeed.Communication.Common;
 
-using MIREZA.Data;
-using MIREZA.Data.Arena;
+using ZGC.Data;
+using ZGC.Data.Arena;
 using GameSeed.Data;
 
 public class ArenaPlayerInfo_MB : MonoBehaviour
@@ -82,7 +82,7 @@ public class ArenaPlayerInfo_MB : MonoBehaviour
         }
         else
         {
-            GameMsgMgt.Instance.MsgStringInfo(MIREZA.Data.MsgCore.Parse(dArenaPlayerInfo.FailReason));
+            GameMsgMgt.Instance.MsgStringInfo(ZGC.Data.MsgCore.Parse(dArenaPlayerInfo.FailReason));
         }
     }
 }

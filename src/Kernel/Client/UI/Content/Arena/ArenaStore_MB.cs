@@ -1,11 +1,11 @@
 using UnityEngine;
 
 using GameSeed.Communication.Common;
-using MIREZA.Business.Core.Helper;
+using ZGC.Business.Core.Helper;
 using GameSeed.Data;
-using MIREZA.Data;
-using MIREZA.Data.Base;
-using MIREZA.Data.Store;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.Store;
 
 public class ArenaStore_MB : MonoBehaviour
 {
@@ -102,7 +102,7 @@ public class ArenaStore_MB : MonoBehaviour
         }
         else
         {
-            GameMsgMgt.Instance.MsgStringInfo(MIREZA.Data.MsgCore.Parse(dArenaStoreInfo.FailReason));
+            GameMsgMgt.Instance.MsgStringInfo(ZGC.Data.MsgCore.Parse(dArenaStoreInfo.FailReason));
         }
     }
 
@@ -117,7 +117,7 @@ public class ArenaStore_MB : MonoBehaviour
         }
         else
         {
-            GameMsgMgt.Instance.MsgStringInfo(MIREZA.Data.MsgCore.Parse(dArenaBuyResult.FailReason));
+            GameMsgMgt.Instance.MsgStringInfo(ZGC.Data.MsgCore.Parse(dArenaBuyResult.FailReason));
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using GameSeed.Data;
 using GameSeed.Communication.Common;
 
-using GameData = Global.GameData;
 
 using ZGC.Data;
 
@@ -74,7 +73,7 @@ public class Explore_MB : MonoBehaviour
 
                 this.SetActive(Vip, true);
 
-                Vip.spriteName = !Global.GameData.DPlayer.IsVIP ? "PI_I_6" : "PI_I_1";
+                Vip.spriteName = !global::GameData.DPlayer.IsVIP ? "PI_I_6" : "PI_I_1";
 
                 break;
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
-using MIREZA.Data.Store;
-using MIREZA.Data.Base;
-using MIREZA.Business.Core.Helper;
+using ZGC.Data.Store;
+using ZGC.Data.Base;
+using ZGC.Business.Core.Helper;
 
 public class BStoreItem_MB : MonoBehaviour {
 

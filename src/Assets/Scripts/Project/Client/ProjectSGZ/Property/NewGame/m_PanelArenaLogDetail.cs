@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameSeed.Client.Core;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Arena;
-using MIREZA.Data.Base;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Arena;
+using ZGC.Data.Base;
 using UnityEngine;
 public class ArenaLogDetail_MB : MonoBehaviour
 {

@@ -1,4 +1,4 @@
-using MIREZA.Data.Arena;
+using ZGC.Data.Arena;
 using GameSeed.Client.Core;
 using UnityEngine;
 

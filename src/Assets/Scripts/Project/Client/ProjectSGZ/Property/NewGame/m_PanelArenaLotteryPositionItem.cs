@@ -1,7 +1,7 @@
 using GameSeed.Client.Core;
-using MIREZA.Business.Core.Helper;
-using MIREZA.Data.Arena;
-using MIREZA.Data.Base;
+using ZGC.Business.Core.Helper;
+using ZGC.Data.Arena;
+using ZGC.Data.Base;
 using UnityEngine;
 
 public class ArenaLotteryPositionItem_MB : MonoBehaviour

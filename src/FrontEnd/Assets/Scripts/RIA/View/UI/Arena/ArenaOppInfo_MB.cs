@@ -105,7 +105,7 @@ public class ArenaOppInfo_MB : MonoBehaviour {
         selectedGo.SetProp("Selected", true);
 
         // 刷新左侧
-        MIREZA.Data.Arena.DPlayerArenaOppLog log = selectedGo.GetProp<MIREZA.Data.Arena.DPlayerArenaOppLog>("Data");
+        ZGC.Data.Arena.DPlayerArenaOppLog log = selectedGo.GetProp<ZGC.Data.Arena.DPlayerArenaOppLog>("Data");
         this._CardSmallCreator.RemoveAll();
         foreach (var item in log.SelfList) {
             int pos = GameDataHelper.LMRFBToPosition(item.FrontBehind, item.LeftMiddleRight);
@@ -120,7 +120,7 @@ public class ArenaOppInfo_MB : MonoBehaviour {
             this._TileCreator.Parent = this._TileBoxCreator
                 .Get(pos.ToString()).GetComponent<TileBox_MB>()
                 .TileContain;
-            this._TileCreator.Add(new { Data = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(item.Equim) });
+            this._TileCreator.Add(new { Data = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(item.Equim) });
         }
     }
 
@@ -196,11 +196,11 @@ public class ArenaOppInfo_MB : MonoBehaviour {
         if (data == null) {
             return;
         }
-        if (data is MIREZA.Data.Arena.DPlayerArenaBattleRole && !string.IsNullOrEmpty(((MIREZA.Data.Arena.DPlayerArenaBattleRole)data).Equim)) {
+        if (data is ZGC.Data.Arena.DPlayerArenaBattleRole && !string.IsNullOrEmpty(((ZGC.Data.Arena.DPlayerArenaBattleRole)data).Equim)) {
             this.GetCrtr("BattleRoleDetailRO").Add(new {
                 TargetTransform = transform,
                 CardData = data,
-                ItemData = MIREZA.Business.Core.Helper.BaseDataHelper.GetItem(((MIREZA.Data.Arena.DPlayerArenaBattleRole)data).Equim)
+                ItemData = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(((ZGC.Data.Arena.DPlayerArenaBattleRole)data).Equim)
             });
         } else {
             this.GetCrtr("CardDetailRO").Add(new {

@@ -11,8 +11,8 @@ public class ArenaRankInfo_MB : MonoBehaviour {
 
     void OnDataChange() {
         object rank = this.GetProp<object>("Data");
-        if (rank is MIREZA.Data.Arena.DArenaRank) {
-            MIREZA.Data.Arena.DArenaRank data = (MIREZA.Data.Arena.DArenaRank)rank;
+        if (rank is ZGC.Data.Arena.DArenaRank) {
+            ZGC.Data.Arena.DArenaRank data = (ZGC.Data.Arena.DArenaRank)rank;
             this.Rank.text = (data.Rank < 10000 && data.Rank > 0) ? data.Rank.ToString() : "9999";
             if (data.Rank < 10) {
                 this.Rank.transform.localScale = new Vector3(36, 36, 1);
@@ -28,8 +28,8 @@ public class ArenaRankInfo_MB : MonoBehaviour {
             this.Point.text = data.Point.ToString();
             this.WinRate.text = data.WinRate;
             this.Matches.text = data.Matches.ToString();
-        } else if (rank is MIREZA.Data.Arena.DArenaMatch) {
-            MIREZA.Data.Arena.DArenaMatch data = (MIREZA.Data.Arena.DArenaMatch)rank;
+        } else if (rank is ZGC.Data.Arena.DArenaMatch) {
+            ZGC.Data.Arena.DArenaMatch data = (ZGC.Data.Arena.DArenaMatch)rank;
             this.Rank.text = (data.OppYesterdayRank < 10000) ? data.OppYesterdayRank.ToString() : "9999";
             if (data.OppYesterdayRank < 10) {
                 this.Rank.transform.localScale = new Vector3(36, 36, 1);

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using GameSeed.Client.Core;
-using MIREZA.Data.Login;
+using ZGC.Data.Login;
 using GameSeed.Communication.Common;
 
 public class Login_MB : MonoBehaviour
@@ -127,7 +127,7 @@ public class Login_MB : MonoBehaviour
 
     private IEnumerator R(SocketCommand command)
     {
-        var result = MIREZALoginJSONConverter.Instance.ConvertTo<DRegistResult>(command.Data);
+        var result = ZGCLoginJSONConverter.Instance.ConvertTo<DRegistResult>(command.Data);
 
         if (result.IsSuccess)
         {
@@ -143,7 +143,7 @@ public class Login_MB : MonoBehaviour
     private void L(SocketCommand command)
     {
         GameService.Instance.CloseLogin();
-        var result = MIREZALoginJSONConverter.Instance.ConvertTo<DLoginResult>(command.Data);
+        var result = ZGCLoginJSONConverter.Instance.ConvertTo<DLoginResult>(command.Data);
 
         if (result.IsSuccess)
         {
