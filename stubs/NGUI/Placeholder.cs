@@ -1,1 +1,0 @@
-public class UILabel : UnityEngine.MonoBehaviour { }
