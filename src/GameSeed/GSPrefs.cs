@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using UnityEngine;
+
+/// <summary>Objects saved by name as XML files under Application.persistentDataPath.</summary>
+public static class GSPrefs
+{
+    public static string SaveFilePath(string name)
+    {
+        return Path.Combine(Application.persistentDataPath, name + ".xml");
+    }
+
+    /// <summary>The saved object; default(T) when nothing is saved. A damaged file throws its XmlException.</summary>
+    public static T LoadObject<T>(string name)
+    {
+        string path = SaveFilePath(name);
+        if (!File.Exists(path))
+        {
+            return default(T);
+        }
+        using (FileStream stream = File.OpenRead(path))
+        {
+            try
+            {
+                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+            }
+            catch (InvalidOperationException e) when (e.InnerException is XmlException)
+            {
+                throw e.InnerException;
+            }
+        }
+    }
+
+    public static void SaveObject<T>(string name, T value)
+    {
+        Directory.CreateDirectory(Application.persistentDataPath);
+        using (FileStream stream = File.Create(SaveFilePath(name)))
+        {
+            new XmlSerializer(typeof(T)).Serialize(stream, value);
+        }
+    }
+}

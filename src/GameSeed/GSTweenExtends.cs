@@ -1,0 +1,60 @@
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// iTween on a GameObject (a component's: its GameObject). The arguments are iTween's key/value pairs, given as a list
+/// ("scale", v, "time", 0.25f), as an object[] or as one anonymous object (new { scale = v, time = 0.25f }).
+/// MoveTo moves in local coordinates unless "islocal" is given.
+/// </summary>
+public static class GSTweenExtends
+{
+    public static void ScaleTo(this GameObject go, params object[] args)
+    {
+        iTween.ScaleTo(go, Hash(args));
+    }
+
+    public static void ScaleTo(this Component c, params object[] args)
+    {
+        iTween.ScaleTo(c.gameObject, Hash(args));
+    }
+
+    public static void MoveTo(this GameObject go, params object[] args)
+    {
+        Hashtable hash = Hash(args);
+        if (!hash.ContainsKey("islocal"))
+        {
+            hash["islocal"] = true;
+        }
+        iTween.MoveTo(go, hash);
+    }
+
+    public static void MoveTo(this Component c, params object[] args)
+    {
+        c.gameObject.MoveTo(args);
+    }
+
+    public static void ValueTo(this Component c, params object[] args)
+    {
+        iTween.ValueTo(c.gameObject, Hash(args));
+    }
+
+    public static void RotateTo(this Component c, params object[] args)
+    {
+        iTween.RotateTo(c.gameObject, Hash(args));
+    }
+
+    private static Hashtable Hash(object[] args)
+    {
+        if (args.Length != 1)
+        {
+            return iTween.Hash(args);
+        }
+        Hashtable hash = new Hashtable();
+        foreach (PropertyInfo p in args[0].GetType().GetProperties())
+        {
+            hash[p.Name] = p.GetValue(args[0], null);
+        }
+        return hash;
+    }
+}
