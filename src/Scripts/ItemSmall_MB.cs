@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZGC.Business.Core.Helper;
 
 public class ItemSmall_MB : MonoBehaviour{
     

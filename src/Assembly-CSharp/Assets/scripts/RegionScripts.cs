@@ -5,6 +5,7 @@ using GameSeed.Data;
 using GameSeed.Communication.Common;
 using ZGC.Data;
 using ZGC.Data.Main;
+using ZGC.Data.Login;
 
 // 分服
 public class Server_MB : MonoBehaviour

@@ -1026,7 +1026,7 @@ public class Battle_MB : MonoBehaviour
     
     private void ShowHUDText(GameObject go, string value, Color color)
     {
-        var hudText = _HUDTextCreator.Add(
+        _HUDTextCreator.Add(
              "Target", go,
              "Text", value,
              "Color", color
@@ -1075,7 +1075,7 @@ public class Battle_MB : MonoBehaviour
         GamePRFCreator buffCreator = isSelf ? _SBuffCreator : _OBuffCreator;
         foreach (var buff in buffList)
         {
-            var buffMB = buffCreator.Add("Text", buff);
+            buffCreator.Add("Text", buff);
         }
     }
 

@@ -4,6 +4,7 @@ using GameSeed.Communication.Common;
 using UnityEngine;
 using ZGC.Business.Core.Helper;
 using ZGC.Data.Main;
+using ZGC.Data.PC;
 
 public class MainPlayerInfo_MB : MonoBehaviour
 {

@@ -9,6 +9,7 @@ using GameSeed.Communication.Common;
 
 
 using ZGC.Data;
+using ZGC.Data.Main;
 
 
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZGC.Data.Main;
 
 public class Arrow_MB : MonoBehaviour {
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using ZGC.Data.PC;
 
 public class BattleChatBoxSmall_MB : MonoBehaviour {
 

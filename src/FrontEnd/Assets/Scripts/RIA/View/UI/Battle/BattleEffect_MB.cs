@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZGC.Data.Main;
 
 public class BattleEffect_MB : MonoBehaviour {
     
