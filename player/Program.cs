@@ -1,1 +1,245 @@
-public static class Program { public static void Main(string[] args) { } }
+// The start: does the Unity player's part, headless. Boots the engine stand-in, instantiates the Game prefab, runs frames
+// in real time and plays what a player does from lines of standard input, one command between two frames:
+//   show                  the active objects with their label, sprite and input texts, and the click targets
+//   click NAME            clicks the active object of that name (or path ending): its GSUIClick, else OnClick
+//   type NAME TEXT        sets the text of that object's UIInput (on it or its children)
+//   key NAME              a key released (Input.GetKeyUp), e.g. key Escape
+//   drag NAME TARGET      NGUI's messages for a drag of NAME dropped on TARGET
+//   wait SECONDS          keeps running frames that long before the next command
+//   quit
+// It ends when its input ends (after a pending wait) or when the game calls Application.Quit.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    private const double FrameTime = 1.0 / 30;
+    private const double MaxDeltaTime = 1.0 / 3;   // Unity's Time.maximumDeltaTime
+
+    private static readonly Queue<string> _Lines = new Queue<string>();
+    private static readonly Queue<Action> _Steps = new Queue<Action>();
+    private static readonly Stopwatch _Clock = new Stopwatch();
+    private static bool _InputEnded;
+    private static bool _Quit;
+    private static double _WaitEnd;
+
+    public static void Main(string[] args)
+    {
+        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        UnityEngine.Object.Instantiate(Resources.Load("Game", typeof(GameObject)));
+        new Thread(ReadInput) { IsBackground = true }.Start();
+
+        _Clock.Start();
+        double last = 0;
+        while (!Engine.QuitRequested && !_Quit)
+        {
+            double now = _Clock.Elapsed.TotalSeconds;
+            Engine.Frame((float)Math.Min(now - last, MaxDeltaTime));
+            last = now;
+            if (now >= _WaitEnd && !Step())
+            {
+                break;
+            }
+            int sleep = (int)((last + FrameTime - _Clock.Elapsed.TotalSeconds) * 1000);
+            if (sleep > 0)
+            {
+                Thread.Sleep(sleep);
+            }
+        }
+        // as the player quitting: every object is destroyed (OnDestroy closes the game's connections)
+        Engine.Reset();
+    }
+
+    private static void ReadInput()
+    {
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            lock (_Lines)
+            {
+                _Lines.Enqueue(line);
+            }
+        }
+        lock (_Lines)
+        {
+            _InputEnded = true;
+        }
+    }
+
+    /// <summary>Runs the next step or command; false when the input has ended and nothing is left.</summary>
+    private static bool Step()
+    {
+        if (_Steps.Count > 0)
+        {
+            _Steps.Dequeue()();
+            return true;
+        }
+        string line;
+        lock (_Lines)
+        {
+            if (_Lines.Count == 0)
+            {
+                return !_InputEnded;
+            }
+            line = _Lines.Dequeue().Trim();
+        }
+        string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        if (words.Length == 0)
+        {
+            return true;
+        }
+        GameObject go = words.Length > 1 ? Find(words[1]) : null;
+        switch (words[0])
+        {
+            case "show":
+                Show();
+                break;
+            case "click" when go != null:
+                GSUIClick click = go.GetComponent<GSUIClick>();
+                if (click != null)
+                {
+                    click.Click();
+                }
+                else
+                {
+                    go.SendMessage("OnClick");
+                }
+                break;
+            case "type" when go != null:
+                UIInput input = go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
+                if (input == null)
+                {
+                    Console.WriteLine("no input on " + words[1]);
+                    break;
+                }
+                input.text = words.Length > 2 ? words[2] : "";
+                break;
+            case "key":
+                KeyCode key;
+                if (words.Length > 1 && Enum.TryParse(words[1], true, out key))
+                {
+                    Engine.KeyUp(key);
+                }
+                else
+                {
+                    Console.WriteLine("no key " + (words.Length > 1 ? words[1] : ""));
+                }
+                break;
+            case "drag" when go != null:
+                GameObject target = words.Length > 2 ? Find(words[2]) : null;
+                if (target == null)
+                {
+                    Console.WriteLine("no active object " + (words.Length > 2 ? words[2] : ""));
+                    break;
+                }
+                Drag(go, target);
+                break;
+            case "wait":
+                double seconds;
+                if (words.Length > 1 && double.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                {
+                    _WaitEnd = _Clock.Elapsed.TotalSeconds + seconds;
+                }
+                break;
+            case "quit":
+                _Quit = true;
+                break;
+            case "click":
+            case "type":
+            case "drag":
+                Console.WriteLine("no active object " + (words.Length > 1 ? words[1] : ""));
+                break;
+            default:
+                Console.WriteLine("unknown command " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    // what NGUI's UICamera sends for a touch pressed on go, moved onto target and released there, one message a frame
+    private static void Drag(GameObject go, GameObject target)
+    {
+        UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch { current = go };
+        UICamera.currentTouch = touch;
+        Engine.MousePosition = go.transform.position;
+        go.SendMessage("OnPress", true);
+        for (int i = 0; i < 3; i++)
+        {
+            _Steps.Enqueue(() =>
+            {
+                UICamera.currentTouch = touch;
+                go.SendMessage("OnDrag", new Vector2(0, 10));
+                touch.current = target;
+                Engine.MousePosition = target.transform.position;
+            });
+        }
+        _Steps.Enqueue(() =>
+        {
+            go.SendMessage("OnPress", false);
+            target.SendMessage("OnDrop", go);
+        });
+    }
+
+    private static void Show()
+    {
+        foreach (GameObject go in Engine.Objects)
+        {
+            if (!go.activeInHierarchy)
+            {
+                continue;
+            }
+            string text = "";
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null && !string.IsNullOrEmpty(label.text))
+            {
+                text += " label \"" + label.text + "\"";
+            }
+            UISprite sprite = go.GetComponent<UISprite>();
+            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+            {
+                text += " sprite " + sprite.spriteName;
+            }
+            UIInput input = go.GetComponent<UIInput>();
+            if (input != null)
+            {
+                text += " input \"" + input.text + "\"";
+            }
+            if (go.GetComponent<GSUIClick>() != null)
+            {
+                text += " [click]";
+            }
+            if (text.Length > 0)
+            {
+                Console.WriteLine(PathOf(go) + text);
+            }
+        }
+    }
+
+    /// <summary>The last created active object whose name, or path end, is name (the one on top).</summary>
+    private static GameObject Find(string name)
+    {
+        GameObject found = null;
+        foreach (GameObject go in Engine.Objects)
+        {
+            if (go.activeInHierarchy && (go.name == name || PathOf(go).EndsWith("/" + name)))
+            {
+                found = go;
+            }
+        }
+        return found;
+    }
+
+    private static string PathOf(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent)
+        {
+            path = t.gameObject.name + "/" + path;
+        }
+        return path;
+    }
+}
