@@ -116,14 +116,17 @@ namespace UnityEngine
             return !mb._Destroyed && mb.enabled && mb._GameObject.activeInHierarchy;
         }
 
-        /// <summary>Start for every awoken, enabled, active behaviour that has not had it (also those woken by a Start).</summary>
+        /// <summary>
+        /// Start for every awoken, enabled, active behaviour that has not had it (also those woken by a Start).
+        /// Children start before their parents: the game's views read in Start what their child creators made in theirs.
+        /// </summary>
         private static void RunStarts()
         {
             bool progress = true;
             while (progress)
             {
                 progress = false;
-                foreach (MonoBehaviour mb in _ToStart.ToArray())
+                foreach (MonoBehaviour mb in _ToStart.OrderByDescending(x => Depth(x.transform)).ToArray())
                 {
                     if (mb._Destroyed || Ready(mb))
                     {
@@ -136,6 +139,16 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        private static int Depth(Transform t)
+        {
+            int depth = 0;
+            for (; t.parent != null; t = t.parent)
+            {
+                depth++;
+            }
+            return depth;
         }
 
         private static void Tick(string message)
