@@ -73,9 +73,8 @@ public static class Program
     /// <summary>Runs the next step or command; false when the input has ended and nothing is left.</summary>
     private static bool Step()
     {
-        if (_Steps.Count > 0)
+        if (RunStep())
         {
-            _Steps.Dequeue()();
             return true;
         }
         string line;
@@ -87,10 +86,28 @@ public static class Program
             }
             line = _Lines.Dequeue().Trim();
         }
+        Do(line);
+        return true;
+    }
+
+    /// <summary>Runs one pending step of an earlier command (a drag spreads over frames); false when none is left.</summary>
+    public static bool RunStep()
+    {
+        if (_Steps.Count == 0)
+        {
+            return false;
+        }
+        _Steps.Dequeue()();
+        return true;
+    }
+
+    /// <summary>Does one command line as a player types it.</summary>
+    public static void Do(string line)
+    {
         string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         if (words.Length == 0)
         {
-            return true;
+            return;
         }
         GameObject go = words.Length > 1 ? Find(words[1]) : null;
         switch (words[0])
@@ -157,7 +174,6 @@ public static class Program
                 Console.WriteLine("unknown command " + words[0]);
                 break;
         }
-        return true;
     }
 
     // what NGUI's UICamera sends for a touch pressed on go, moved onto target and released there, one message a frame
@@ -220,7 +236,7 @@ public static class Program
     }
 
     /// <summary>The last created active object whose name, or path end, is name (the one on top).</summary>
-    private static GameObject Find(string name)
+    public static GameObject Find(string name)
     {
         GameObject found = null;
         foreach (GameObject go in Engine.Objects)

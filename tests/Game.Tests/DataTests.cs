@@ -1,0 +1,59 @@
+using System;
+using ZGC.Business.Core.Helper;
+using ZGC.Data;
+using ZGC.Data.Base;
+using ZGC.Data.Login;
+using ZGC.Data.PC;
+using Xunit;
+
+/// <summary>The game layer's data and rules, loaded as Start_MB loads them.</summary>
+public class DataTests
+{
+    [Fact]
+    public void StartLoadsEveryDataFileForTheLookups()
+    {
+        using (Play play = new Play())
+        {
+            play.Until(() => play.Received("G_RD").Count > 0, "G_RD");
+            Assert.IsType<DCard>(BaseDataHelper.GetItem("C101"));
+            Assert.IsNotType<DCard>(BaseDataHelper.GetItem("999"));
+            Assert.Null(BaseDataHelper.GetCard("999"));
+            Assert.NotEmpty(GameSetting.GetLevelSetting(1).SubLevelList);
+            Assert.Equal("M_CPE", GameSetting.GetCMDSettingByKey("M_CPE").Value);
+            Assert.Equal("127.0.0.1", GameSetting.GetLoginServerSetting().IP);
+            Assert.Equal("", play.Errors);
+        }
+    }
+
+    [Fact]
+    public void NamesThatBreakARuleGiveTheirCode()
+    {
+        Assert.Null(NameHelper.CheckUserName("tester_1"));
+        Assert.NotNull(MsgLogin.Parse(NameHelper.CheckUserName("ab")));
+        Assert.NotEqual(NameHelper.CheckUserName("ab"), NameHelper.CheckUserName("测试用户"));
+        Assert.Null(NameHelper.CheckPassword("secret1"));
+        Assert.NotNull(NameHelper.CheckPassword("pass word"));
+        Assert.Null(NameHelper.CheckPlayerName("刘备"));
+        Assert.NotNull(NameHelper.CheckPlayerName("刘备!"));
+    }
+
+    [Fact]
+    public void SuppliesComeBackEachMinuteUpToTheMaximum()
+    {
+        DPlayer player = new DPlayer { SoldierAmount = 10, MaxSoldierAmount = 30, MinuteSoldierAmount = 4 };
+        AmountHelper.Receive(player);
+        player.Receive = player.Receive.AddMinutes(-3.5);
+        AmountHelper.Update(player);
+        Assert.Equal(22, player.SoldierAmount);
+        player.Receive = player.Receive.AddMinutes(-10);
+        AmountHelper.Update(player);
+        Assert.Equal(30, player.SoldierAmount);
+    }
+
+    [Fact]
+    public void AFailureCodeParsesToItsMessage()
+    {
+        Assert.Equal("您没有足够的金币或铜币", "E1106".Parse());
+        Assert.Contains("E9999", MsgCore.Parse("E9999"));
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One game as a player plays it: the engine booted, the server stand-in on loopback with the default answers
+/// (changed by the test where it needs), the Game prefab instantiated; commands typed as in the player start.
+/// </summary>
+public sealed class Play : IDisposable
+{
+    public readonly GameServer.Server Server;
+    private readonly StringWriter _Errors = new StringWriter();
+    private readonly TextWriter _StdErr = Console.Error;
+
+    public Play(Action<JObject> answers = null)
+    {
+        JObject json = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers.json")));
+        if (answers != null)
+        {
+            answers(json);
+        }
+        Engine.Reset();
+        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Engine.PersistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
+        Console.SetError(_Errors);
+        Server = new GameServer.Server(json.ToString());
+        Server.Start();
+        UnityEngine.Object.Instantiate(Resources.Load("Game", typeof(GameObject)));
+    }
+
+    /// <summary>The answers of a command in an answers file, to change them.</summary>
+    public static JArray Answer(JObject json, string command)
+    {
+        return (JArray)json["Answers"][command];
+    }
+
+    /// <summary>The Data of the first answer message of that name to that command.</summary>
+    public static JToken Data(JObject json, string command, string message)
+    {
+        return Answer(json, command).First(m => (string)m["Command"] == message)["Data"];
+    }
+
+    /// <summary>Runs frames (and the network) until the condition holds; fails after ten seconds.</summary>
+    public void Until(Func<bool> condition, string what = null)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + "\n" + _Errors);
+            Frame();
+        }
+    }
+
+    /// <summary>Runs frames for that many seconds of game time.</summary>
+    public void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.05f)
+        {
+            Frame();
+        }
+    }
+
+    private void Frame()
+    {
+        Engine.Frame(0.05f);
+        Program.RunStep();
+        Thread.Sleep(5);
+    }
+
+    public void Do(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Program.Do(line);
+            Frame();
+        }
+    }
+
+    public GameObject Find(string name)
+    {
+        return Program.Find(name);
+    }
+
+    public T Find<T>(string name) where T : Component
+    {
+        GameObject go = Find(name);
+        return go == null ? null : go.GetComponentInChildren<T>();
+    }
+
+    /// <summary>The text of the toast (MsgStringInfo) on screen, or null.</summary>
+    public string Toast
+    {
+        get
+        {
+            GameObject go = Find("MsgStringInfo-00000");
+            return go == null ? null : string.Join(" ", go.GetComponentsInChildren<UILabel>().Select(l => l.text));
+        }
+    }
+
+    /// <summary>Lines the server received for that command ("port Command Data").</summary>
+    public List<string> Received(string command)
+    {
+        return Server.Received.Where(l => l.Split(' ')[1] == command).ToList();
+    }
+
+    /// <summary>Exceptions that the game's code threw (the engine logs them, as Unity does).</summary>
+    public string Errors
+    {
+        get { return _Errors.ToString(); }
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Server.Stop();
+        Console.SetError(_StdErr);
+    }
+}
