@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string PersistentDataPath =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameSeed");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "GameSeed");
         /// <summary>What Input.mousePosition returns.</summary>
         public static Vector3 MousePosition;
 
