@@ -210,7 +210,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A built (not live) tree comes alive: registered, then Awake on its active objects, parents first.</summary>
+        /// <summary>A built (not live) tree comes alive: registered, then Awake on its active objects, children first.</summary>
         internal static void GoLive(GameObject root)
         {
             MakeLiveTree(root);
@@ -259,20 +259,21 @@ namespace UnityEngine
             }
         }
 
+        // children first: the game's views look up in Awake the creators that their children register in theirs
         private static void Activate(GameObject go)
         {
-            foreach (Component c in go._Components.ToArray())
-            {
-                if (c is MonoBehaviour mb && !mb._Destroyed)
-                {
-                    Awake(mb);
-                }
-            }
             foreach (Transform child in go.transform._Children.ToArray())
             {
                 if (child._GameObject._ActiveSelf)
                 {
                     Activate(child._GameObject);
+                }
+            }
+            foreach (Component c in go._Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb._Destroyed)
+                {
+                    Awake(mb);
                 }
             }
         }
