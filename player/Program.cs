@@ -133,7 +133,9 @@ public static class Program
                     Console.WriteLine("no input on " + words[1]);
                     break;
                 }
-                input.text = words.Length > 2 ? words[2] : "";
+                string text = words.Length > 2 ? words[2] : "";
+                // as NGUI's typing: no more than maxChars
+                input.text = input.maxChars > 0 && text.Length > input.maxChars ? text.Substring(0, input.maxChars) : text;
                 break;
             case "key":
                 KeyCode key;
