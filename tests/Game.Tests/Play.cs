@@ -75,10 +75,16 @@ public sealed class Play : IDisposable
         Thread.Sleep(5);
     }
 
+    /// <summary>Player commands; a click, type or drag waits, as a player does, until its object is on screen.</summary>
     public void Do(params string[] lines)
     {
         foreach (string line in lines)
         {
+            string[] words = line.Split(' ');
+            if (words[0] != "key" && words.Length > 1)
+            {
+                Until(() => Find(words[1]) != null, words[1]);
+            }
             Program.Do(line);
             Frame();
         }
@@ -100,7 +106,7 @@ public sealed class Play : IDisposable
     {
         get
         {
-            GameObject go = Find("MsgStringInfo-00000");
+            GameObject go = Engine.Objects.LastOrDefault(o => o.activeInHierarchy && o.name.StartsWith("MsgStringInfo-"));
             return go == null ? null : string.Join(" ", go.GetComponentsInChildren<UILabel>().Select(l => l.text));
         }
     }
