@@ -136,6 +136,7 @@ public static class Program
                 string text = words.Length > 2 ? words[2] : "";
                 // as NGUI's typing: no more than maxChars
                 input.text = input.maxChars > 0 && text.Length > input.maxChars ? text.Substring(0, input.maxChars) : text;
+                input.gameObject.SendMessage("OnInputChanged", input);
                 break;
             case "key":
                 KeyCode key;

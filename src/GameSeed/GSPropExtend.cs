@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -27,11 +28,22 @@ public static class GSPropExtend
         c.gameObject.SetProp(key, value);
     }
 
-    /// <summary>Key/value pairs, set in order (each handler runs before the next key is set); null or empty: nothing.</summary>
+    /// <summary>
+    /// Key/value pairs, set in order (each handler runs before the next key is set), or one object whose properties are
+    /// the pairs (new { Data = item }); null or empty: nothing.
+    /// </summary>
     public static void SetProps(this GameObject go, params object[] pairs)
     {
         if (pairs == null)
         {
+            return;
+        }
+        if (pairs.Length == 1 && pairs[0] != null)
+        {
+            foreach (PropertyInfo p in pairs[0].GetType().GetProperties())
+            {
+                go.SetProp(p.Name, p.GetValue(pairs[0], null));
+            }
             return;
         }
         for (int i = 0; i + 1 < pairs.Length; i += 2)

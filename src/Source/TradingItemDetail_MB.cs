@@ -74,7 +74,7 @@ public class TradingItemDetail_MB : MonoBehaviour
 			return;
 		}
 
-		var vCard = ZGC.Business.Core.Helper.BaseDataHelper.GetCard(((DTradingSearchResultItem)vItem).ItemNr);
+		var vCard = ZGC.Business.Core.Helper.BaseDataHelper.GetCard(((ZGC.Data.Base.DItem)vItem).Nr);
 		if (vCard != null)
 		{
 			this.GetCrtr("CardDetailRO").Add("TargetTransform", vSenderItem.transform, "Data", vCard);

@@ -20,6 +20,7 @@ public class StartUpTests
         LogIn(play);
         play.Do("click ServerItem-00000");
         play.Until(() => play.Find("MainView-00000") != null, "MainView");
+        play.Wait(1);
     }
 
     [Fact]

@@ -127,6 +127,9 @@ namespace ZGC.Data.Main
         public string Key2 { get; set; }
         public string Key3 { get; set; }
         public string Key4 { get; set; }
+        public STutorialHightLight HightLight { get; set; }
+        public STutorialOverlay Overlay { get; set; }
+        public string Text { get; set; }
     }
 
     public class SUser

@@ -726,6 +726,78 @@ public class Battle_MB : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// 显示队伍状态：the first status lays out the cards, queue and info; a later one carries no action, so what changed
+    /// on each card since it was shown is the action (troops lost or healed by the acting role). Then the battle goes on.
+    /// </summary>
+    private IEnumerator UpdateDBattleTeamStatus()
+    {
+        _IsRunningUpdateDBattleTeamStatus = true;
+        var teamStatus = this.GetProp<DBattleTeamStatus>("DBattleTeamStatus");
+        var roleList = new List<DBattleRole>(teamStatus.SelfList);
+        roleList.AddRange(teamStatus.OpponentList);
+
+        if (_CardSmallCreator.GetAll().Count == 0)
+        {
+            CreateCardSmall(teamStatus.SelfList, true);
+            CreateCardSmall(teamStatus.OpponentList, false);
+            CreateQueue(teamStatus.ActionQueue);
+            CreateInfo(teamStatus);
+
+            BattleStartContain.transform.localScale = GameSetting.AnimVect_1;
+            yield return new WaitForSeconds(1f);
+            BattleStartContain.transform.localScale = GameSetting.AnimVect_0;
+
+            ShowTutorial(teamStatus.CurrentRound.ToString(), string.Empty);
+        }
+        else
+        {
+            var actor = roleList.Find(r => r.ID == this.GetProp<string>("ActionID"));
+            ActionSkill.text = actor != null ? actor.Name : string.Empty;
+            ActionSkillContain.transform.localScale = GameSetting.AnimVect_1;
+
+            foreach (var role in roleList)
+            {
+                var preRole = FindCardSmallByID(role.ID).GetProp<DBattleRole>("Data");
+                if (role.Amount < preRole.Amount)
+                {
+                    ShowRedHUDText(FindCardBoxByID(role.ID), preRole.Amount - role.Amount);
+                }
+                else
+                {
+                    ShowGreenHUDText(FindCardBoxByID(role.ID), role.Amount - preRole.Amount);
+                }
+                if (role.Amount != preRole.Amount && role != actor)
+                {
+                    ShowCardBoxForSkillTarget(role.ID);
+                }
+            }
+            UpdateCardSmall(teamStatus.SelfList);
+            UpdateCardSmall(teamStatus.OpponentList);
+            UpdateQueue(teamStatus.ActionQueue);
+            UpdateInfo(teamStatus);
+
+            yield return new WaitForSeconds(0.75f);
+
+            ActionSkillContain.transform.localScale = GameSetting.AnimVect_0;
+            if (actor != null)
+            {
+                HideCardBoxForSkill(actor.ID);
+            }
+            roleList.ForEach(r => HideCardBoxForSkillTarget(r.ID));
+        }
+
+        _IsRunningUpdateDBattleTeamStatus = false;
+        if (GameData.BattleForArena)
+        {
+            SendReady();
+        }
+        else
+        {
+            _BattleMgt.Ready(_BattleMgt.Get队伍1ID());
+        }
+    }
+
     private void CreateInfo(DBattleTeamStatus teamStatus)
     {
         SelfName.text = FormatPlayerName(teamStatus.Name);
