@@ -115,6 +115,10 @@ public static class Program
             case "show":
                 Show();
                 break;
+            case "click" when go != null && go.GetComponent<BoxCollider>() != null && !go.GetComponent<BoxCollider>().enabled:
+                // NGUI delivers no touch to an object whose collider is off
+                Console.WriteLine(words[1] + " can't be clicked now");
+                break;
             case "click" when go != null:
                 GSUIClick click = go.GetComponent<GSUIClick>();
                 if (click != null)

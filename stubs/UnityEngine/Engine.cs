@@ -55,9 +55,12 @@ namespace UnityEngine
             RunStarts();
             Tick("FixedUpdate");
             Resume(Coroutine.Wait.Fixed);
+            // as Unity: what came alive in FixedUpdate starts before this frame's Update and end of frame
+            RunStarts();
             Tick("Update");
             RunInvokes();
             Resume(Coroutine.Wait.Frame);
+            RunStarts();
             Resume(Coroutine.Wait.EndOfFrame);
             DestroyPending();
             _KeysUp = new HashSet<KeyCode>();

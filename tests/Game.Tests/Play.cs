@@ -75,7 +75,7 @@ public sealed class Play : IDisposable
         Thread.Sleep(5);
     }
 
-    /// <summary>Player commands; a click, type or drag waits, as a player does, until its object is on screen.</summary>
+    /// <summary>Player commands; a click, type or drag waits, as a player does, until its object is on screen and takes touches, and a moment after.</summary>
     public void Do(params string[] lines)
     {
         foreach (string line in lines)
@@ -83,10 +83,10 @@ public sealed class Play : IDisposable
             string[] words = line.Split(' ');
             if (words[0] != "key" && words.Length > 1)
             {
-                Until(() => Find(words[1]) != null, words[1]);
+                Until(() => Find(words[1]) != null && (Find(words[1]).GetComponent<BoxCollider>()?.enabled ?? true), words[1]);
             }
             Program.Do(line);
-            Frame();
+            Wait(0.3f);
         }
     }
 

@@ -83,6 +83,7 @@ public class ShopTests
                 "click TradingSearchCardSelectCreator/Star", "click PopupTabItem-00002", "click TradingSearchButtonCreator/Next");
             play.Until(() => play.Received("T_S").Count == 1, "T_S");
             Assert.Contains("{\"Item\":\"Star\",\"Value\":\"A\"}", play.Received("T_S")[0]);
+            play.Until(() => play.Find<UILabel>("TradingItem-00001/Name")?.text == "治疗", "the search's results");
             play.Do("click TradingItem-00001", "click TradingItemDetailNumber-00000/NumberButtonCreator/Up",
                 "click TradingItemDetailSButtonCreator/Buy", "click MsgStringQuestionButtonCreator/Yes");
             play.Until(() => Gold(play) == "70", "the gold after T_B");
