@@ -120,7 +120,7 @@ public class ShopTests
             StartUpTests.Enter(play);
             play.Do("click MainMenuGrid/4", "click SubMenuGrid/43", "click WarehouseTabItemCreator/Item",
                 "click WarehouseItemBox-00001", "click ItemDetailButtonCreator/Use");
-            play.Until(() => play.Find<UILabel>("MainPlayerInfoView-00000/Amount").text == "150/200", "the supplies after IW_UI");
+            play.Until(() => play.Find<UILabel>("MainPlayerInfoView-00000/Amount").text == "1850/2000", "the supplies after IW_UI");
             play.Do("click WarehouseItemBox-00000", "click ItemDetailButtonCreator/Sale",
                 "click MsgNumberQuestionNumber-00000/NumberButtonCreator/Up", "click MsgNumberQuestionButtonCreator/Yes");
             play.Until(() => play.Find<UILabel>("MainPlayerInfoView-00000/Copper").text == "5100", "the copper after IW_SI");
