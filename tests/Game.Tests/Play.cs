@@ -117,10 +117,10 @@ public sealed class Play : IDisposable
         return Server.Received.Where(l => l.Split(' ')[1] == command).ToList();
     }
 
-    /// <summary>Exceptions that the game's code threw (the engine logs them, as Unity does).</summary>
+    /// <summary>Exceptions that the game's code threw (the engine logs them, as Unity does, among its other errors).</summary>
     public string Errors
     {
-        get { return _Errors.ToString(); }
+        get { return string.Join("\n", _Errors.ToString().Split('\n').Where(l => l.StartsWith("Exception"))); }
     }
 
     public void Dispose()
