@@ -40,7 +40,7 @@ public class CampaignTests
         }
     }
 
-    private static bool YourTurn(Play play, string skill)
+    public static bool YourTurn(Play play, string skill)
     {
         GameObject button = play.Find(skill);
         return button != null && button.GetComponent<BoxCollider>().enabled && button.GetProp("Data") != null;

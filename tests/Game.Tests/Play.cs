@@ -36,6 +36,12 @@ public sealed class Play : IDisposable
         UnityEngine.Object.Instantiate(Resources.Load("Game", typeof(GameObject)));
     }
 
+    /// <summary>Another answers file of the server stand-in laid over these, as its start does with it.</summary>
+    public static void Overlay(JObject json, string file)
+    {
+        json.Merge(JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file))), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+    }
+
     /// <summary>The answers of a command in an answers file, to change them.</summary>
     public static JArray Answer(JObject json, string command)
     {
