@@ -60,7 +60,7 @@ public sealed class Play : IDisposable
         Stopwatch clock = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + "\n" + _Errors);
+            Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + "\n" + _Errors + string.Join("\n", Server.Received));
             Frame();
         }
     }
