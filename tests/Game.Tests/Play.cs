@@ -28,6 +28,9 @@ public sealed class Play : IDisposable
             answers(json);
         }
         Engine.Reset();
+        // what a new start of the program has and GameData.Reset leaves: the tests share one process
+        GameDataHelper.CharacterSorterSelectItem = null;
+        GameDataHelper.CharacterFilterSelectItem = null;
         Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         Engine.PersistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
         Console.SetError(_Errors);
