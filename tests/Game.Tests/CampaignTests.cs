@@ -31,7 +31,7 @@ public class CampaignTests
     }
 
     /// <summary>Taps through the story on screen until it closes.</summary>
-    private static void ReadStory(Play play)
+    public static void ReadStory(Play play)
     {
         play.Wait(0.5f);
         while (Engine.Objects.Any(o => o.activeInHierarchy && o.name.StartsWith("Story-")))
