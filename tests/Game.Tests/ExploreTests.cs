@@ -45,6 +45,11 @@ public class ExploreTests
             play.Do("click One", "click Yes", "click Middle");
             play.Until(() => play.Find("BattleWinView-00000") != null, "the fast fight's result");
             Assert.Contains("true", play.Received("E_BR").Single());
+            play.Do("click No", "click Next");
+            play.Until(() => play.Find("ExploreView-00000") != null, "back to explore");
+            Pick(play);
+            play.Do("click One", "click Yes", "click Left");
+            play.Until(() => play.Find("BattleView-00000") != null, "the fight");
             Assert.Equal("", play.Errors);
         }
     }

@@ -126,6 +126,9 @@ public class StartUpTests
             play.Do("click MainMenuGrid/3", "click SubMenuGrid/31");
             play.Until(() => play.Toast != null, "the arena's level message");
             Assert.Null(play.Find("ArenaMatch-00000"));
+            play.Do("click MainMenuGrid/2", "click SubMenuGrid/22");
+            play.Until(() => play.Toast == "2级开放探索", "the explore's level message");
+            Assert.Null(play.Find("ExploreView-00000"));
 
             play.Do("click AmountButton");
             play.Until(() => play.Find("InfoAmount-00000") != null, "InfoAmount");
