@@ -1,4 +1,4 @@
-// Not a Unity type: the host's entry point into the engine stand-in (notes/ENGINE_API.md). It runs the frame loop on
+// Part of the Unity engine stand-in, not a Unity type: the host's entry point (the player and the tests). It runs the frame loop on
 // simulated time, the lifecycle messages (Awake, Start, FixedUpdate, Update, OnDestroy, OnApplicationFocus),
 // SendMessage, coroutines, invokes and deferred destruction.
 using System;
