@@ -98,7 +98,7 @@ public class ArenaTests
             play.Until(() => play.Toast == "兑换成功", "A_S_B");
             Assert.Contains("3", play.Received("A_S_B").Single());
         }
-        using (Play play = new Play(json => Play.Answer(json, "A_S_B")[0]["Data"] = Newtonsoft.Json.Linq.JObject.Parse("{\"FailReason\":\"E1012\"}")))
+        using (Play play = new Play(json => Play.Overlay(json, "refused.json")))
         {
             StartUpTests.Enter(play);
             play.Do("click MainMenuGrid/3", "click 33", "click ArenaStoreItem-00001/HonorButtonCreator/HonorBuy", "click Yes");

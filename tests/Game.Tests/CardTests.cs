@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -75,7 +74,7 @@ public class CardTests
     [Fact]
     public void RevivalIsRefusedBelowItsLevel()
     {
-        using (Play play = new Play(json => Play.Answer(json, "IW_CR")[0]["Data"] = JObject.Parse("{\"IsSuccess\":false,\"FailReason\":\"E1075\"}")))
+        using (Play play = new Play(json => Play.Overlay(json, "refused.json")))
         {
             ToCharacters(play);
             play.Do("click CharacterCardBox-00007", "click CardDetailButtonCreator/Revival", "click LevelUpButtonCreator/Next", "click MsgStringQuestionButtonCreator/Yes");

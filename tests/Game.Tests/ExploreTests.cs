@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -65,11 +64,7 @@ public class ExploreTests
             play.Until(() => play.Toast == "需要开通VIP才能探索10次", "the VIP message");
             Assert.Empty(play.Received("E_GB"));
         }
-        using (Play play = new Play(json =>
-        {
-            Play.Data(json, "M_L", "M_FPI")["IsVIP"] = true;
-            Play.Data(json, "M_L", "M_FPI")["SoldierAmount"] = 10000;
-        }))
+        using (Play play = new Play(json => Play.Overlay(json, "vip.json")))
         {
             ToExplore(play);
             Pick(play);
@@ -118,13 +113,7 @@ public class ExploreTests
     [Fact]
     public void ALostChallengeGoesOnForGold()
     {
-        using (Play play = new Play(json =>
-        {
-            JObject enemy = (JObject)Play.Data(json, "C_B", "C_B")["Battle"]["Team2"]["List"][0];
-            enemy["Amount"] = enemy["MaxAmount"] = 5000;
-            enemy["Attack"] = 300;
-            Play.Data(json, "C_BR", "M_PI")["ChallengeState"] = "Fail";
-        }))
+        using (Play play = new Play(json => Play.Overlay(json, "hard.json")))
         {
             StartUpTests.Enter(play);
             play.Do("click MainMenuGrid/2", "click SubMenuGrid/23", "click Start");
@@ -153,7 +142,7 @@ public class ExploreTests
     [Fact]
     public void AFriendsBossPastTenMinutesRefusesAPlayerWithoutVIP()
     {
-        using (Play play = new Play(json => Play.Data(json, "BS_FI", "BS_FI")["BossState"] = 3))
+        using (Play play = new Play(json => Play.Overlay(json, "hard.json")))
         {
             StartUpTests.Enter(play);
             play.Do("click MainMenuGrid/4", "click SubMenuGrid/41", "click FriendItem-00000/BossIcon", "click Next");

@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,11 +8,6 @@ public class ShopTests
     private static string Gold(Play play)
     {
         return play.Find<UILabel>("MainPlayerInfoView-00000/Gold").text;
-    }
-
-    private static void Refuse(JObject json, string command, string code)
-    {
-        Play.Answer(json, command)[0]["Data"] = new JObject { ["IsSuccess"] = false, ["FailReason"] = code };
     }
 
     [Fact]
@@ -33,7 +27,7 @@ public class ShopTests
     [Fact]
     public void NotEnoughGoldOffersTheTopUp()
     {
-        using (Play play = new Play(json => Refuse(json, "S_B", "E1106")))
+        using (Play play = new Play(json => Play.Overlay(json, "refused.json")))
         {
             StartUpTests.Enter(play);
             play.Do("click MainMenuGrid/5", "click SubMenuGrid/52", "click StoreItem-00001/BuyButtonCreator/Buy",

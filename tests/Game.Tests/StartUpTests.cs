@@ -120,7 +120,7 @@ public class StartUpTests
     [Fact]
     public void TheMenuGatesAndTheHeaderPopups()
     {
-        using (Play play = new Play(json => Play.Data(json, "M_L", "M_FPI")["Level"] = 1))
+        using (Play play = new Play(json => Play.Overlay(json, "low-level.json")))
         {
             Enter(play);
             play.Do("click MainMenuGrid/3", "click SubMenuGrid/31");
