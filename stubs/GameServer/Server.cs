@@ -69,15 +69,6 @@ namespace GameServer
             }
         }
 
-        /// <summary>Sends a message to every connected client.</summary>
-        public void Push(string command, string data)
-        {
-            foreach (Client client in Clients())
-            {
-                client.Write(command, data);
-            }
-        }
-
         private List<Client> Clients()
         {
             lock (_Clients)

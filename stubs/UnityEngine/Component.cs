@@ -17,19 +17,9 @@ namespace UnityEngine
             set { _GameObject.name = value; }
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _GameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>() where T : Component
         {
             return _GameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponents<T>() where T : Component
-        {
-            return _GameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>() where T : Component
@@ -40,31 +30,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() where T : Component
         {
             return _GameObject.GetComponentsInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-        {
-            return _GameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            _GameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _GameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            _GameObject.SendMessageUpwards(methodName);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            _GameObject.SendMessageUpwards(methodName, value);
         }
     }
 

@@ -12,10 +12,6 @@ namespace UnityEngine
         internal Prefab.Node _Source;
         private readonly Transform _Transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
         }

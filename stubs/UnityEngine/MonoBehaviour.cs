@@ -38,11 +38,6 @@ namespace UnityEngine
             Engine.StopCoroutines(this, methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time, 0);
@@ -51,11 +46,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
         }
 
         public void CancelInvoke(string methodName)

@@ -32,11 +32,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object exists)
-        {
-            return !IsNull(exists);
-        }
-
         public override bool Equals(object other)
         {
             return (other == null || other is Object) && this == (Object)other;
@@ -56,11 +51,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             Engine.Destroy(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.Destroy(obj, true);
         }
 
         public static Object Instantiate(Object original)

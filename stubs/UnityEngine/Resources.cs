@@ -6,11 +6,6 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         /// <summary>A GameObject (or its component) from path.prefab.json, a TextAsset from path.json or path.txt; null if missing.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -67,10 +62,6 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
         public Font(string name)
         {
             this.name = name;

@@ -29,9 +29,6 @@ namespace UnityEngine
     /// <summary>Resources.UnloadUnusedAssets' result: already done (nothing is unloaded here).</summary>
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
-
-        public float progress { get { return 1; } }
     }
 
     /// <summary>A running coroutine: a stack of enumerators (a yielded IEnumerator runs to its end first) and what it waits for.</summary>
