@@ -309,17 +309,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, bool immediate)
+        internal static void Destroy(Object obj)
         {
-            if (obj == null)
-            {
-                return;
-            }
-            if (immediate)
-            {
-                DestroyNow(obj);
-            }
-            else if (!_ToDestroy.Contains(obj))
+            if (obj != null && !_ToDestroy.Contains(obj))
             {
                 _ToDestroy.Add(obj);
             }

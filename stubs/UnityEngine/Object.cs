@@ -50,7 +50,7 @@ namespace UnityEngine
         /// <summary>Destroyed at the end of the current (or next) Engine.Frame, as Unity does after the frame's updates.</summary>
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj, false);
+            Engine.Destroy(obj);
         }
 
         public static Object Instantiate(Object original)
