@@ -55,6 +55,8 @@ public class FrameworkTests
             {
                 play.Until(() => main.Pending(), "the connection to Main");
                 TcpClient client = main.AcceptTcpClient();
+                // the game posts once it sees the connection, in a later frame
+                play.Until(() => client.Available > 0, "the post on Main");
                 StreamReader reader = new StreamReader(client.GetStream(), Encoding.UTF8);
                 JObject post = JObject.Parse(reader.ReadLine());
                 Assert.Equal("G_RD", (string)post["Command"]);

@@ -19,6 +19,7 @@ public sealed class Play : IDisposable
     public readonly GameServer.Server Server;
     private readonly StringWriter _Errors = new StringWriter();
     private readonly TextWriter _StdErr = Console.Error;
+    private readonly Stopwatch _Clock = Stopwatch.StartNew();
 
     public Play(Action<JObject> answers = null)
     {
@@ -57,13 +58,16 @@ public sealed class Play : IDisposable
         return Answer(json, command).First(m => (string)m["Command"] == message)["Data"];
     }
 
-    /// <summary>Runs frames (and the network) until the condition holds; fails after ten seconds.</summary>
+    /// <summary>Runs frames (and the network) until the condition holds; fails after ten seconds, or once the test has run two minutes.</summary>
     public void Until(Func<bool> condition, string what = null)
     {
         Stopwatch clock = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + "\n" + _Errors + string.Join("\n", Server.Received));
+            if (clock.Elapsed.TotalSeconds >= 10 || _Clock.Elapsed.TotalMinutes >= 2)
+            {
+                Assert.Fail("timed out waiting for " + what + "\n" + _Errors + string.Join("\n", Server.Received));
+            }
             Frame();
         }
     }
