@@ -1,10 +1,10 @@
 // The start: does the Unity player's part, headless. Boots the engine stand-in, instantiates the Game prefab, runs frames
 // in real time and plays what a player does from lines of standard input, one command between two frames:
-//   show                  the active objects with their label, sprite and input texts, and the click targets
-//   click NAME            clicks the active object of that name (or path ending): its GSUIClick, else OnClick
+//   show                  the objects on screen with their label, sprite and input texts, and the click targets
+//   click NAME            clicks the object on screen of that name (or path ending): its GSUIClick, else OnClick
 //   type NAME TEXT        sets the text of that object's UIInput (on it or its children)
 //   key NAME              a key released (Input.GetKeyUp), e.g. key Escape
-//   drag NAME TARGET      NGUI's messages for a drag of NAME dropped on TARGET
+//   drag NAME TARGET      NGUI's messages for a drag of NAME dropped on TARGET (found when the touch is released)
 //   wait SECONDS          keeps running frames that long before the next command
 //   quit
 // It ends when its input ends (after a pending wait) or when the game calls Application.Quit.
@@ -115,9 +115,10 @@ public static class Program
             case "show":
                 Show();
                 break;
-            case "click" when go != null && go.GetComponent<BoxCollider>() != null && !go.GetComponent<BoxCollider>().enabled:
+            case "click" when go != null && !TakesTouches(go):
+            case "drag" when go != null && !TakesTouches(go):
                 // NGUI delivers no touch to an object whose collider is off
-                Console.WriteLine(words[1] + " can't be clicked now");
+                Console.WriteLine(words[1] + " can't be " + (words[0] == "click" ? "clicked" : "dragged") + " now");
                 break;
             case "click" when go != null:
                 GSUIClick click = go.GetComponent<GSUIClick>();
@@ -154,13 +155,7 @@ public static class Program
                 }
                 break;
             case "drag" when go != null:
-                GameObject target = words.Length > 2 ? Find(words[2]) : null;
-                if (target == null)
-                {
-                    Console.WriteLine("no active object " + (words.Length > 2 ? words[2] : ""));
-                    break;
-                }
-                Drag(go, target);
+                Drag(go, words.Length > 2 ? words[2] : "");
                 break;
             case "wait":
                 double seconds;
@@ -183,8 +178,9 @@ public static class Program
         }
     }
 
-    // what NGUI's UICamera sends for a touch pressed on go, moved onto target and released there, one message a frame
-    private static void Drag(GameObject go, GameObject target)
+    // what NGUI's UICamera sends for a touch pressed on go, moved onto the target and released there, one message a frame;
+    // the target is what is under the touch after each move (a drag may bring it on screen) and at the release
+    private static void Drag(GameObject go, string targetName)
     {
         UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch { current = go };
         UICamera.currentTouch = touch;
@@ -196,22 +192,62 @@ public static class Program
             {
                 UICamera.currentTouch = touch;
                 go.SendMessage("OnDrag", new Vector2(0, 10));
-                touch.current = target;
-                Engine.MousePosition = target.transform.position;
+                GameObject target = Find(targetName);
+                touch.current = target != null && TakesTouches(target) ? target : null;
+                if (target != null)
+                {
+                    Engine.MousePosition = target.transform.position;
+                }
             });
         }
         _Steps.Enqueue(() =>
         {
             go.SendMessage("OnPress", false);
-            target.SendMessage("OnDrop", go);
+            GameObject target = Find(targetName);
+            if (target == null)
+            {
+                Console.WriteLine("no active object " + targetName);
+            }
+            else if (!TakesTouches(target))
+            {
+                Console.WriteLine(targetName + " can't be dropped on now");
+            }
+            else
+            {
+                target.SendMessage("OnDrop", go);
+            }
         });
+    }
+
+    /// <summary>False when the object's collider is off: NGUI delivers it no touch.</summary>
+    private static bool TakesTouches(GameObject go)
+    {
+        BoxCollider collider = go.GetComponent<BoxCollider>();
+        return collider == null || collider.enabled;
+    }
+
+    /// <summary>Active, and neither it nor a parent scaled to zero (x or y): NGUI neither draws nor touches it.</summary>
+    private static bool OnScreen(GameObject go)
+    {
+        if (!go.activeInHierarchy)
+        {
+            return false;
+        }
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            if (t.localScale.x == 0 || t.localScale.y == 0)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     private static void Show()
     {
         foreach (GameObject go in Engine.Objects)
         {
-            if (!go.activeInHierarchy)
+            if (!OnScreen(go))
             {
                 continue;
             }
@@ -242,13 +278,13 @@ public static class Program
         }
     }
 
-    /// <summary>The last created active object whose name, or path end, is name (the one on top).</summary>
+    /// <summary>The last created object on screen whose name, or path end, is name (the one on top).</summary>
     public static GameObject Find(string name)
     {
         GameObject found = null;
         foreach (GameObject go in Engine.Objects)
         {
-            if (go.activeInHierarchy && (go.name == name || PathOf(go).EndsWith("/" + name)))
+            if (OnScreen(go) && (go.name == name || PathOf(go).EndsWith("/" + name)))
             {
                 found = go;
             }

@@ -21,7 +21,7 @@ public class CampaignTests
     public static void ToBattle(Play play)
     {
         ToFormation(play);
-        play.Do("drag FormationPCardBox-00000 FCardBoxes/2", "drag FormationPEquipBox-00000 FTileBoxes/2", "click Buttons/Start");
+        play.Do("drag FormationPCardBox-00000 FCardBoxes/2", "click Buttons/Change", "drag FormationPEquipBox-00000 FTileBoxes/2", "click Buttons/Start");
         play.Until(() => play.Find("BattleView-00000") != null, "BattleView");
     }
 
@@ -83,11 +83,25 @@ public class CampaignTests
             play.Until(() => CardNames(play).Distinct().SequenceEqual(new[] { "张飞" }), "the 步卒 alone");
             play.Do("click Buttons/OppInfo");
             play.Until(() => play.Find("OppInfo-00000") != null, "the enemy");
-            play.Do("click Close", "drag FormationPCardBox-00000 FCardBoxes/2", "drag FormationPEquipBox-00000 FTileBoxes/2", "click Buttons/Start");
+            play.Do("click Close", "drag FormationPCardBox-00000 FCardBoxes/2", "click Buttons/Change", "drag FormationPEquipBox-00000 FTileBoxes/2", "click Buttons/Start");
             play.Until(() => play.Received("L_P").Count == 1, "L_P");
             Assert.Contains("\"FrontBehind\":1,\"ID\":\"PC", play.Received("L_P")[0]);
             Assert.Contains("\"EquipID\":\"PE1\"", play.Received("L_P")[0]);
             play.Until(() => play.Find("BattleView-00000") != null, "BattleView");
+        }
+    }
+
+    [Fact]
+    public void ACardDraggedOutOfTheFormationLeavesItsBoxEmpty()
+    {
+        using (Play play = new Play())
+        {
+            ToFormation(play);
+            play.Do("drag FormationPCardBox-00000 FCardBoxes/2");
+            play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") != null, "the card in the formation");
+            play.Do("drag FCardBoxes/2 FormationDragDropTrigger");
+            play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") == null, "the box emptied");
+            Assert.Equal("", play.Errors);
         }
     }
 

@@ -100,7 +100,7 @@ public class ShopTests
             play.Until(() => play.Find<UILabel>("ChatView-00000/Text").text.Contains("火攻"), "the sale pushed (T_SI) as a system line");
             Assert.Contains("\"Price\":30", play.Received("T_OS").Single());
 
-            play.Do("click TradingMainButtonCreator/Self", "click TradingSelfItem-00000", "click TradingSelfItemDetailButtonCreator/TakeOff");
+            play.Do("click TradingSelfButtonCreator/Prev", "click TradingMainButtonCreator/Self", "click TradingSelfItem-00000", "click TradingSelfItemDetailButtonCreator/TakeOff");
             play.Until(() => play.Received("T_TO").Count == 1, "T_TO");
             Assert.Equal("", play.Errors);
         }
