@@ -35,15 +35,20 @@ public static class GSExtends
         return go;
     }
 
+    /// <summary>Takes the object off its parent, then destroys it (as NGUITools.Destroy): a lookup under the parent in this frame no longer finds it.</summary>
     public static void Destroy(this GameObject go)
     {
+        if (go != null)
+        {
+            go.transform.parent = null;
+        }
         UnityEngine.Object.Destroy(go);
     }
 
-    /// <summary>Destroys the component's GameObject.</summary>
+    /// <summary>Destroys the component's GameObject, off its parent.</summary>
     public static void Destroy(this Component c)
     {
-        UnityEngine.Object.Destroy(c.gameObject);
+        c.gameObject.Destroy();
     }
 
     public static void SetActive(this Component c, bool value)

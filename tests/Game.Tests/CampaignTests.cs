@@ -71,6 +71,27 @@ public class CampaignTests
         }
     }
 
+    private static string[] Rewards(Play play)
+    {
+        return Engine.Objects.Where(o => o.activeInHierarchy && o.name.StartsWith("LevelItem-")).Select(o => o.GetComponent<ItemSmall_MB>().Name.text).OrderBy(n => n).ToArray();
+    }
+
+    [Fact]
+    public void TheRewardsPreviewShowsTheChosenModesRewards()
+    {
+        using (Play play = new Play())
+        {
+            StartUpTests.Enter(play);
+            play.Do("click MainMenuGrid/2", "click 21");
+            ReadStory(play);
+            play.Do("click LevelSmall-00000");
+            ReadStory(play);
+            play.Until(() => Rewards(play).SequenceEqual(new[] { "兵符", "铜币" }), "the 普通 mode's rewards");
+            play.Do("click Modes/2");
+            play.Until(() => Rewards(play).SequenceEqual(new[] { "复活令", "铜币" }), "the 英雄 mode's rewards");
+        }
+    }
+
     [Fact]
     public void AnEmptyFormationIsRefusedAndCardsAreSortedFilteredAndPlaced()
     {

@@ -106,8 +106,9 @@ public class CardTests
         using (Play play = new Play())
         {
             ToCharacters(play);
-            play.Do("click CharacterCardBox-00003", "click CardDetailButtonCreator/Change", "click CharacterChangeButtonCreator/Next",
-                "click MsgStringQuestionButtonCreator/Yes");
+            play.Do("click CharacterCardBox-00003", "click CardDetailButtonCreator/Change");
+            play.Until(() => play.Find<UISprite>("CharacterChangeTileItem-00000/Item")?.spriteName == "Item_999", "the copper in the preview");
+            play.Do("click CharacterChangeButtonCreator/Next", "click MsgStringQuestionButtonCreator/Yes");
             play.Until(() => play.Find("CharacterChangeItem-00001") != null, "the items left behind (IW_CC)");
         }
     }

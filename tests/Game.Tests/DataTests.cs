@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using ZGC.Business.Core.Helper;
 using ZGC.Data;
 using ZGC.Data.Base;
 using ZGC.Data.Login;
+using ZGC.Data.Main;
 using ZGC.Data.PC;
 using Xunit;
 
@@ -48,6 +51,26 @@ public class DataTests
         player.Receive = player.Receive.AddMinutes(-10);
         AmountHelper.Update(player);
         Assert.Equal(30, player.SoldierAmount);
+    }
+
+    [Fact]
+    public void ALevelUpAsksForTheCardsThatTheCardDetailChecks()
+    {
+        BaseDataHelper.InitLevelupAmount(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "TextFile", "LevelUpAmount.json")));
+        DPlayerItem card = new DPlayerItem { Nr = "C104" };
+        GameData.DPlayer = new DPlayer { CardList = new List<DPlayerItem> { card }, CopperCoin = 1000000 };
+        for (int revival = 0; revival <= 5; revival++)
+        {
+            for (int level = revival == 0 ? 1 : GameDataHelper.GetRevivalLevel(revival - 1); level < GameDataHelper.GetRevivalLevel(revival); level++)
+            {
+                GameData.DPlayerCharacter = new DPlayerCharacter { Nr = "C104", Revival = revival, Level = level, Star = 1 };
+                card.Qty = GameDataHelper.GetLevelUpCardQty(level);
+                Assert.Equal("", GameDataValidate.Val_CardDetail_LevelUp());
+                card.Qty--;
+                Assert.NotEqual("", GameDataValidate.Val_CardDetail_LevelUp());
+            }
+        }
+        Assert.Equal(0, GameDataHelper.GetLevelUpCardQty(20));
     }
 
     [Fact]

@@ -32,6 +32,7 @@ public sealed class Play : IDisposable
         // what a new start of the program has and GameData.Reset leaves: the tests share one process
         GameDataHelper.CharacterSorterSelectItem = null;
         GameDataHelper.CharacterFilterSelectItem = null;
+        GameData.DBattleFastStart = false;
         Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         Engine.PersistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
         Console.SetError(_Errors);

@@ -38,7 +38,7 @@ public class SocialTests
             play.Do("click ReceivePresent");
             play.Until(() => play.Received("F_RP").Count == 1, "F_RP");
 
-            play.Do("click FriendItem-00000/BossIcon");
+            play.Do("click FriendPresentButtonCreator/Main", "click FriendItem-00000/BossIcon");
             play.Until(() => play.Find("BossInfoLarge-00000") != null, "the friend's boss");
             Assert.Equal("", play.Errors);
         }

@@ -17,10 +17,14 @@ namespace ZGC.Business.Core.Helper
             return result;
         }
 
-        // 从 level 升一级所需的同名武将卡数量：每五级多一张；满级返回 0
+        // 从 level 升一级所需的同名武将卡数量：10级以下一张，之后每两级（每次转生）多一张；满级返回 0
         public static int GetNeedCards(int level)
         {
-            return level < MAX_LEVEL ? level / 5 + 1 : 0;
+            if (level >= MAX_LEVEL)
+            {
+                return 0;
+            }
+            return level < 10 ? 1 : (level - 10) / 2 + 2;
         }
     }
 }
