@@ -71,6 +71,8 @@ public class ExploreTests
             play.Do("click Multi", "click Yes");
             play.Until(() => play.Find("ExploreResult-00000") != null, "the ten explorations' result (E_GB, E_MT)");
             Assert.Contains("\"Times\":10", play.Received("E_MT").Single());
+            play.Do("click VIPButton");
+            play.Until(() => play.Find<UILabel>("InfoVIP-00000/Time")?.text.Contains("天") == true, "the VIP's remaining days");
             Assert.Equal("", play.Errors);
         }
     }

@@ -59,6 +59,7 @@ public class SocialTests
             play.Until(() => play.Find("LargeChatItem-00002") != null, "the MS_R pushes");
             play.Do("click Personal");
             play.Until(() => Engine.Objects.Count(o => o.activeInHierarchy && o.name == "Content1" && o.GetComponent<UILabel>().text != "") == 1, "the private line alone");
+            Assert.Contains(Engine.Objects, o => o.activeInHierarchy && o.name == "Content2" && o.GetComponent<UILabel>().text == "一起打斗神吧");
 
             play.Do("click LargeChatItem-00000/Content1", "click PrivateChat", "type ChatInput 好啊", "click Send");
             play.Until(() => play.Received("MS_S").Count == 2, "the private MS_S");

@@ -29,6 +29,20 @@ public class TutorialTests
             play.Until(() => CampaignTests.YourTurn(play, "SkillButtons/1") && Step(play) != null, "the battle's step");
             play.Do("click SkillButtons/1", "click OCardBoxes/2");
             play.Until(() => !GameController.Tutorialing, "the tutorial's end");
+            while (play.Find("BattleWinView-00000") == null)
+            {
+                play.Until(() => play.Find("BattleWinView-00000") != null || CampaignTests.YourTurn(play, "SkillButtons/1"), "the player's turn");
+                if (play.Find("BattleWinView-00000") == null)
+                {
+                    play.Do("click SkillButtons/1", "click OCardBoxes/2");
+                }
+            }
+            play.Do("click BattleWinButtonCreator/Next", "click LevelSmall-00001");
+            CampaignTests.ReadStory(play);
+            play.Do("click InfoButtons/Next");
+            play.Until(() => Step(play) == "把新武将拖到阵型中", "the new general's step");
+            play.Do("drag FormationPCardBox-00000 FCardBoxes/2");
+            play.Until(() => Step(play) == "点击【确定】开始战斗", "the next step");
             Assert.Equal("", play.Errors);
         }
     }
