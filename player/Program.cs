@@ -220,7 +220,7 @@ public static class Program
     }
 
     /// <summary>False when the object's collider is off: NGUI delivers it no touch.</summary>
-    private static bool TakesTouches(GameObject go)
+    public static bool TakesTouches(GameObject go)
     {
         BoxCollider collider = go.GetComponent<BoxCollider>();
         return collider == null || collider.enabled;

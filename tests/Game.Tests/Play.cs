@@ -97,7 +97,7 @@ public sealed class Play : IDisposable
             string[] words = line.Split(' ');
             if (words[0] != "key" && words.Length > 1)
             {
-                Until(() => Find(words[1]) != null && (Find(words[1]).GetComponent<BoxCollider>()?.enabled ?? true), words[1]);
+                Until(() => Find(words[1]) != null && Program.TakesTouches(Find(words[1])), words[1]);
             }
             Program.Do(line);
             Wait(0.3f);
