@@ -2,12 +2,12 @@ using System.Collections;
 using Newtonsoft.Json;
 using UnityEngine;
 
-/// <summary>GameSeed's helpers on components, game objects and strings.</summary>
+/// <summary>GameSeed 针对组件、游戏对象与字符串的辅助方法。</summary>
 public static class GSExtends
 {
     #region GameObject / Component
 
-    /// <summary>The object's component of type T, added when it has none.</summary>
+    /// <summary>对象上类型为 T 的组件，没有时添加一个。</summary>
     public static T GetOrAddC<T>(this GameObject go) where T : Component
     {
         T c = go.GetComponent<T>();
@@ -19,13 +19,13 @@ public static class GSExtends
         return c.gameObject.GetOrAddC<T>();
     }
 
-    /// <summary>A copy of the prefab as a child of this component's object (NGUITools.AddChild).</summary>
+    /// <summary>生成预制体的副本，作为本组件所在对象的子对象（NGUITools.AddChild）。</summary>
     public static GameObject AddChild(this Component c, GameObject prefab)
     {
         return c.AddChild(c.gameObject, prefab);
     }
 
-    /// <summary>A copy of the prefab as a child of parent, at local position zero and local scale one.</summary>
+    /// <summary>生成预制体的副本，作为 parent 的子对象，本地坐标为零，本地缩放为一。</summary>
     public static GameObject AddChild(this Component c, GameObject parent, GameObject prefab)
     {
         GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
@@ -35,7 +35,7 @@ public static class GSExtends
         return go;
     }
 
-    /// <summary>Takes the object off its parent, then destroys it (as NGUITools.Destroy): a lookup under the parent in this frame no longer finds it.</summary>
+    /// <summary>先使对象脱离父对象，再销毁（同 NGUITools.Destroy）：本帧内在父对象下已查找不到它。</summary>
     public static void Destroy(this GameObject go)
     {
         if (go != null)
@@ -45,7 +45,7 @@ public static class GSExtends
         UnityEngine.Object.Destroy(go);
     }
 
-    /// <summary>Destroys the component's GameObject, off its parent.</summary>
+    /// <summary>销毁组件所在的 GameObject，并使其脱离父对象。</summary>
     public static void Destroy(this Component c)
     {
         c.gameObject.Destroy();
@@ -61,7 +61,7 @@ public static class GSExtends
         target.gameObject.SetActive(value);
     }
 
-    /// <summary>Runs the flows one after another as one coroutine of the behaviour.</summary>
+    /// <summary>把这些流程作为该 behaviour 的一个协程依次运行。</summary>
     public static void StartFlow(this MonoBehaviour mb, params IEnumerator[] flows)
     {
         mb.StartCoroutine(Flow(flows));
@@ -82,7 +82,7 @@ public static class GSExtends
 
     #region string
 
-    /// <summary>Setting text (JSON) to an object.</summary>
+    /// <summary>把文本（JSON）转为对象。</summary>
     public static T String2Object<T>(string text)
     {
         return JsonConvert.DeserializeObject<T>(text);

@@ -4,7 +4,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
 
-/// <summary>Objects saved by name as XML files under Application.persistentDataPath.</summary>
+/// <summary>按名字保存为 Application.persistentDataPath 下 XML 文件的对象。</summary>
 public static class GSPrefs
 {
     public static string SaveFilePath(string name)
@@ -12,7 +12,7 @@ public static class GSPrefs
         return Path.Combine(Application.persistentDataPath, name + ".xml");
     }
 
-    /// <summary>The saved object; default(T) when nothing is saved. A damaged file throws its XmlException.</summary>
+    /// <summary>已保存的对象；未保存时为 default(T)。文件损坏时抛出其 XmlException。</summary>
     public static T LoadObject<T>(string name)
     {
         string path = SaveFilePath(name);

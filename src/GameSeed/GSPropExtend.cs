@@ -5,8 +5,8 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
-/// Props: a property bag per GameObject, shared by its components. SetProp stores the value, then sends On{Key}Change to
-/// the GameObject (every behaviour that has it, as SendMessage) on every set, even of the same value.
+/// Props：每个 GameObject 一个属性包，由其组件共用。SetProp 存入值后向 GameObject 发送 On{Key}Change
+/// （同 SendMessage，凡有此方法的 behaviour 都收到）；每次设置都发送，值相同也不例外。
 /// </summary>
 public static class GSPropExtend
 {
@@ -29,8 +29,8 @@ public static class GSPropExtend
     }
 
     /// <summary>
-    /// Key/value pairs, set in order (each handler runs before the next key is set), or one object whose properties are
-    /// the pairs (new { Data = item }); null or empty: nothing.
+    /// 键/值对，按顺序设置（每个处理方法在设置下一个键之前运行），或一个以其属性为键值对的对象
+    /// （new { Data = item }）；为 null 或空时不做任何事。
     /// </summary>
     public static void SetProps(this GameObject go, params object[] pairs)
     {
@@ -66,7 +66,7 @@ public static class GSPropExtend
 
     #region Get
 
-    /// <summary>The stored value; null for a missing key.</summary>
+    /// <summary>存储的值；键不存在时为 null。</summary>
     public static object GetProp(this GameObject go, string key)
     {
         Dictionary<string, object> props;
@@ -80,8 +80,8 @@ public static class GSPropExtend
     }
 
     /// <summary>
-    /// The stored value as T; a missing key, null or a value of another type reads as default(T), except that a number
-    /// or string converts to another number or string type (an int read as long or string, a "5" read as int).
+    /// 存储的值转为 T；键不存在、值为 null 或为其他类型时读作 default(T)，但数字
+    /// 或字符串会转换为另一种数字或字符串类型（int 可读作 long 或 string，"5" 可读作 int）。
     /// </summary>
     public static T GetProp<T>(this GameObject go, string key)
     {

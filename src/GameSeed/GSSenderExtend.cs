@@ -4,9 +4,9 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// How a Send finds its receiver. Every value but UNITYSENDMESSAGE searches from the sender up through its parents and
-/// stops at the first GameObject that has the method; UNITYSENDMESSAGE reaches the sender's own GameObject only.
-/// The zero value (the default) searches upwards.
+/// Send 如何找到接收者。除 UNITYSENDMESSAGE 外，各值都从发送者起沿父对象逐级向上查找，
+/// 停在第一个有该方法的 GameObject；UNITYSENDMESSAGE 只送达发送者自身的 GameObject。
+/// 零值（默认值）向上查找。
 /// </summary>
 public enum GSSendType
 {
@@ -16,8 +16,8 @@ public enum GSSendType
 }
 
 /// <summary>
-/// Send: calls a method by name (any visibility, 0 or 1 parameter, an IEnumerator result runs as a coroutine) with
-/// Unity's SendMessage on the receiving GameObject. GetSender: the GameObject the send being handled started from.
+/// Send：在接收的 GameObject 上以 Unity 的 SendMessage 按名字调用方法（可见性不限，0 或 1 个参数，
+/// 返回 IEnumerator 的作为协程运行）。GetSender：正在处理的这次发送所起始的 GameObject。
 /// </summary>
 public static class GSSenderExtend
 {
@@ -60,7 +60,7 @@ public static class GSSenderExtend
         }
     }
 
-    /// <summary>Sends the method from the target GameObject (upwards).</summary>
+    /// <summary>从目标 GameObject 发送该方法（向上查找）。</summary>
     public static void Send(this Component c, GameObject target, string method)
     {
         Send(target, method);
@@ -73,7 +73,7 @@ public static class GSSenderExtend
 
     #endregion
 
-    /// <summary>True when a behaviour on the object has the method as SendMessage finds it (any class in its hierarchy).</summary>
+    /// <summary>对象上有 behaviour 具有 SendMessage 能找到的该方法（继承层次中任一类）时为 true。</summary>
     private static bool HasReceiver(GameObject go, string method)
     {
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())

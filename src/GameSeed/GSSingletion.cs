@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>One live behaviour of each type, on its own GameObject named after the type; made again once destroyed.</summary>
+/// <summary>每种类型一个存活的 behaviour，位于以类型命名的专属 GameObject 上；销毁后会重新创建。</summary>
 public static class GSSingletion
 {
     private static readonly Dictionary<Type, MonoBehaviour> _Instances = new Dictionary<Type, MonoBehaviour>();

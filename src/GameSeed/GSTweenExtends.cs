@@ -3,9 +3,9 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// iTween on a GameObject (a component's: its GameObject). The arguments are iTween's key/value pairs, given as a list
-/// ("scale", v, "time", 0.25f), as an object[] or as one anonymous object (new { scale = v, time = 0.25f }).
-/// MoveTo moves in local coordinates unless "islocal" is given.
+/// GameObject 上的 iTween（组件则作用于其 GameObject）。参数为 iTween 的键/值对，可写成列表
+/// ("scale", v, "time", 0.25f)、object[] 或一个匿名对象（new { scale = v, time = 0.25f }）。
+/// 未给出 "islocal" 时，MoveTo 按本地坐标移动。
 /// </summary>
 public static class GSTweenExtends
 {

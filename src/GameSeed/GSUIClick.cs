@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A click target: sends MethodName from its GameObject (upwards by default) when NGUI reports a click (OnClick) or when
-/// Click() is called. Click control: a second NGUI click on the same button within CLICK_CONTROL_TIME is ignored,
-/// unless DoNotUseClickControl (counter buttons); Click() is never held back.
+/// 点击目标：NGUI 报告点击（OnClick）或调用 Click() 时，从其 GameObject 发送 MethodName（默认向上查找）。
+/// 点击控制：CLICK_CONTROL_TIME 内对同一按钮的第二次 NGUI 点击被忽略，
+/// 除非设了 DoNotUseClickControl（计数按钮）；Click() 从不被拦下。
 /// </summary>
 public class GSUIClick : MonoBehaviour
 {

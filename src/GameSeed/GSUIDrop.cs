@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>A drop target: sends MethodName with the dropped GameObject when NGUI reports a drop (OnDrop).</summary>
+/// <summary>放置目标：NGUI 报告放置（OnDrop）时，带上被放下的 GameObject 发送 MethodName。</summary>
 public class GSUIDrop : MonoBehaviour
 {
     public string MethodName;

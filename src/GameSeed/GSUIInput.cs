@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Beside an NGUI UIInput: sends MethodName when its text changes (OnInputChanged).</summary>
+/// <summary>配合 NGUI 的 UIInput：其文本改变（OnInputChanged）时发送 MethodName。</summary>
 public class GSUIInput : MonoBehaviour
 {
     public string MethodName;

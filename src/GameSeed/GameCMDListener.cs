@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>Registers its GameObject with GameService, which then sends it every server command and event by key.</summary>
+/// <summary>把所在 GameObject 注册到 GameService，之后 GameService 按键把每个服务器命令与事件发给它。</summary>
 public class GameCMDListener : MonoBehaviour
 {
     private GameService _Service;
@@ -13,7 +13,7 @@ public class GameCMDListener : MonoBehaviour
 
     void OnDestroy()
     {
-        // no new GameService while everything is being destroyed
+        // 全部销毁期间不新建 GameService
         if (_Service != null)
         {
             _Service.RemoveCMDListener(this);

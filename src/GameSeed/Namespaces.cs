@@ -1,5 +1,5 @@
-// Namespaces of the GameSeed framework that the game's scripts import but that supply them nothing (they only have to exist).
-// Their parents (GameSeed, GameSeed.Client, GameSeed.Client.Core, GameSeed.Communication, GameSeed.XEngine, ...) exist through them.
+// GameSeed 框架的命名空间：游戏脚本会引用，但其中没有任何内容（只需存在）。
+// 其上级（GameSeed、GameSeed.Client、GameSeed.Client.Core、GameSeed.Communication、GameSeed.XEngine 等）随之存在。
 namespace GameSeed.Chassis.Graphic.GUI.NGUI { }
 namespace GameSeed.Client.Core.UIController { }
 namespace GameSeed.Collections { }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZGC.Business.Core.Helper;
 
 public class ItemSmall_MB : MonoBehaviour{
     

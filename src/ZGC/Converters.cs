@@ -1,4 +1,4 @@
-// The game's JSON converters for its three servers (game, main, login): GameSeed's JSONConverter, one instance each.
+// 游戏三个服务器（game、main、login）的 JSON 转换器：即 GameSeed 的 JSONConverter，各一个实例。
 namespace ZGC.Data
 {
     public class ZGCJSONConverter : GameSeed.Data.JSONConverter

@@ -1,4 +1,4 @@
-// Namespaces of the game layer that the scripts import but that supply them nothing (they only have to exist).
+// 游戏层的命名空间：脚本会引用，但其中没有任何内容（只需存在）。
 namespace ZGC.Business.Battle { }
 namespace ZGC.Business.Common.Core.DataEntity { }
 namespace ZGC.Business.Core.Data { }

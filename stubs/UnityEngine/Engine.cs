@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in, not a Unity type: the host's entry point (the player and the tests). It runs the frame loop on
-// simulated time, the lifecycle messages (Awake, Start, FixedUpdate, Update, OnDestroy, OnApplicationFocus),
+// simulated time, the lifecycle messages (Awake, Start, FixedUpdate, Update, OnDestroy),
 // SendMessage, coroutines, invokes and deferred destruction.
 using System;
 using System.Collections;
@@ -86,17 +86,6 @@ namespace UnityEngine
             QuitRequested = false;
             MousePosition = Vector3.zero;
             Prefab.Clear();
-        }
-
-        public static void Focus(bool focus)
-        {
-            foreach (MonoBehaviour mb in _Behaviours.ToArray())
-            {
-                if (!mb._Destroyed && mb._Awoken && mb._GameObject.activeInHierarchy)
-                {
-                    Dispatch(mb, "OnApplicationFocus", focus, null);
-                }
-            }
         }
 
         /// <summary>Input.GetKeyUp(key) is true during the next frame.</summary>

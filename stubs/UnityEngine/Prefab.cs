@@ -1,5 +1,9 @@
 // Stand-in for Unity's prefab assets and Object.Instantiate: builds objects from `*.prefab.json` descriptions
-// (shared/DESIGN.md "Prefab descriptions") and clones hierarchies that were not built from one.
+// and clones hierarchies that were not built from one.
+// A description is one object: optional "Name" and "Active" (default true), "Components" (type name -> its field and
+// property values) and "Children" (child name -> a description). A GameObject or component value is the name of an
+// object in the same prefab (a list of names for an array). A GameObject, Transform or component field left out gets
+// the child named after the field, made blank if there is none; "Field": null keeps it null.
 using System;
 using System.Collections.Generic;
 using System.IO;

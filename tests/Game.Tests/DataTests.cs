@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ZGC.Business.Core.Helper;
-using ZGC.Data;
 using ZGC.Data.Base;
-using ZGC.Data.Login;
 using ZGC.Data.Main;
 using ZGC.Data.PC;
 using Xunit;
@@ -32,8 +30,8 @@ public class DataTests
     public void NamesThatBreakARuleGiveTheirCode()
     {
         Assert.Null(NameHelper.CheckUserName("tester_1"));
-        Assert.NotNull(MsgLogin.Parse(NameHelper.CheckUserName("ab")));
-        Assert.NotEqual(NameHelper.CheckUserName("ab"), NameHelper.CheckUserName("测试用户"));
+        Assert.Equal("L1002", NameHelper.CheckUserName("ab"));
+        Assert.Equal("L1003", NameHelper.CheckUserName("测试用户"));
         Assert.Null(NameHelper.CheckPassword("secret1"));
         Assert.NotNull(NameHelper.CheckPassword("pass word"));
         Assert.Null(NameHelper.CheckPlayerName("刘备"));
@@ -71,12 +69,5 @@ public class DataTests
             }
         }
         Assert.Equal(0, GameDataHelper.GetLevelUpCardQty(20));
-    }
-
-    [Fact]
-    public void AFailureCodeParsesToItsMessage()
-    {
-        Assert.Equal("您没有足够的金币或铜币", "E1106".Parse());
-        Assert.Contains("E9999", MsgCore.Parse("E9999"));
     }
 }

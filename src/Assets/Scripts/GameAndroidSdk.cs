@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// 與 Android 裝置 SDK 的橋接。離開 Android 時沒有裝置：平台為遊戲自己的 "Gameseed"，
-/// 登入資料為空，付款不做任何事（未付款），離開對話框視為確認。
+/// 与 Android 设备 SDK 的桥接。离开 Android 时没有设备：平台为游戏自己的 "Gameseed"，
+/// 登录数据为空，付款不做任何事（未付款），离开对话框视为确认。
 /// </summary>
 public class GameAndroidSdk
 {

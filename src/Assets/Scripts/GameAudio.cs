@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 遊戲音效：保存音樂與音效的開關與正在播放的曲目（本機沒有聲音裝置，不發聲）
+/// 游戏音效：保存音乐与音效的开关与正在播放的曲目（本机没有声音设备，不发声）
 /// </summary>
 public class GameAudio
 {

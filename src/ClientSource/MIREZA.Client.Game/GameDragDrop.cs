@@ -12,7 +12,6 @@ using ZGC.Business.Core.Enum;
 using System.Security.Cryptography;
 using ZGC.Business.Core.Umobi.Pay.Alisdk;
 
-using ZGC.Data.Main;
 using ZGC.Business.Core;
 using ZGC.Business.Core.Umobi.Pay._91;
 using ZGC.Business.Core.Umobi.Pay.IOS;

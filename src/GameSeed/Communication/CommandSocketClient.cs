@@ -10,9 +10,9 @@ using Newtonsoft.Json;
 namespace GameSeed.Communication.Common
 {
     /// <summary>
-    /// A command client over TCP. Wire format, both ways: one line of UTF-8 JSON per message, {"Command":"..","Data":".."}.
-    /// Connect returns at once (CONNECTING); a background thread connects (CONNECTED, or CLOSED with an error event) and
-    /// queues what it reads. The game thread drains the commands and events (GetCommandList, GetEventList).
+    /// 基于 TCP 的命令客户端。收发格式相同：每条消息一行 UTF-8 JSON，{"Command":"..","Data":".."}。
+    /// Connect 立即返回（CONNECTING）；后台线程负责连接（成功为 CONNECTED，失败为 CLOSED 并发出错误事件），
+    /// 并把读到的内容排队。游戏线程取走其中的命令与事件（GetCommandList、GetEventList）。
     /// </summary>
     public class CommandSocketClient
     {
@@ -59,7 +59,7 @@ namespace GameSeed.Communication.Common
             return Command(command, string.Empty);
         }
 
-        /// <summary>Sends the command with its data as is; without a connection it waits (CONNECTING) or stays unsent.</summary>
+        /// <summary>发送命令，数据原样发出；未连接时等待（CONNECTING）或一直不发出。</summary>
         public Command Command(string command, string data)
         {
             Command c = new Command(command, data ?? string.Empty);
@@ -71,13 +71,13 @@ namespace GameSeed.Communication.Common
             return c;
         }
 
-        /// <summary>Sends the command with its data serialised by the converter.</summary>
+        /// <summary>发送命令，数据由转换器序列化。</summary>
         public Command Command(string command, object data)
         {
             return Command(command, data == null ? string.Empty : _Converter.ConvertFrom(data));
         }
 
-        /// <summary>Sends the command again unless it was already written on this connection (HasSend).</summary>
+        /// <summary>再次发送命令，除非已在本次连接上写出（HasSend）。</summary>
         public void Recommand(Command command)
         {
             lock (_Lock)
@@ -90,7 +90,7 @@ namespace GameSeed.Communication.Common
             }
         }
 
-        /// <summary>Forgets the commands already sent.</summary>
+        /// <summary>丢弃已发送的命令。</summary>
         public void ClearCommand()
         {
             lock (_Lock)
@@ -128,7 +128,7 @@ namespace GameSeed.Communication.Common
 
         #region Connection
 
-        // the background thread: connects, then reads one command a line until the connection ends
+        // 后台线程：先连接，再每行读一条命令，直到连接结束
         private void Run(string host, int port)
         {
             TcpClient client = new TcpClient();
@@ -180,7 +180,7 @@ namespace GameSeed.Communication.Common
             }
         }
 
-        // writes the commands not sent yet (under _Lock)
+        // 写出尚未发送的命令（在 _Lock 内调用）
         private void Flush()
         {
             if (_State != ClientState.CONNECTED)
@@ -206,7 +206,7 @@ namespace GameSeed.Communication.Common
             }
         }
 
-        // closes once: CLOSED, then the error event (if any) and the close event
+        // 只关闭一次：置为 CLOSED，再发出错误事件（如有）与关闭事件
         private void Shut(Exception error)
         {
             lock (_Lock)

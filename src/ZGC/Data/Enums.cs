@@ -1,15 +1,27 @@
-namespace ZGC.Business.Core.Helper
+public enum ItemStateType
 {
-    public enum ItemStateType
-    {
-        None,
-        NORMAL,
-        ALPHA,
-        Gain,
-        CardGain,
-        Damage,
-        Dead
-    }
+    None,
+    NORMAL,
+    ALPHA,
+    Gain,
+    CardGain,
+    Damage,
+    Dead
+}
+
+public enum ArrowStateType
+{
+    Left,
+    Middle,
+    Right
+}
+
+public enum BattleChatBoxSmallType
+{
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight
 }
 
 namespace ZGC.Data
@@ -19,8 +31,7 @@ namespace ZGC.Data
         Lose = 0,
         Win = 1,
         Win6 = Win,
-        胜利 = Win,
-        Draw = 2
+        胜利 = Win
     }
 }
 
@@ -45,13 +56,6 @@ namespace ZGC.Data.Base
 
 namespace ZGC.Data.Main
 {
-    public enum ArrowStateType
-    {
-        Left,
-        Middle,
-        Right
-    }
-
     public enum CharacterStateType
     {
         None,
@@ -108,14 +112,6 @@ namespace ZGC.Data.Msg
 
 namespace ZGC.Data.PC
 {
-    public enum BattleChatBoxSmallType
-    {
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight
-    }
-
     public enum DBPosState
     {
         Keep,

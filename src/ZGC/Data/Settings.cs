@@ -1,13 +1,17 @@
 using System.Collections.Generic;
 using ZGC.Data.Base;
 
-namespace ZGC.Business.Core.Helper
+public class SEffect
 {
-    public class SItem
-    {
-        public string ImageID { get; set; }
-        public string ItemSpriteName { get; set; }
-    }
+    public string AtlasPath { get; set; }
+    public string Key { get; set; }
+    public string NamePrefix { get; set; }
+}
+
+public class SItem
+{
+    public string ImageID { get; set; }
+    public string ItemSpriteName { get; set; }
 }
 
 namespace ZGC.Data
@@ -53,13 +57,6 @@ namespace ZGC.Data.Main
     {
         public string Key { get; set; }
         public string Value { get; set; }
-    }
-
-    public class SEffect
-    {
-        public string AtlasPath { get; set; }
-        public string Key { get; set; }
-        public string NamePrefix { get; set; }
     }
 
     public class SFormation

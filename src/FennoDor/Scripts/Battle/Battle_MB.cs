@@ -727,8 +727,8 @@ public class Battle_MB : MonoBehaviour
     }
 
     /// <summary>
-    /// 显示队伍状态：the first status lays out the cards, queue and info; a later one carries no action, so what changed
-    /// on each card since it was shown is the action (troops lost or healed by the acting role). Then the battle goes on.
+    /// 显示队伍状态：首个状态布置卡牌、队列与信息；之后的状态不带行动，因此各卡牌自上次显示以来的变化
+    /// 即为行动（行动角色造成的兵力损失或治疗）。之后战斗继续。
     /// </summary>
     private IEnumerator UpdateDBattleTeamStatus()
     {

@@ -6,7 +6,7 @@ using ZGC.Data.PC;
 namespace ZGC.Business.Battle
 {
     /// <summary>
-    /// 角色行动：角色 acts now; 技能List its skills; IsSelf = team 1; IsAuto = the engine plays it.
+    /// 角色行动：角色 为当前行动者；技能List 为其技能；IsSelf = 队伍 1；IsAuto = 由引擎自动出手。
     /// </summary>
     public class ActionEventArgs : EventArgs
     {
@@ -17,7 +17,7 @@ namespace ZGC.Business.Battle
     }
 
     /// <summary>
-    /// 行动结果：the team status after an action (team 1's view).
+    /// 行动结果：行动后的队伍状态（队伍 1 视角）。
     /// </summary>
     public class ActionResultEventArgs : EventArgs
     {
@@ -25,7 +25,7 @@ namespace ZGC.Business.Battle
     }
 
     /// <summary>
-    /// 战斗结束：the result for team 1.
+    /// 战斗结束：队伍 1 的战斗结果。
     /// </summary>
     public class WarEndEventArgs : EventArgs
     {

@@ -3,7 +3,6 @@ using System.Collections;
 using ZGC.Data.Main;
 using GameSeed.Communication.Common;
 using ZGC.Data;
-using ZGC.Data;
 
 /// <summary>
 /// Require PRF_ : Gift

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using GameSeed.Communication.Common;
 using ZGC.Data.Main;
 using ZGC.Data.Base;
-using ZGC.Business.Core.Helper;
 
 public class Warehouse_MB : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZGC.Data.Main;
 
 public class Arrow_MB : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ZGC.Data.PC;
 
 public class BattleChatBoxSmall_MB : MonoBehaviour {
 

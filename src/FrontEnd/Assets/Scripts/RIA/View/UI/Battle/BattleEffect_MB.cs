@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZGC.Data.Main;
 
 public class BattleEffect_MB : MonoBehaviour {
     
