@@ -56,6 +56,47 @@ public class BattleMgtTests
         Assert.Single(Fast(Battle(20, 60)));
     }
 
+    /// <summary>The team status after each action (the first is the opening one); the player plays skill on the first target.</summary>
+    private static List<DBattleTeamStatus> Statuses(DBattle battle, string skill, int actions)
+    {
+        List<DBattleTeamStatus> statuses = new List<DBattleTeamStatus>();
+        BattleMgt mgt = new BattleMgt(battle);
+        mgt.Team1ActionEvent += (s, e) =>
+        {
+            if (e.IsSelf && !e.IsAuto)
+            {
+                DBattleSkill chosen = e.技能List.First(k => k.Name == skill);
+                mgt.Action(e.角色.ID, skill, chosen.TargetList[0].ChainRoleList.Select(r => r.ID).ToList(), false);
+            }
+        };
+        mgt.Team1ActionResultEvent += (s, e) =>
+        {
+            statuses.Add(e.队伍状态);
+            if (statuses.Count <= actions)
+            {
+                mgt.Ready(mgt.Get队伍1ID());
+            }
+        };
+        mgt.Init();
+        return statuses;
+    }
+
+    /// <summary>甲0 with the skill against 乙0, an archer (射击, 连射) of speed 40 that charges 连射 at its first turn.</summary>
+    private static DBattle Duel(string skill, int speed)
+    {
+        DBattle battle = Battle(20, 20);
+        battle.Team1.List.RemoveAt(1);
+        battle.Team2.List.RemoveAt(1);
+        battle.Team1.List[0].Skill1 = skill;
+        battle.Team1.List[0].Speed = speed;
+        DBattleRole archer = battle.Team2.List[0];
+        archer.Job = "弓兵";
+        archer.Speed = 40;
+        archer.Skill1 = "射击";
+        archer.Skill2 = "连射";
+        return battle;
+    }
+
     [Fact]
     public void TheBattleWaitsForThePlayersActionsAndEnds()
     {
@@ -63,6 +104,7 @@ public class BattleMgtTests
         BattleMgt mgt = new BattleMgt(battle);
         ActionEventArgs waiting = null;
         DBattleTeamStatus status = null;
+        DBattleTeamStatus afterFirstAction = null;
         int ends = 0;
         mgt.Team1ActionEvent += (s, e) => waiting = e.IsSelf && !e.IsAuto ? e : null;
         mgt.Team1ActionResultEvent += (s, e) => status = e.队伍状态;
@@ -79,11 +121,62 @@ public class BattleMgtTests
             {
                 ActionEventArgs acting = waiting;
                 waiting = null;
+                // 乙1, not the first target that the AI would take
                 DBattleSkill skill = acting.技能List.First(k => k.Name == "斩击");
-                mgt.Action(acting.角色.ID, skill.Name, skill.TargetList[0].ChainRoleList.Select(r => r.ID).ToList(), false);
+                mgt.Action(acting.角色.ID, skill.Name, skill.TargetList.Last().ChainRoleList.Select(r => r.ID).ToList(), false);
+                afterFirstAction = afterFirstAction ?? status;
             }
         }
         Assert.Equal(1, ends);
+        Assert.NotNull(afterFirstAction);
+        Assert.True(afterFirstAction.OpponentList[1].Amount < 200);
+        Assert.Equal(200, afterFirstAction.OpponentList[0].Amount);
         Assert.Equal(20 * 10, battle.Team2.List[0].Amount);
+    }
+
+    [Fact]
+    public void OneCloseBattlePlayedAgainDoesNotAlwaysEndAlike()
+    {
+        DBattle battle = Battle(20, 20);
+        battle.Team2.List.ForEach(r => r.Amount = r.MaxAmount = 207);
+        List<DBattleCoreResult> results = Enumerable.Range(0, 40).Select(i => Fast(battle).Single()).ToList();
+        Assert.Contains(DBattleCoreResult.Win, results);
+        Assert.Contains(DBattleCoreResult.Lose, results);
+    }
+
+    [Fact]
+    public void AChargingRoleHitByFireAttackLosesItsChargeAtItsRate()
+    {
+        int interrupted = 0;
+        for (int i = 0; i < 60; i++)
+        {
+            // 甲0 charges 火攻, 乙0 charges 连射; 火攻 goes off first in round 2, then 乙0 acts
+            List<DBattleTeamStatus> statuses = Statuses(Duel("火攻", 50), "火攻", 4);
+            Assert.True(statuses[2].OpponentList[0].IsReady);
+            bool broken = !statuses[3].OpponentList[0].IsReady;
+            int lost = statuses[3].SelfList[0].Amount - statuses[4].SelfList[0].Amount;
+            // a dropped 连射 (2×70%) leaves 乙0 a plain 射击 (90%)
+            Assert.Equal(broken, lost < 45);
+            interrupted += broken ? 1 : 0;
+        }
+        Assert.InRange(interrupted, 1, 59);
+    }
+
+    [Fact]
+    public void ACounterSkillsTargetStrikesBack()
+    {
+        Assert.True(Statuses(Duel("斩击", 30), "斩击", 2)[2].SelfList[0].Amount < 200);
+        Assert.Equal(200, Statuses(Duel("射击", 30), "射击", 2)[2].SelfList[0].Amount);
+    }
+
+    [Fact]
+    public void APassiveSkillWorksFromTheStart()
+    {
+        DBattle battle = Battle(20, 20);
+        battle.Team1.List[0].Skill2 = "坚守";
+        DBattleRole role = Statuses(battle, "斩击", 0)[0].SelfList[0];
+        Assert.Equal("Up", role.DefenseState.State);
+        Assert.Equal(10, role.DefenseState.Level);
+        Assert.Equal("None", Statuses(Battle(20, 20), "斩击", 0)[0].SelfList[0].DefenseState.State);
     }
 }

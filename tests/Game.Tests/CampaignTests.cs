@@ -46,6 +46,13 @@ public class CampaignTests
         return button != null && button.GetComponent<BoxCollider>().enabled && button.GetProp("Data") != null;
     }
 
+    /// <summary>The troops that the enemy card in the box shows.</summary>
+    private static int Troops(Play play, int box)
+    {
+        CardSmall_MB card = play.Find("OCardBoxes/" + box)?.GetComponentInChildren<CardSmall_MB>();
+        return card == null ? 0 : int.Parse(card.Amount.text);
+    }
+
     private static bool Ended(Play play)
     {
         return play.Find("BattleWinView-00000") != null || play.Find("BattleLoseView-00000") != null;
@@ -132,12 +139,16 @@ public class CampaignTests
         using (Play play = new Play())
         {
             ToBattle(play);
+            play.Until(() => YourTurn(play, "SkillButtons/1"), "the player's turn");
+            play.Do("click SkillButtons/1", "click OCardBoxes/2");
+            play.Until(() => Troops(play, 2) < 200, "西凉兵's troops going down on the screen");
+            Assert.Equal(80, Troops(play, 3));
             while (!Ended(play))
             {
                 play.Until(() => Ended(play) || YourTurn(play, "SkillButtons/1"), "the player's turn");
                 if (!Ended(play))
                 {
-                    play.Do("click SkillButtons/1", "click OCardBoxes/2");
+                    play.Do("click SkillButtons/1", "click OCardBoxes/" + (Troops(play, 2) > 0 ? 2 : 3));
                 }
             }
             Assert.Contains("\"IsFast\":false,\"IsWin\":true", play.Received("L_BR").Single());
@@ -178,7 +189,7 @@ public class CampaignTests
     [Fact]
     public void ALostBattleLeadsToTheCharacters()
     {
-        using (Play play = new Play())
+        using (Play play = new Play(json => Play.Overlay(json, "hard.json")))
         {
             ToBattle(play);
             while (!Ended(play))

@@ -102,7 +102,12 @@ public class ExploreTests
             StartUpTests.Enter(play);
             play.Do("click MainMenuGrid/2", "click SubMenuGrid/23");
             play.Until(() => play.Find("ChallengeView-00000") != null, "ChallengeView");
-            play.Do("click Hard", "click Start");
+            play.Do("click Hard");
+            // 困难的第 9 场奖励：B101 ×9
+            play.Until(() => play.Find<ItemSmall_MB>("NotStartContain/3")?.Qty.text == "9", "the hard mode's ninth-battle award");
+            Assert.Contains("9", play.Find<ChallengeAwardItem_MB>("NotStartContain/3").Label.text);
+            Assert.Equal("", play.Errors);
+            play.Do("click Start");
             play.Until(() => play.Find("FormationView-00000") != null, "the formation (C_P)");
             FightByItself(play);
             play.Until(() => play.Find("BattleWinView-00000") != null, "the challenge's battle won");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using ZGC.Business.Core.Helper;
 using ZGC.Data;
@@ -11,10 +12,9 @@ using ZGC.Data.PC;
 namespace ZGC.Business.Battle
 {
     /// <summary>
-    /// 战斗管理：plays a DBattle turn by turn, team 1 (the player) against team 2, with no randomness.
-    /// Each round the living roles act by speed; every actor is announced by Team1ActionEvent; a team-1 role
-    /// waits for Action or AutoFight unless auto, the others are played by the AI. After each action
-    /// Team1ActionResultEvent carries the team status and the battle waits for Ready. Team1WarEndEvent comes once.
+    /// 战斗管理：按回合进行一场 DBattle，队伍 1（玩家）对队伍 2。每回合存活角色按速度行动，每个行动者由 Team1ActionEvent
+    /// 通知；队伍 1 的角色非自动时等待 Action 或 AutoFight，其余由 AI 行动。每次行动后 Team1ActionResultEvent 送出
+    /// 队伍状态并等待 Ready。Team1WarEndEvent 只发一次。伤害、断准备有随机成分，每场战斗各自取随机数。
     /// </summary>
     public class BattleMgt
     {
@@ -30,6 +30,7 @@ namespace ZGC.Business.Battle
         private readonly Dictionary<string, DSkill> _Skills = new Dictionary<string, DSkill>();
         private readonly Dictionary<string, int> _LastUsed = new Dictionary<string, int>();
         private readonly Dictionary<string, DBattleAction> _Charging = new Dictionary<string, DBattleAction>();
+        private readonly Random _Random = new Random();
         private int _Round = 1;
         private bool _Auto;
         private bool _Started;
@@ -47,7 +48,7 @@ namespace ZGC.Business.Battle
 
         public BattleMgt(DBattle battle)
         {
-            // a copy: the caller's DBattle stays as it is (explore plays one battle ten times)
+            // 复制一份：调用者的 DBattle 保持不变（探索把同一场战斗打十次）
             _Battle = JsonConvert.DeserializeObject<DBattle>(JsonConvert.SerializeObject(battle));
             _Team1 = _Battle.Team1 != null && _Battle.Team1.List != null ? _Battle.Team1.List : new List<DBattleRole>();
             _Team2 = _Battle.Team2 != null && _Battle.Team2.List != null ? _Battle.Team2.List : new List<DBattleRole>();
@@ -61,6 +62,15 @@ namespace ZGC.Business.Battle
                 role.DefenseState = role.DefenseState ?? new DBattlePropertyState { State = "None" };
                 role.WitState = role.WitState ?? new DBattlePropertyState { State = "None" };
                 role.SpeedState = role.SpeedState ?? new DBattlePropertyState { State = "None" };
+                // 被动技能：开战起即对自身生效
+                foreach (var name in new[] { role.Skill1, role.Skill2, role.Skill3, role.Skill4 })
+                {
+                    var skill = GetSkill(name);
+                    if (skill != null && skill.Type == "Passive")
+                    {
+                        Buff(role, skill);
+                    }
+                }
             }
         }
 
@@ -84,7 +94,7 @@ namespace ZGC.Business.Battle
         }
 
         /// <summary>
-        /// Team 1 has shown the last status: go on.
+        /// 队伍 1 已显示上一个状态：继续
         /// </summary>
         public void Ready(string teamID)
         {
@@ -97,7 +107,7 @@ namespace ZGC.Business.Battle
         }
 
         /// <summary>
-        /// Team 1 is played by the AI from now on, the waiting role included.
+        /// 队伍 1 此后由 AI 行动，正在等待的角色也是
         /// </summary>
         public void AutoFight(string teamID)
         {
@@ -114,7 +124,7 @@ namespace ZGC.Business.Battle
         }
 
         /// <summary>
-        /// The player's choice for the waiting team-1 role.
+        /// 玩家为等待中的队伍 1 角色所选的行动
         /// </summary>
         public void Action(string roleID, string skillName, List<string> targetIDList, bool isAuto)
         {
@@ -139,7 +149,7 @@ namespace ZGC.Business.Battle
 
         #region 流程
 
-        // One loop, no recursion: handlers that call Ready/AutoFight while an event is raised only change flags.
+        // 单一循环，不递归：事件处理中调用 Ready/AutoFight 只改标志
         private void Run()
         {
             if (_Running)
@@ -220,7 +230,7 @@ namespace ZGC.Business.Battle
                 _LastUsed[actor.ID + "|" + skill.Name] = _Round;
                 if (!string.IsNullOrEmpty(skill.Ready))
                 {
-                    // 准备：the skill goes off at the role's next turn
+                    // 准备：技能在该角色下一次行动时发动
                     actor.IsReady = true;
                     _Charging[actor.ID] = new DBattleAction { RoleID = actor.ID, Skill = skill.Name, TargetIDList = targets.ConvertAll(r => r.ID) };
                     skill = null;
@@ -238,6 +248,8 @@ namespace ZGC.Business.Battle
                     if (skill.Type != "Assist")
                     {
                         Damage(actor, target, skill);
+                        Interrupt(target, skill);
+                        Counter(actor, target, skill);
                     }
                     else if (IsHeal(skill))
                     {
@@ -264,7 +276,7 @@ namespace ZGC.Business.Battle
             _Round++;
             if (_Round > _MaxRound)
             {
-                // 回合用尽：more remaining troops wins
+                // 回合用尽：剩余兵力多者胜
                 _Result = _Team1.Sum(r => r.Amount) > _Team2.Sum(r => r.Amount) ? DBattleCoreResult.Win : DBattleCoreResult.Lose;
                 return;
             }
@@ -359,7 +371,7 @@ namespace ZGC.Business.Battle
             }
             if (!list.Exists(s => s.Type == "Wait"))
             {
-                // 待机 is always there; it takes the 4th button only when nothing else can be used
+                // 待机总是有；只有其他技能都不能用时才占第 4 个按钮
                 var wait = new DBattleSkill { Name = _WaitSkillName, Type = "Wait", Effective = true };
                 if (list.Count >= 4 && !list.Exists(s => s.Effective))
                 {
@@ -388,8 +400,8 @@ namespace ZGC.Business.Battle
             };
         }
 
-        // Target: 自 = self, 全 = the whole side, 排/横 = the target's row, 列/纵 = its column, else one role.
-        // Close combat (not wit, not archers, catapults or assassins) reaches the back row only when the front row is down.
+        // 目标：自 = 自身，全 = 整方，排/横 = 目标所在排，列/纵 = 所在列，否则单体。
+        // 近战（非计策，非弓兵、投石车、刺客）只有前排倒下后才能打到后排。
         private List<DBattleSkillTarget> Targets(DBattleRole role, DSkill skill)
         {
             bool assist = skill.Type == "Assist";
@@ -410,7 +422,7 @@ namespace ZGC.Business.Battle
             });
         }
 
-        // AI: a heal when an ally is below half, else the dearest attack, else a buff, else wait.
+        // AI：有友军兵力不足一半时治疗，否则用点数最高的攻击，否则增益，否则待机
         private DBattleAction Choose(DBattleRole actor, List<DBattleSkill> skills)
         {
             DBattleSkill best = null;
@@ -439,7 +451,7 @@ namespace ZGC.Business.Battle
             };
         }
 
-        // the opponent with the fewest troops; for an ally, the one with the lowest share of its troops
+        // 敌方取兵力最少者；友方取兵力比例最低者
         private List<string> ChooseTargets(DBattleSkill battleSkill)
         {
             if (battleSkill.TargetList == null || battleSkill.TargetList.Count == 0)
@@ -464,12 +476,13 @@ namespace ZGC.Business.Battle
             double def = (wit ? Stat(target.Wit, target.WitState) : Stat(target.Defense, target.DefenseState))
                 * (100 + (_Team1.Contains(target) ? Math.Max(Amend(), 0) : Math.Max(-Amend(), 0))) / 100.0;
             double hit = Hurt(skill) * (2 * atk + attacker.Amount / 5.0) * (atk + def > 0 ? atk / (atk + def) : 0.5)
-                * (_JobCounters.Contains(attacker.Job + ">" + target.Job) ? 1.2 : 1.0);
+                * (_JobCounters.Contains(attacker.Job + ">" + target.Job) ? 1.2 : 1.0)
+                * (0.95 + 0.1 * _Random.NextDouble());
             int damage = Math.Max(1, (int)Math.Round(hit));
 
             if (skill.Protect != false)
             {
-                // 守护：a guard of the target's side takes its rate of the blow
+                // 守护：目标一方的守护者按其比例分担伤害
                 var team = _Team1.Contains(target) ? _Team1 : _Team2;
                 var guard = team
                     .Where(r => r != target && !r.IsLose && r.GuardState != null
@@ -484,6 +497,32 @@ namespace ZGC.Business.Battle
                 }
             }
             LoseAmount(target, damage);
+        }
+
+        // 断准备：按断准备率打断正在准备的目标，其准备的行动作废
+        private void Interrupt(DBattleRole target, DSkill skill)
+        {
+            if (!target.IsLose && _Charging.ContainsKey(target.ID) && _Random.NextDouble() < Percent(skill.Interrupt) / 100.0)
+            {
+                _Charging.Remove(target.ID);
+                target.IsReady = false;
+            }
+        }
+
+        // 能被反击：存活的目标以其普通攻击还击
+        private void Counter(DBattleRole attacker, DBattleRole target, DSkill skill)
+        {
+            if (skill.Counter != true || target.IsLose || attacker.IsLose)
+            {
+                return;
+            }
+            var plain = new[] { target.Skill1, target.Skill2, target.Skill3, target.Skill4 }
+                .Select(GetSkill)
+                .FirstOrDefault(s => s != null && s.Type == "Attack");
+            if (plain != null)
+            {
+                Damage(target, attacker, plain);
+            }
         }
 
         private void LoseAmount(DBattleRole role, int amount)
@@ -505,7 +544,7 @@ namespace ZGC.Business.Battle
             _Charging.Remove(role.ID);
         }
 
-        // 辅助：a heal restores troops; any other assist raises (+10%, at most 50%) the property its description names
+        // 辅助：治疗恢复兵力；其他辅助与被动提升说明所写的属性（说明中的百分比，未写为 10%，最多 50%）
         private static bool IsHeal(DSkill skill)
         {
             string text = skill.Name + skill.Description;
@@ -520,10 +559,10 @@ namespace ZGC.Business.Battle
                 : text.Contains("速") ? role.SpeedState
                 : role.AttackState;
             state.State = "Up";
-            state.Level = Math.Min(50, state.Level + 10);
+            state.Level = Math.Min(50, state.Level + (Percent(text) > 0 ? Percent(text) : 10));
         }
 
-        // 步卒 in the front row guards the back row (排 50%), 战车 in the front row guards everyone (全 30%)
+        // 前排步卒守护后排（排 50%），前排战车守护全体（全 30%）
         private static GuardState GuardOf(DBattleRole role)
         {
             if (!role.IsLose && role.FrontBehind == 1 && role.Job == "步卒")
@@ -550,7 +589,7 @@ namespace ZGC.Business.Battle
                 && role.Job != "弓兵" && role.Job != "投石车" && role.Job != "刺客";
         }
 
-        // "120%" → 1.2, "2×70%" → 1.4; none → 1
+        // "120%" → 1.2，"2×70%" → 1.4；未写为 1
         private static double Hurt(DSkill skill)
         {
             double hurt = 1.0;
@@ -565,13 +604,20 @@ namespace ZGC.Business.Battle
             return hurt;
         }
 
+        // 文字中的百分数："30%" → 30；没有为 0
+        private static int Percent(string text)
+        {
+            var match = Regex.Match(text ?? string.Empty, @"(\d+)\s*%");
+            return match.Success ? int.Parse(match.Groups[1].Value) : 0;
+        }
+
         private static double Stat(int value, DBattlePropertyState state)
         {
             int level = state == null ? 0 : state.State == "Up" ? state.Level : state.State == "Down" ? -state.Level : 0;
             return value * (100 + level) / 100.0;
         }
 
-        // 地形修正 in percent of defence: > 0 for team 1, < 0 for team 2
+        // 地形修正，防御的百分比：> 0 利于队伍 1，< 0 利于队伍 2
         private int Amend()
         {
             switch (_Battle.BattlefieldType)
