@@ -63,13 +63,9 @@ namespace ZGC.Business.Battle
                 role.WitState = role.WitState ?? new DBattlePropertyState { State = "None" };
                 role.SpeedState = role.SpeedState ?? new DBattlePropertyState { State = "None" };
                 // 被动技能：开战起即对自身生效
-                foreach (var name in new[] { role.Skill1, role.Skill2, role.Skill3, role.Skill4 })
+                foreach (var skill in SkillsOf(role).Where(k => k.Type == "Passive"))
                 {
-                    var skill = GetSkill(name);
-                    if (skill != null && skill.Type == "Passive")
-                    {
-                        Buff(role, skill);
-                    }
+                    Buff(role, skill);
                 }
             }
         }
@@ -358,16 +354,18 @@ namespace ZGC.Business.Battle
             return skill;
         }
 
+        // 角色的技能 1–4（空位略过）
+        private IEnumerable<DSkill> SkillsOf(DBattleRole role)
+        {
+            return new[] { role.Skill1, role.Skill2, role.Skill3, role.Skill4 }.Select(GetSkill).Where(s => s != null);
+        }
+
         private List<DBattleSkill> GetSkillList(DBattleRole role)
         {
             var list = new List<DBattleSkill>();
-            foreach (var name in new[] { role.Skill1, role.Skill2, role.Skill3, role.Skill4 })
+            foreach (var skill in SkillsOf(role).Where(k => k.Type != "Passive"))
             {
-                var skill = GetSkill(name);
-                if (skill != null && skill.Type != "Passive")
-                {
-                    list.Add(ToBattleSkill(role, skill));
-                }
+                list.Add(ToBattleSkill(role, skill));
             }
             if (!list.Exists(s => s.Type == "Wait"))
             {
@@ -516,9 +514,7 @@ namespace ZGC.Business.Battle
             {
                 return;
             }
-            var plain = new[] { target.Skill1, target.Skill2, target.Skill3, target.Skill4 }
-                .Select(GetSkill)
-                .FirstOrDefault(s => s != null && s.Type == "Attack");
+            var plain = SkillsOf(target).FirstOrDefault(s => s.Type == "Attack");
             if (plain != null)
             {
                 Damage(target, attacker, plain);
@@ -559,7 +555,8 @@ namespace ZGC.Business.Battle
                 : text.Contains("速") ? role.SpeedState
                 : role.AttackState;
             state.State = "Up";
-            state.Level = Math.Min(50, state.Level + (Percent(text) > 0 ? Percent(text) : 10));
+            int percent = Percent(text);
+            state.Level = Math.Min(50, state.Level + (percent > 0 ? percent : 10));
         }
 
         // 前排步卒守护后排（排 50%），前排战车守护全体（全 30%）
