@@ -5,9 +5,11 @@ using Xunit;
 /// <summary>The arena: match and battle, rank, log, awards, card exchange and honour shop.</summary>
 public class ArenaTests
 {
-    private static void ToArena(Play play)
+    /// <summary>Logs in, takes the steps given, then enters the arena's first category.</summary>
+    private static void ToArena(Play play, params string[] before)
     {
         StartUpTests.Enter(play);
+        play.Do(before);
         play.Do("click MainMenuGrid/3", "click 31", "click Commit");
         play.Until(() => play.Toast == "请选择分场", "the category's message");
         play.Do("click ArenaMatchItem-00001", "click Commit");
@@ -36,6 +38,25 @@ public class ArenaTests
             play.Do("click Next");
             play.Until(() => play.Find("ArenaView-00000") != null, "back to the arena");
             Assert.Equal("", play.Errors);
+        }
+    }
+
+    private static int OppTiles(Play play)
+    {
+        return play.Find("ArenaOppInfo-00000/TileBoxes").GetComponentsInChildren<Tile_MB>().Length;
+    }
+
+    [Fact]
+    public void TheOpponentsInfoShowsOnlyTheChosenBattlesEquipment()
+    {
+        using (Play play = new Play(json => Play.Overlay(json, "match.json")))
+        {
+            ToArena(play, "click MainMenuGrid/6", "click 61", "click OppInfo");
+            play.Do("click Match");
+            play.Do("click HistroyTabs/1");
+            Assert.Equal(1, OppTiles(play));
+            play.Do("click HistroyTabs/3");
+            Assert.Equal(0, OppTiles(play));
         }
     }
 

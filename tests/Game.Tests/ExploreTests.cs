@@ -94,6 +94,12 @@ public class ExploreTests
         }
     }
 
+    /// <summary>The reward items shown in the challenge's box of the next reward.</summary>
+    private static int NextAwards(Play play)
+    {
+        return play.Find("WaitContain").GetComponentsInChildren<ItemSmall_MB>().Length;
+    }
+
     [Fact]
     public void TheDailyChallengeShowsItsAwardsAndFights()
     {
@@ -114,6 +120,8 @@ public class ExploreTests
             Assert.Single(play.Received("C_BR"));
             play.Do("click Next");
             play.Until(() => play.Find("ChallengeView-00000") != null, "back to the challenge");
+            play.Do("click Easy", "click Normal");
+            Assert.Equal(1, NextAwards(play));
         }
     }
 
@@ -126,7 +134,9 @@ public class ExploreTests
             play.Do("click MainMenuGrid/2", "click SubMenuGrid/23", "click Start");
             FightByItself(play);
             play.Until(() => play.Find("BattleLoseView-00000") != null, "the lost battle");
-            play.Do("click Next", "click Continue", "click Yes");
+            play.Do("click Next", "click Easy", "click Normal");
+            Assert.Equal(1, NextAwards(play));
+            play.Do("click Continue", "click Yes");
             play.Until(() => play.Received("C_C").Count == 1, "C_C");
         }
     }

@@ -46,4 +46,16 @@ public class TutorialTests
             Assert.Equal("", play.Errors);
         }
     }
+
+    [Fact]
+    public void AStoryLineTappedWhileItIsWrittenKeepsItsSpeaker()
+    {
+        using (Play play = new Play())
+        {
+            StartUpTests.Enter(play);
+            play.Do("click MainMenuGrid/2", "click 21", "click StoryNext");
+            Assert.Equal("董卓残暴，天下诸侯共讨之。", play.Find<UILabel>("Story-00000/Text").text);
+            Assert.Equal("102", play.Find<UISprite>("Story-00000/Sprite1").spriteName);
+        }
+    }
 }

@@ -59,7 +59,7 @@ public class Story_MB : MonoBehaviour
 		}
 		else
 		{
-			Sprite1.spriteName = dStory.HeadImageID.ToString();
+			Sprite1.spriteName = Sprite2.spriteName = dStory.HeadImageID.ToString();
 		}
 
 		this._Animating = true;

@@ -221,7 +221,7 @@ public class Challenge_MB : MonoBehaviour
                 _ButtonCreator.Get("Start").SetProp("Text", "下一场");
 
                 int sublevel = GameData.DPlayer.ChallengeLevel % 10;
-                DChallengeLevelAward data = BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, sublevel);
+                DChallengeLevelAward data = BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, sublevel);
 
                 int Qty = 0;
                 if (GameData.DPlayer.ChallengeSubLevel <= 3)
@@ -253,7 +253,7 @@ public class Challenge_MB : MonoBehaviour
                 _SButtonCreator.Get("Continue").SetProp("Gold", 20);
 
                 int sublevel = GameData.DPlayer.ChallengeLevel % 10;
-                DChallengeLevelAward data = BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, sublevel);
+                DChallengeLevelAward data = BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, sublevel);
 
                 int Qty = 0;
                 if (GameData.DPlayer.ChallengeSubLevel <= 3)
@@ -293,8 +293,16 @@ public class Challenge_MB : MonoBehaviour
 
     private void CreateItem(GameObject parent, params object[] param)
     {
-        _ItemCreator.Parent = parent;
-        _ItemCreator.Add(param);
+        ItemSmall_MB item = parent.GetComponentInChildren<ItemSmall_MB>();
+        if (item == null)
+        {
+            _ItemCreator.Parent = parent;
+            _ItemCreator.Add(param);
+        }
+        else
+        {
+            item.SetProps(param);
+        }
     }
 
     private void Start_Click()

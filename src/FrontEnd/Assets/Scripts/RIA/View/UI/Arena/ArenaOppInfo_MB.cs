@@ -107,6 +107,7 @@ public class ArenaOppInfo_MB : MonoBehaviour {
         // 刷新左侧
         ZGC.Data.Arena.DPlayerArenaOppLog log = selectedGo.GetProp<ZGC.Data.Arena.DPlayerArenaOppLog>("Data");
         this._CardSmallCreator.RemoveAll();
+        this._TileCreator.RemoveAll();
         foreach (var item in log.SelfList) {
             int pos = GameDataHelper.LMRFBToPosition(item.FrontBehind, item.LeftMiddleRight);
             this._CardSmallCreator.Parent = this._CardBoxCreator
