@@ -129,7 +129,7 @@ public class Menu_MB : MonoBehaviour
             case "54": go.SetProp("Text", "充值"); go.SetProp("Enabled", string.IsNullOrEmpty(GameDataValidate.Val_Menu_Charging())); break;
             case "61": go.SetProp("Text", "设置"); break;
             case "62": go.SetProp("Text", "客服"); break;
-            case "63": go.SetProp("Text", "礼包"); go.SetProp("Enabled", string.IsNullOrEmpty(GameDataValidate.Val_Menu_Charging())); break;
+            case "63": go.SetProp("Text", "礼包"); go.SetProp("Enabled", string.IsNullOrEmpty(GameDataValidate.Val_Menu_Gift())); break;
             case "99": go.SetProp("Text", "跳级"); go.SetProp("Param", GameData.DPlayer.Level); break;
         }
         _SubMenuButtonCreator.Parent.GetComponent<UIGrid>().repositionNow = true;

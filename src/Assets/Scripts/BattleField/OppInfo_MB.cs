@@ -234,6 +234,10 @@ public class OppInfo_MB : MonoBehaviour
         {
             this.GetCrtr("BattleRoleDetailRO").Add("TargetTransform", this.transform, "CardData", data, "ItemData", BaseDataHelper.GetItem((data as DChallengeEnemyCharacter).Equim));
         }
+        else if (data is DBossRole && !string.IsNullOrEmpty((data as DBossRole).Equiment))
+        {
+            this.GetCrtr("BattleRoleDetailRO").Add("TargetTransform", this.transform, "CardData", data, "ItemData", BaseDataHelper.GetItem((data as DBossRole).Equiment));
+        }
         else
         {
             this.GetCrtr("CardDetailRO").Add("TargetTransform", cardLite.transform, "Data", data);

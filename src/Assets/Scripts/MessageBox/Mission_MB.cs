@@ -100,6 +100,8 @@ public class Mission_MB : MonoBehaviour
         }
         if (missionInfoList.Count == 0)
         {
+            StopCoroutine("CreateMissionItem");
+            this._ItemCreator.RemoveAll();
             return;
         }
 

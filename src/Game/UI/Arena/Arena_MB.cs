@@ -380,7 +380,7 @@ public class Arena_MB : MonoBehaviour
                         item.EHour < 10 ? "0" + item.EHour : item.EHour.ToString(),
                         item.EMinute < 10 ? "0" + item.EMinute : item.EMinute.ToString());
 
-                    if (i == 0 && GameData.DArenaSettingList.Count > 1)
+                    if (i < GameData.DArenaSettingList.Count - 1)
                         text.AppendLine();
                 }
             }
@@ -469,7 +469,7 @@ public class Arena_MB : MonoBehaviour
         if (result.IsSuccess)
         {
             this.SetProp("Matching", false);
-            GameService.Instance.PostGame("A_GP");
+            GameService.Instance.PostGame("A_GP_N", GameData.ArenaCategory);
         }
         else
         {

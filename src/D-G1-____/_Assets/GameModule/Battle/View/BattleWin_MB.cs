@@ -145,6 +145,10 @@ public class BattleWin_MB : MonoBehaviour
             {
                 CheckBox(dd.GainItemList);
             }
+            else
+            {
+                CheckBoss();
+            }
 
             GameData.DLevelPlayData = null;
 
@@ -189,12 +193,12 @@ public class BattleWin_MB : MonoBehaviour
             if (dd.Honor >= 0)
                 Arena_Proverb.text = string.Format("[2bba00]+{0}[-]", dd.Honor);
             else
-                Arena_Proverb.text = string.Format("[ff1919]+{0}[-]", dd.Honor);
+                Arena_Proverb.text = string.Format("[ff1919]{0}[-]", dd.Honor);
 
             if (dd.Point >= 0)
                 Arena_Pointer.text = string.Format("积分：[2bba00]+{0}[-]", dd.Point);
             else
-                Arena_Pointer.text = string.Format("积分：[ff1919]-{0}[-]", dd.Point);
+                Arena_Pointer.text = string.Format("积分：[ff1919]{0}[-]", dd.Point);
 
             GameData.DArenaMatch = null;
             GameData.DBattleTeamStatus = null;

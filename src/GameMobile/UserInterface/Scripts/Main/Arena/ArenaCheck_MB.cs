@@ -83,6 +83,7 @@ public class ArenaCheck_MB : MonoBehaviour       //查看战功
 		if (result.IsSuccess)
 		{
 			GameMsgMgt.Instance.MsgStringInfo("领取成功");
+			GameService.Instance.PostGame("A_GACI");
 		}
 		else
 		{

@@ -754,6 +754,7 @@ public class Explore_MB : MonoBehaviour
     #region Custom Func
     void CheckBox(List<ZGC.Data.PC.DBattleItem> itemList)
     {
+        _HasBox = false;
         foreach (var x in itemList)
         {
             var box = ZGC.Business.Core.Helper.BaseDataHelper.GetItem(x.Nr) as ZGC.Data.Base.DBox;
