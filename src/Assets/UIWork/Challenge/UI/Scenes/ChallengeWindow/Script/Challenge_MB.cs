@@ -293,16 +293,9 @@ public class Challenge_MB : MonoBehaviour
 
     private void CreateItem(GameObject parent, params object[] param)
     {
-        ItemSmall_MB item = parent.GetComponentInChildren<ItemSmall_MB>();
-        if (item == null)
-        {
-            _ItemCreator.Parent = parent;
-            _ItemCreator.Add(param);
-        }
-        else
-        {
-            item.SetProps(param);
-        }
+        _ItemCreator.RemoveAll();
+        _ItemCreator.Parent = parent;
+        _ItemCreator.Add(param);
     }
 
     private void Start_Click()
