@@ -62,10 +62,13 @@ public class DataTests
             for (int level = revival == 0 ? 1 : GameDataHelper.GetRevivalLevel(revival - 1); level < GameDataHelper.GetRevivalLevel(revival); level++)
             {
                 GameData.DPlayerCharacter = new DPlayerCharacter { Nr = "C104", Revival = revival, Level = level, Star = 1 };
+                GameData.DPlayer.CharacterList = new List<DPlayerCharacter> { GameData.DPlayerCharacter };
                 card.Qty = GameDataHelper.GetLevelUpCardQty(level);
                 Assert.Equal("", GameDataValidate.Val_CardDetail_LevelUp());
+                Assert.True(GameDataHelper.CheckCharacterCanLevelUp("C104"));
                 card.Qty--;
                 Assert.NotEqual("", GameDataValidate.Val_CardDetail_LevelUp());
+                Assert.False(GameDataHelper.CheckCharacterCanLevelUp("C104"));
             }
         }
         Assert.Equal(0, GameDataHelper.GetLevelUpCardQty(20));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -41,6 +42,13 @@ public class FrameworkTests
         creator.RemoveAll();
         Engine.Frame(0.05f);
         Assert.True(tab == null);
+
+        // a name freed by a cached (or removed) object that was not the last is not given twice
+        creator.Add();
+        creator.Add();
+        creator.Cache("Tab-00000");
+        creator.Add();
+        Assert.Equal(2, creator.GetAll().Count);
         Engine.Reset();
     }
 
@@ -73,6 +81,46 @@ public class FrameworkTests
         finally
         {
             main.Stop();
+        }
+    }
+
+    [Fact]
+    public void AnUnansweredPostIsSentAgainOnlyWhenTheLockRetries()
+    {
+        using (Play play = new Play(json => Play.Answer(json, "G_RD").RemoveAll()))
+        {
+            play.Until(() => play.Received("G_RD").Count >= 2, "the lock's first retry");
+            play.Wait(1);
+            Assert.Equal(2, play.Received("G_RD").Count);
+        }
+    }
+
+    [Fact]
+    public void AfterTheGameServerDropsTheConnectionTheLoginGoesBeforeTheUnansweredCommand()
+    {
+        using (Play play = new Play(json => Play.Answer(json, "M_B").RemoveAll()))
+        {
+            StartUpTests.Enter(play);
+            play.Do("click MainMenuGrid/4", "click SubMenuGrid/46");
+            play.Until(() => play.Received("M_B").Count == 1, "M_B");
+            play.Server.Stop();
+            TcpListener game = new TcpListener(IPAddress.Loopback, 17235);
+            game.Start();
+            try
+            {
+                play.Until(() => game.Pending(), "the lock's retry connecting again");
+                TcpClient client = game.AcceptTcpClient();
+                play.Until(() => client.Available > 0, "the posts on the new connection");
+                play.Wait(1);
+                byte[] posts = new byte[client.Available];
+                client.GetStream().Read(posts, 0, posts.Length);
+                Assert.Equal(new[] { "M_R", "M_B" }, Encoding.UTF8.GetString(posts).Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => (string)JObject.Parse(l)["Command"]));
+                client.Close();
+            }
+            finally
+            {
+                game.Stop();
+            }
         }
     }
 }

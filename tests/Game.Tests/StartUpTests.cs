@@ -141,6 +141,20 @@ public class StartUpTests
     }
 
     [Fact]
+    public void AnAccountLoggedInElsewhereGoesBackToTheStartWithoutTheLock()
+    {
+        using (Play play = new Play(json => Play.Answer(json, "M_L").Replace(JArray.Parse("[{\"Command\":\"M_I\"}]"))))
+        {
+            LogIn(play);
+            play.Do("click ServerItem-00000");
+            play.Until(() => play.Toast == "您的账号在别处登录", "the message");
+            play.Until(() => play.Find("LoginView-00000") != null, "LoginView");
+            play.Wait(1);
+            Assert.Null(play.Find("Lock-00000"));
+        }
+    }
+
+    [Fact]
     public void EscapeLogsOutAndQuits()
     {
         using (Play play = new Play())
@@ -170,6 +184,13 @@ public class StartUpTests
             play.Do("click Up", "click Up", "click Down", "click Yes");
             play.Until(() => number > 0, "the number");
             Assert.Equal(2, number);
+
+            object card = ZGC.Business.Core.Helper.BaseDataHelper.GetItem("C101");
+            bool hire = false;
+            GameMsgMgt.Instance.MsgItemQuestion(card, "聘用？", () => hire = true);
+            play.Until(() => play.Find("MsgItemItem-00000")?.GetProp("Data") == card, "the card in the item question");
+            play.Do("click Yes");
+            play.Until(() => hire, "hire");
         }
     }
 }

@@ -295,6 +295,11 @@ public static class GameData
         DChallengeBattleResult = null;
         DArenaBattleResult = null;
         DBossPlayResult = null;
+        DExploreBattleResult = null;
+        DMissionCompleteResultList.Clear();
+        DontNavToLevelView = false;
+        LastSubLevelModeIsPass = false;
+        DBattleFastStart = false;
         DReceiveMessageList.Clear();
         DLevel = null;
         DSubLevel = null;

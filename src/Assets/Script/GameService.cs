@@ -391,10 +391,6 @@ public class GameService : MonoBehaviour {
 		}
 		
 		_PosingMain_UnResponse = false;
-		
-		if(_MainUnResponseList.Count > 0) {
-			PostMain_UnResponse_Begin();
-		}
 	}
 
 	private void PostMain_Connect() {
@@ -583,10 +579,6 @@ public class GameService : MonoBehaviour {
 		}
 		
 		_PosingLogin_UnResponse = false;
-		
-		if(_LoginUnResponseList.Count > 0) {
-			PostLogin_UnResponse_Begin();
-		}
 	}
 
 	private void PostLogin_Connect() {
@@ -764,13 +756,14 @@ public class GameService : MonoBehaviour {
 		
 		if(GameClient == null || GameClient.State == ClientState.CLOSED) {
 			PostGame_Connect();
+			PostGame_UnPost_Begin();
 		}
 
 		if(GameData.DPlayer != null) {
 			GameClient.PlayerID = GameData.DPlayer.Name;
 		}
 
-		while(GameClient.State == ClientState.CONNECTING) {
+		while(GameClient.State == ClientState.CONNECTING || _PosingGame_UnPost) {
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -812,10 +805,6 @@ public class GameService : MonoBehaviour {
 		GameDebug("========== End Game UnResponse ==========");
 		
 		_PosingGame_UnResponse = false;
-		
-		if(_GameUnResponseList.Count > 0) {
-			PostGame_UnResponse_Begin();
-		}
 	}
 
 	private void PostGame_Connect() {

@@ -49,7 +49,7 @@ public class GameController : MonoBehaviour
         this.Send("GoToView", GSSendType.Auto, "StartView");
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {
@@ -263,6 +263,7 @@ public class GameController : MonoBehaviour
     #region General
     private void M_I(SocketCommand command)
     {
+        ClearLock();
         GameMsgMgt.Instance.MsgStringInfo("您的账号在别处登录");
         GameService.Instance.CloseGame();
         this.Send("GoToView", GSSendType.Auto, "StartView");

@@ -17,7 +17,7 @@ public class GameDragPanelContents : MonoBehaviour
     void FixedUpdate()
     {
         if (Content == null) { return; }
-        Vector3 point = Camera.main.WorldToScreenPoint(Camera.main.ViewportToWorldPoint(transform.position));
+        Vector3 point = Camera.main.WorldToScreenPoint(transform.position);
 
         if (point.x - _Size.x > Screen.width / 2) { Content.SetActive(false); }
         else if (point.x + _Size.x < 0 - Screen.width / 2) { Content.SetActive(false); }

@@ -89,7 +89,7 @@ public class GameMsgMgt : MonoBehaviour
 
     public void MsgItemQuestion(object data, string text, Action yes, Action no)
     {
-        _GameMsgQuestionItems.Enqueue(new GameMsgItem() { MsgType = GameMsgType.MsgStringQuestion, Data = data, Text = text, Yes1 = yes, No = no });
+        _GameMsgQuestionItems.Enqueue(new GameMsgItem() { MsgType = GameMsgType.MsgItemQuestion, Data = data, Text = text, Yes1 = yes, No = no });
         NextQuestion();
     }
 

@@ -73,7 +73,10 @@ public class GamePRFCreator : MonoBehaviour
 
     void OnDestroy()
     {
-        Creators.Remove(Key);
+        if (Creators[Key] == (object)this)
+        {
+            Creators.Remove(Key);
+        }
         ClearCache();
         Key = null;
         Prefab = null;
@@ -121,25 +124,29 @@ public class GamePRFCreator : MonoBehaviour
     private string _GenerateGameObjectName()
     {
         int ct = _GameObjects.Count;
+        while (_GameObjects.ContainsKey(string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, ct.ToString("00000"))) || _CacheList.Exists(c => c.Name == string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, ct.ToString("00000"))))
+        {
+            ct++;
+        }
         if (ct < 10)
         {
-            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("0000{0}", _GameObjects.Count));
+            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("0000{0}", ct));
         }
         else if (ct < 100)
         {
-            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("000{0}", _GameObjects.Count));
+            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("000{0}", ct));
         }
         else if (ct < 1000)
         {
-            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("00{0}", _GameObjects.Count));
+            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("00{0}", ct));
         }
         else if (ct < 10000)
         {
-            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("0{0}", _GameObjects.Count));
+            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, string.Format("0{0}", ct));
         }
         else
         {
-            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, _GameObjects.Count);
+            return string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, ct);
         }
     }
 
@@ -209,7 +216,7 @@ public class GamePRFCreator : MonoBehaviour
         });
 
         // 呼叫快取通知
-        this.Send(string.Format(CACHE_METHOD_NAME_FORMAT, Key), GSSendType.Direct, go);
+        this.Send(string.Format(CACHE_METHOD_NAME_FORMAT, _IsEmptyKey ? string.Empty : Key), GSSendType.Direct, go);
 
         go.transform.parent = null;
         go.transform.localPosition = Vector3.zero;

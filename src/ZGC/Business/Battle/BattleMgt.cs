@@ -237,7 +237,7 @@ namespace ZGC.Business.Battle
             {
                 foreach (var target in targets)
                 {
-                    if (target.IsLose)
+                    if (target.IsLose || actor.IsLose)
                     {
                         continue;
                     }

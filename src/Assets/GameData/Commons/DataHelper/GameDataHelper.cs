@@ -257,7 +257,7 @@ public static class GameDataHelper
             if (cc.Level == GameDataHelper.GetRevivalLevel(cc.Revival) ||
                 cd.Qty < GameDataHelper.GetLevelUpCardQty(cc.Level))
                 return false;
-        if (cc.Revival == 5 && cc.Level == 20)
+        if (cc.Revival == 5 && (cc.Level == 20 || cd.Qty < GameDataHelper.GetLevelUpCardQty(cc.Level)))
             return false;
         return true;
     }
