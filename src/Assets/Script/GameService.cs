@@ -114,7 +114,7 @@ public class GameService : MonoBehaviour {
 		
 		foreach(Component item in _CMDListenerList) {
 			if(item == null) {
-				return;
+				continue;
 			}
 
 			item.Send(scmd.Key , GSSendType.UNITYSENDMESSAGE , command);
@@ -139,7 +139,7 @@ public class GameService : MonoBehaviour {
 		
 		foreach(Component item in _CMDListenerList) {
 			if(item == null) {
-				return;
+				continue;
 			}
 			
 			item.Send(scmd.Key , GSSendType.UNITYSENDMESSAGE , eventArgs);
@@ -391,6 +391,10 @@ public class GameService : MonoBehaviour {
 		}
 		
 		_PosingMain_UnResponse = false;
+		
+		if(_MainUnResponseList.Count > 0 && MainClient != null && MainClient.State == ClientState.CLOSED) {
+			PostMain_UnResponse_Begin();
+		}
 	}
 
 	private void PostMain_Connect() {
@@ -579,6 +583,10 @@ public class GameService : MonoBehaviour {
 		}
 		
 		_PosingLogin_UnResponse = false;
+		
+		if(_LoginUnResponseList.Count > 0 && LoginClient != null && LoginClient.State == ClientState.CLOSED) {
+			PostLogin_UnResponse_Begin();
+		}
 	}
 
 	private void PostLogin_Connect() {
@@ -805,6 +813,10 @@ public class GameService : MonoBehaviour {
 		GameDebug("========== End Game UnResponse ==========");
 		
 		_PosingGame_UnResponse = false;
+		
+		if(_GameUnResponseList.Count > 0 && GameClient != null && GameClient.State == ClientState.CLOSED) {
+			PostGame_UnResponse_Begin();
+		}
 	}
 
 	private void PostGame_Connect() {
