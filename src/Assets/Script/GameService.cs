@@ -114,7 +114,7 @@ public class GameService : MonoBehaviour {
 		
 		foreach(Component item in _CMDListenerList) {
 			if(item == null) {
-				return;
+				continue;
 			}
 
 			item.Send(scmd.Key , GSSendType.UNITYSENDMESSAGE , command);
@@ -139,7 +139,7 @@ public class GameService : MonoBehaviour {
 		
 		foreach(Component item in _CMDListenerList) {
 			if(item == null) {
-				return;
+				continue;
 			}
 			
 			item.Send(scmd.Key , GSSendType.UNITYSENDMESSAGE , eventArgs);
@@ -392,7 +392,7 @@ public class GameService : MonoBehaviour {
 		
 		_PosingMain_UnResponse = false;
 		
-		if(_MainUnResponseList.Count > 0) {
+		if(_MainUnResponseList.Count > 0 && MainClient != null && MainClient.State == ClientState.CLOSED) {
 			PostMain_UnResponse_Begin();
 		}
 	}
@@ -584,7 +584,7 @@ public class GameService : MonoBehaviour {
 		
 		_PosingLogin_UnResponse = false;
 		
-		if(_LoginUnResponseList.Count > 0) {
+		if(_LoginUnResponseList.Count > 0 && LoginClient != null && LoginClient.State == ClientState.CLOSED) {
 			PostLogin_UnResponse_Begin();
 		}
 	}
@@ -764,13 +764,14 @@ public class GameService : MonoBehaviour {
 		
 		if(GameClient == null || GameClient.State == ClientState.CLOSED) {
 			PostGame_Connect();
+			PostGame_UnPost_Begin();
 		}
 
 		if(GameData.DPlayer != null) {
 			GameClient.PlayerID = GameData.DPlayer.Name;
 		}
 
-		while(GameClient.State == ClientState.CONNECTING) {
+		while(GameClient.State == ClientState.CONNECTING || _PosingGame_UnPost) {
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -813,7 +814,7 @@ public class GameService : MonoBehaviour {
 		
 		_PosingGame_UnResponse = false;
 		
-		if(_GameUnResponseList.Count > 0) {
+		if(_GameUnResponseList.Count > 0 && GameClient != null && GameClient.State == ClientState.CLOSED) {
 			PostGame_UnResponse_Begin();
 		}
 	}
