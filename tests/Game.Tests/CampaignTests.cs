@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -129,6 +130,32 @@ public class CampaignTests
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") != null, "the card in the formation");
             play.Do("drag FCardBoxes/2 FormationDragDropTrigger");
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") == null, "the box emptied");
+            Assert.Equal("", play.Errors);
+        }
+    }
+
+    [Fact]
+    public void AStateThatTheArenaServerNoLongerSendsIsHidden()
+    {
+        using (Play play = new Play(json =>
+        {
+            Play.Overlay(json, "match.json");
+            JToken role = Play.Data(json, "A_GSS", "A_GSS")["SelfList"][0];
+            role["AttackState"] = JObject.Parse("{\"State\":\"Up\",\"Level\":10}");
+            role["GuardState"] = JObject.Parse("{\"State\":\"Row\",\"Rate\":50}");
+        }))
+        {
+            StartUpTests.Enter(play);
+            play.Do("click MainMenuGrid/3", "click 31", "click ArenaMatchItem-00001", "click Commit", "click Match");
+            play.Until(() => play.Find("FormationView-00000") != null, "the arena's formation");
+            for (int i = 0; i < 6; i++)
+            {
+                play.Do("drag FormationPCardBox-0000" + i + " FCardBoxes/" + (i + 1));
+            }
+            play.Do("click Buttons/Start");
+            play.Until(() => YourTurn(play, "SkillButtons/1"), "the first turn");
+            play.Do("click SkillButtons/1", "click OCardBoxes/1");
+            play.Until(() => play.Find("BattleWinView-00000") != null, "the server's result");
             Assert.Equal("", play.Errors);
         }
     }

@@ -598,7 +598,7 @@ public class CardSmall_MB : MonoBehaviour
 	
 	void ChangingAttackPropertyState (int property)
 	{
-		switch (_NewAttackState.State) {
+		switch (_NewAttackState == null ? null : _NewAttackState.State) {
 		case "Up":
 			AttackStateBG.spriteName = AttackStateSpriteName1;
 			break;
@@ -611,7 +611,7 @@ public class CardSmall_MB : MonoBehaviour
 	
 	void ChangingDefensePropertyState (int property)
 	{
-		switch (_NewDefenseState.State) {
+		switch (_NewDefenseState == null ? null : _NewDefenseState.State) {
 		case "Up":
 			DefenseStateBG.spriteName = DefenseStateSpriteName1;
 			break;
@@ -624,7 +624,7 @@ public class CardSmall_MB : MonoBehaviour
 	
 	void ChangingWitPropertyState (int property)
 	{
-		switch (_NewWitState.State) {
+		switch (_NewWitState == null ? null : _NewWitState.State) {
 		case "Up":
 			WitStateBG.spriteName = WitStateSpriteName1;
 			break;
@@ -637,7 +637,7 @@ public class CardSmall_MB : MonoBehaviour
 	
 	void ChangingSpeedPropertyState (int property)
 	{
-		switch (_NewSpeedState.State) {
+		switch (_NewSpeedState == null ? null : _NewSpeedState.State) {
 		case "Up":
 			SpeedStateBG.spriteName = SpeedStateSpriteName1;
 			break;
@@ -705,7 +705,7 @@ public class CardSmall_MB : MonoBehaviour
 	void ChangingGuardState (int guardRate)
 	{
 		var text = guardRate.ToString ();
-		switch (_NewGuardState.State) {
+		switch (_NewGuardState == null ? null : _NewGuardState.State) {
 		case "All":
 			text = string.Format ("全{0}%", text);
 			break;
