@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -67,6 +68,39 @@ public class CardTests
             play.Do("click LevelUpButtonCreator/Next", "click MsgStringQuestionButtonCreator/Yes");
             play.Until(() => play.Toast == "武将升级成功", "IW_CLU");
             Assert.Single(play.Received("IW_CLU"));
+            Assert.Equal("", play.Errors);
+        }
+    }
+
+    /// <summary>Confirms the choice on the level-up view twice: the server refuses the first.</summary>
+    private static void ConfirmedAgainAfterARefusal(Play play, string command)
+    {
+        for (int i = 1; i <= 2; i++)
+        {
+            play.Do("click LevelUpButtonCreator/Next", "click MsgStringQuestionButtonCreator/Yes");
+            play.Until(() => play.Received(command).Count == i, command + " " + i);
+        }
+    }
+
+    [Fact]
+    public void ARefusedLevelUpScrollOrSuppliesCanBeConfirmedAgain()
+    {
+        using (Play play = new Play(json =>
+        {
+            foreach (string command in new[] { "IW_CLU", "IW_CS", "IW_UI" })
+            {
+                Play.Answer(json, command).ReplaceAll(JObject.Parse("{\"Command\":\"" + command + "\",\"Data\":{\"IsSuccess\":false,\"FailReason\":\"E1106\"}}"));
+            }
+        }))
+        {
+            ToCharacters(play);
+            play.Do("click CharacterCardBox-00000", "click CardDetailButtonCreator/LevelUp", "click LevelUpItemButton-00001");
+            ConfirmedAgainAfterARefusal(play, "IW_CLU");
+            play.Do("click LevelUpButtonCreator/Prev", "click LevelUpButtonCreator/Prev", "click CharacterCardBox-00000", "click CardDetailButtonCreator/Scroll",
+                "click ItemPopupItemBox-00000", "click Scroll/3");
+            ConfirmedAgainAfterARefusal(play, "IW_CS");
+            play.Do("click LevelUpButtonCreator/Prev", "click CharacterCardBox-00000", "click CardDetailButtonCreator/Amount", "click NumberButtonCreator/Up");
+            ConfirmedAgainAfterARefusal(play, "IW_UI");
             Assert.Equal("", play.Errors);
         }
     }

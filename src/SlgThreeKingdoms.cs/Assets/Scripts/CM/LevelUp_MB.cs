@@ -971,6 +971,7 @@ public class LevelUp_MB : MonoBehaviour
         else
         {
             GameMsgMgt.Instance.MsgStringInfo(MsgCore.Parse(dCharacterResult.FailReason));
+            yield break;
         }
         
         GameData.DPlayerItem = null;
@@ -993,6 +994,7 @@ public class LevelUp_MB : MonoBehaviour
         else
         {
             GameMsgMgt.Instance.MsgStringInfo(MsgCore.Parse(dUseItemResult.FailReason));
+            yield break;
         }
 
         GameData.DPlayerItem = null;
@@ -1015,6 +1017,7 @@ public class LevelUp_MB : MonoBehaviour
         else
         {
             GameMsgMgt.Instance.MsgStringInfo(MsgCore.Parse(dCharacterResult.FailReason));
+            yield break;
         }
 
         GameData.DPlayerItem = null;
