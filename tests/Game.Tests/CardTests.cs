@@ -173,6 +173,9 @@ public class CardTests
                 "click ItemPopupItemBox-00001", "click EquipmentMixButtonCreator/Next", "click MsgStringQuestionButtonCreator/Yes");
             play.Until(() => play.Received("IW_EM").Count == 1, "IW_EM");
             Assert.Contains("\"ID1\":\"PE3\"", play.Received("IW_EM")[0]);
+            play.Do("click EquipmentMixButtonCreator/Prev", "click EquipmentMixButtonCreator/Next");
+            Assert.Equal("ButtonDisabled", Sprite(play, "EquipmentMixButtonCreator/Next"));
+            Assert.Equal("", play.Errors);
         }
     }
 

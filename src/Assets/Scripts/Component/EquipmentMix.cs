@@ -164,6 +164,7 @@ public class EquipmentMix_MB : MonoBehaviour {
 		_EquipCreator.CacheAll();
 		_ButtonCreator.Get("Prev").SetActive(false);
 		_ButtonCreator.Get("Next").SetActive(true);
+		_ButtonCreator.Get("Next").SetProp("Enabled", false);
 		Result.transform.localScale = GameSetting.AnimVect_0;
 		Main.transform.localScale = GameSetting.AnimVect_1;
 	}
