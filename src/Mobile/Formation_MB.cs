@@ -591,6 +591,7 @@ public class Formation_MB : MonoBehaviour
 		{
 			List<GameObject> cardBoxList = this._PCardBoxCreator.GetAll();
 			cardBoxList.Sort(GamePRFCreator.SortByName);
+			cardBoxList.RemoveRange(0, npcCount);
 
 			for (int i = 0; i < cardBoxList.Count; i++)
 			{

@@ -6,13 +6,13 @@ using Xunit;
 /// <summary>Campaign, formation, battle and results, as a player goes through them.</summary>
 public class CampaignTests
 {
-    /// <summary>From the main screen to the first stage's formation, through the stories.</summary>
-    public static void ToFormation(Play play)
+    /// <summary>From the main screen to a stage's formation (the first's unless told), through the stories.</summary>
+    public static void ToFormation(Play play, int stage = 0)
     {
         StartUpTests.Enter(play);
         play.Do("click MainMenuGrid/2", "click 21");
         ReadStory(play);
-        play.Do("click LevelSmall-00000");
+        play.Do("click LevelSmall-0000" + stage);
         ReadStory(play);
         play.Do("click Modes/1", "click InfoButtons/Next");
         play.Until(() => play.Find("FormationView-00000") != null, "FormationView");
@@ -131,6 +131,26 @@ public class CampaignTests
             play.Do("drag FCardBoxes/2 FormationDragDropTrigger");
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") == null, "the box emptied");
             Assert.Equal("", play.Errors);
+        }
+    }
+
+    private static string[] PlayersBoxes(Play play)
+    {
+        return Enumerable.Range(0, 10).Select(i => play.Find<UILabel>("FormationPCardBox-0000" + i)?.text).ToArray();
+    }
+
+    [Fact]
+    public void AStagesOwnCharacterKeepsTheFirstBoxWhenTheCardsAreFiltered()
+    {
+        using (Play play = new Play(json => Play.Data(json, "M_L", "M_FLI")[4]["CanPlay"] = true))
+        {
+            ToFormation(play, 1);
+            string[] all = { "关羽", "刘备", "赵云", "张飞", "黄忠", "刘备", "赵云", "张飞", "黄忠", null };
+            play.Until(() => PlayersBoxes(play).SequenceEqual(all), "the stage's 关羽, then the player's characters");
+            play.Do("click Filter", "click PopupTabItem-00002");
+            play.Until(() => PlayersBoxes(play).Take(3).SequenceEqual(new[] { "关羽", "张飞", "张飞" }), "关羽, then the 步卒");
+            play.Do("click Filter", "click PopupTabItem-00000");
+            play.Until(() => PlayersBoxes(play).SequenceEqual(all), "关羽 and all the characters again");
         }
     }
 
