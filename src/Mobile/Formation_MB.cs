@@ -1113,7 +1113,7 @@ public class Formation_MB : MonoBehaviour
 
 	private void EquipBox_Click()
 	{
-		if (this._DragDropCardCreator.Get() != null)
+		if (this._DragDropEquipCreator.Get() != null)
 		{
 			ClearDragDrop();
 			return;

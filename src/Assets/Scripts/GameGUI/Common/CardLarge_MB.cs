@@ -125,6 +125,7 @@ public class CardLarge_MB : MonoBehaviour
 	private void OnDataChange()
 	{
 		object data = this.GetProp("Data");
+		this.AmountPBBG.spriteName = AmountPBBGSpriteName1;
 		if (data is DCard)
 		{
 			this.SetProp("DCard", data as DCard);

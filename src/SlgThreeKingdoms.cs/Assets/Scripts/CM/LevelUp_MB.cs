@@ -778,22 +778,22 @@ public class LevelUp_MB : MonoBehaviour
         switch (go.name)
         {
             case "1":
-                go.SetProp("Text", GameData.DPlayerCharacter.Skill1 == string.Empty ? "--" : GameData.DPlayerCharacter.Skill1);
+                go.SetProp("Text", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill1) ? "--" : GameData.DPlayerCharacter.Skill1);
                 go.transform.localPosition = new Vector3(-150f, -170f);
                 go.SetProp("Enabled", false);
                 break;
             case "2":
-                go.SetProp("Text", GameData.DPlayerCharacter.Skill2 == string.Empty ? "--" : GameData.DPlayerCharacter.Skill2);
+                go.SetProp("Text", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill2) ? "--" : GameData.DPlayerCharacter.Skill2);
                 go.transform.localPosition = new Vector3(150f, -170f);
                 go.SetProp("IsEmpty", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill2));
                 break;
             case "3":
-                go.SetProp("Text", GameData.DPlayerCharacter.Skill3 == string.Empty ? "--" : GameData.DPlayerCharacter.Skill3);
+                go.SetProp("Text", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill3) ? "--" : GameData.DPlayerCharacter.Skill3);
                 go.transform.localPosition = new Vector3(-150f, -240f);
                 go.SetProp("IsEmpty", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill3));
                 break;
             case "4":
-                go.SetProp("Text", GameData.DPlayerCharacter.Skill4 == string.Empty ? "--" : GameData.DPlayerCharacter.Skill4);
+                go.SetProp("Text", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill4) ? "--" : GameData.DPlayerCharacter.Skill4);
                 go.transform.localPosition = new Vector3(150f, -240f);
                 go.SetProp("IsEmpty", string.IsNullOrEmpty(GameData.DPlayerCharacter.Skill4));
                 break;
@@ -904,7 +904,7 @@ public class LevelUp_MB : MonoBehaviour
                 sb.AppendLine();
                 sb.AppendFormat(@"攻防智速上限 {0} -> [2bba00]{1}[-]", GetCharacterMaxPropertyValue(GameData.DPlayerCharacter), GetCharacterMaxPropertyValue(dPlayerCharacter));
                 sb.AppendLine();
-                sb.AppendFormat(@"兵力成长上限 {0} -> [2bba00]{1}[-]", dCard.MaxGrowAmount, dPlayerCharacter.MaxGrowAmount);
+                sb.AppendFormat(@"兵力成长上限 {0} -> [2bba00]{1}[-]", GameData.DPlayerCharacter.MaxGrowAmount, dPlayerCharacter.MaxGrowAmount);
                 RevivalDescription.text = sb.ToString();
                 break;
             case LevelUpType.Scroll:
