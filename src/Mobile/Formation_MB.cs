@@ -848,7 +848,7 @@ public class Formation_MB : MonoBehaviour
 		GameObject sender = this.GetSender();
 		this.ClearDragDrop();
 
-		if (sender.GetProp("Data") is DLevelCharacter)
+		if (sender.GetProp("Data") is DLevelCharacter || sender == this._DragDropSender)
 		{
 			return;
 		}
@@ -1195,7 +1195,7 @@ public class Formation_MB : MonoBehaviour
 		if (sender.GetProp("Position") != null)
 		{
 			if (this._FCardBoxCreator.Get(sender.GetProp("Position").ToString()).GetProp("Data") is DLevelCharacter
-				|| this._FCardBoxCreator.Get(sender.GetProp("Position").ToString()).GetProp("Data") == null)
+				|| this._FCardBoxCreator.Get(sender.GetProp("Position").ToString()).GetProp("Data") == null || sender == this._DragDropSender)
 			{
 				return;
 			}

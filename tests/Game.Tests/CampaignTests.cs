@@ -128,7 +128,7 @@ public class CampaignTests
             ToFormation(play);
             play.Do("drag FormationPCardBox-00000 FCardBoxes/2");
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") != null, "the card in the formation");
-            play.Do("drag FCardBoxes/2 FormationDragDropTrigger");
+            play.Do("drag FCardBoxes/2 FCardBoxes/2", "drag FCardBoxes/2 FormationDragDropTrigger");
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") == null, "the box emptied");
             Assert.Equal("", play.Errors);
         }
