@@ -155,7 +155,7 @@ public class CampaignTests
     }
 
     [Fact]
-    public void AStateThatTheArenaServerNoLongerSendsIsHidden()
+    public void TheArenaServerDroppingARolesStatesThrowsNothing()
     {
         using (Play play = new Play(json =>
         {
