@@ -571,7 +571,7 @@ public class Formation_MB : MonoBehaviour
 		int characterCount = characterList.Count;
 		int npcCount = 0;
 
-		if (GameData.DSubLevel != null)
+		if (GameData.BattleForLevel && GameData.DSubLevel != null)
 		{
 			npcCount = GameData.DSubLevel.NPCList.Count;
 		}
