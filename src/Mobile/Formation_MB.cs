@@ -571,7 +571,7 @@ public class Formation_MB : MonoBehaviour
 		int characterCount = characterList.Count;
 		int npcCount = 0;
 
-		if (GameData.DSubLevel != null)
+		if (GameData.BattleForLevel && GameData.DSubLevel != null)
 		{
 			npcCount = GameData.DSubLevel.NPCList.Count;
 		}
@@ -591,6 +591,7 @@ public class Formation_MB : MonoBehaviour
 		{
 			List<GameObject> cardBoxList = this._PCardBoxCreator.GetAll();
 			cardBoxList.Sort(GamePRFCreator.SortByName);
+			cardBoxList.RemoveRange(0, npcCount);
 
 			for (int i = 0; i < cardBoxList.Count; i++)
 			{
@@ -847,7 +848,7 @@ public class Formation_MB : MonoBehaviour
 		GameObject sender = this.GetSender();
 		this.ClearDragDrop();
 
-		if (sender.GetProp("Data") is DLevelCharacter)
+		if (sender.GetProp("Data") is DLevelCharacter || sender == this._DragDropSender)
 		{
 			return;
 		}
@@ -1112,7 +1113,7 @@ public class Formation_MB : MonoBehaviour
 
 	private void EquipBox_Click()
 	{
-		if (this._DragDropCardCreator.Get() != null)
+		if (this._DragDropEquipCreator.Get() != null)
 		{
 			ClearDragDrop();
 			return;
@@ -1194,7 +1195,7 @@ public class Formation_MB : MonoBehaviour
 		if (sender.GetProp("Position") != null)
 		{
 			if (this._FCardBoxCreator.Get(sender.GetProp("Position").ToString()).GetProp("Data") is DLevelCharacter
-				|| this._FCardBoxCreator.Get(sender.GetProp("Position").ToString()).GetProp("Data") == null)
+				|| this._FCardBoxCreator.Get(sender.GetProp("Position").ToString()).GetProp("Data") == null || sender == this._DragDropSender)
 			{
 				return;
 			}

@@ -1,17 +1,18 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Campaign, formation, battle and results, as a player goes through them.</summary>
 public class CampaignTests
 {
-    /// <summary>From the main screen to the first stage's formation, through the stories.</summary>
-    public static void ToFormation(Play play)
+    /// <summary>From the main screen to a stage's formation (the first's unless told), through the stories.</summary>
+    public static void ToFormation(Play play, int stage = 0)
     {
         StartUpTests.Enter(play);
         play.Do("click MainMenuGrid/2", "click 21");
         ReadStory(play);
-        play.Do("click LevelSmall-00000");
+        play.Do("click LevelSmall-0000" + stage);
         ReadStory(play);
         play.Do("click Modes/1", "click InfoButtons/Next");
         play.Until(() => play.Find("FormationView-00000") != null, "FormationView");
@@ -127,8 +128,54 @@ public class CampaignTests
             ToFormation(play);
             play.Do("drag FormationPCardBox-00000 FCardBoxes/2");
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") != null, "the card in the formation");
-            play.Do("drag FCardBoxes/2 FormationDragDropTrigger");
+            play.Do("drag FCardBoxes/2 FCardBoxes/2", "drag FCardBoxes/2 FormationDragDropTrigger");
             play.Until(() => play.Find("FCardBoxes/2").GetProp("Data") == null, "the box emptied");
+            Assert.Equal("", play.Errors);
+        }
+    }
+
+    private static string[] PlayersBoxes(Play play)
+    {
+        return Enumerable.Range(0, 10).Select(i => play.Find<UILabel>("FormationPCardBox-0000" + i)?.text).ToArray();
+    }
+
+    [Fact]
+    public void AStagesOwnCharacterKeepsTheFirstBoxWhenTheCardsAreFiltered()
+    {
+        using (Play play = new Play(json => Play.Data(json, "M_L", "M_FLI")[4]["CanPlay"] = true))
+        {
+            ToFormation(play, 1);
+            string[] all = { "关羽", "刘备", "赵云", "张飞", "黄忠", "刘备", "赵云", "张飞", "黄忠", null };
+            play.Until(() => PlayersBoxes(play).SequenceEqual(all), "the stage's 关羽, then the player's characters");
+            play.Do("click Filter", "click PopupTabItem-00002");
+            play.Until(() => PlayersBoxes(play).Take(3).SequenceEqual(new[] { "关羽", "张飞", "张飞" }), "关羽, then the 步卒");
+            play.Do("click Filter", "click PopupTabItem-00000");
+            play.Until(() => PlayersBoxes(play).SequenceEqual(all), "关羽 and all the characters again");
+        }
+    }
+
+    [Fact]
+    public void TheArenaServerDroppingARolesStatesThrowsNothing()
+    {
+        using (Play play = new Play(json =>
+        {
+            Play.Overlay(json, "match.json");
+            JToken role = Play.Data(json, "A_GSS", "A_GSS")["SelfList"][0];
+            role["AttackState"] = JObject.Parse("{\"State\":\"Up\",\"Level\":10}");
+            role["GuardState"] = JObject.Parse("{\"State\":\"Row\",\"Rate\":50}");
+        }))
+        {
+            StartUpTests.Enter(play);
+            play.Do("click MainMenuGrid/3", "click 31", "click ArenaMatchItem-00001", "click Commit", "click Match");
+            play.Until(() => play.Find("FormationView-00000") != null, "the arena's formation");
+            for (int i = 0; i < 6; i++)
+            {
+                play.Do("drag FormationPCardBox-0000" + i + " FCardBoxes/" + (i + 1));
+            }
+            play.Do("click Buttons/Start");
+            play.Until(() => YourTurn(play, "SkillButtons/1"), "the first turn");
+            play.Do("click SkillButtons/1", "click OCardBoxes/1");
+            play.Until(() => play.Find("BattleWinView-00000") != null, "the server's result");
             Assert.Equal("", play.Errors);
         }
     }
