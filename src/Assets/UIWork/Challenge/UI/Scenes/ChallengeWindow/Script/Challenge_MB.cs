@@ -293,9 +293,16 @@ public class Challenge_MB : MonoBehaviour
 
     private void CreateItem(GameObject parent, params object[] param)
     {
-        _ItemCreator.RemoveAll();
-        _ItemCreator.Parent = parent;
-        _ItemCreator.Add(param);
+        ItemSmall_MB item = parent.GetComponentInChildren<ItemSmall_MB>();
+        if (item == null)
+        {
+            _ItemCreator.Parent = parent;
+            _ItemCreator.Add(param);
+        }
+        else
+        {
+            item.SetProps(param);
+        }
     }
 
     private void Start_Click()
