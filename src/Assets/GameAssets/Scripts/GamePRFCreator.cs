@@ -124,7 +124,8 @@ public class GamePRFCreator : MonoBehaviour
     private string _GenerateGameObjectName()
     {
         int ct = _GameObjects.Count;
-        while (_GameObjects.ContainsKey(string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, ct.ToString("00000"))) || _CacheList.Exists(c => c.Name == string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, ct.ToString("00000"))))
+        string name;
+        while (_GameObjects.ContainsKey(name = string.Format(GAMEOBJECT_NAME_FORMAT_STRING, Key, ct.ToString("00000"))) || _CacheList.Exists(c => c.Name == name))
         {
             ct++;
         }
