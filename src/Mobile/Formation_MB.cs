@@ -607,7 +607,7 @@ public class Formation_MB : MonoBehaviour
 						cardLite.SetProp("Data", characterList[i]);
 						cardLite.SetProp("CardBox", cardBox);
 
-						if (GameData.BattleForLevel && GameDataHelper.CheckInBankJobList(characterList[i]))
+						if (GameData.BattleForLevel && GameDataHelper.CheckInBanJobList(characterList[i]))
 						{
 							cardBox.GetOrAddC<GameDragDrop>().AllowDrag = false;
 							cardLite.SetProp("CharacterState", CharacterStateType.Bank);
@@ -630,7 +630,7 @@ public class Formation_MB : MonoBehaviour
 
 						this._CardSmallCreator.Parent = cardBox.GetComponent<CardBox_MB>().CardSmallContain;
 
-						if (GameData.BattleForLevel && GameDataHelper.CheckInBankJobList(characterList[i]))
+						if (GameData.BattleForLevel && GameDataHelper.CheckInBanJobList(characterList[i]))
 						{
 							cardBox.GetOrAddC<GameDragDrop>().AllowDrag = false;
 							this._CardSmallCreator.GetCache("Data", characterList[i], "CardBox", cardBox, "CharacterState", CharacterStateType.Bank);
@@ -719,7 +719,7 @@ public class Formation_MB : MonoBehaviour
 		{
 			this._CardSmallCreator.Parent = go.GetComponent<CardBox_MB>().CardSmallContain;
 
-			if (GameData.BattleForLevel && GameDataHelper.CheckInBankJobList(data))
+			if (GameData.BattleForLevel && GameDataHelper.CheckInBanJobList(data))
 			{
 				go.GetOrAddC<GameDragDrop>().AllowDrag = false;
 				this._CardSmallCreator.GetCache("Data", data, "CardBox", go, "CharacterState", CharacterStateType.Bank);
@@ -1404,7 +1404,7 @@ public class Formation_MB : MonoBehaviour
 				continue;
 			}
 
-			if (GameData.BattleForLevel && GameDataHelper.CheckInBankJobList(dchar))
+			if (GameData.BattleForLevel && GameDataHelper.CheckInBanJobList(dchar))
 			{
 				continue;
 			}
@@ -1597,7 +1597,7 @@ public class Formation_MB : MonoBehaviour
 			{
 				cardLite.SetProp("CharacterState", CharacterStateType.NPC);
 			}
-			else if (GameData.BattleForLevel && GameDataHelper.CheckInBankJobList(data))
+			else if (GameData.BattleForLevel && GameDataHelper.CheckInBanJobList(data))
 			{
 				cardLite.SetProp("CharacterState", CharacterStateType.Bank);
 			}

@@ -300,12 +300,12 @@ public class Chat_MB : MonoBehaviour
     private void ChatItem_Click(string type)
     {
         GameObject go = this.GetSender();
-        DReceiveMessage dRecevieMessage = go.GetProp<DReceiveMessage>("Data");
+        DReceiveMessage dReceiveMessage = go.GetProp<DReceiveMessage>("Data");
         switch (type)
         {
             case "Sender":
 
-                if (string.IsNullOrEmpty(dRecevieMessage.Player) || dRecevieMessage.Player == GameData.DPlayer.Name) return;
+                if (string.IsNullOrEmpty(dReceiveMessage.Player) || dReceiveMessage.Player == GameData.DPlayer.Name) return;
 
                 this.GetCrtr("ChatItemPopup").Add(
                     new object[] 
@@ -313,11 +313,11 @@ public class Chat_MB : MonoBehaviour
                         "TargetTransform", go.GetComponent<ChatItem_MB>().Content2.transform,
                         "Chat_Click", new System.Action(() => 
                         {
-                            gameObject.SetProp("Receiver", dRecevieMessage.Player);
+                            gameObject.SetProp("Receiver", dReceiveMessage.Player);
                         }),
                         "Add_Click", new System.Action(() => 
                         {
-                            GameService.Instance.PostGame("F_M", dRecevieMessage.Player);
+                            GameService.Instance.PostGame("F_M", dReceiveMessage.Player);
                         })
                      });
 

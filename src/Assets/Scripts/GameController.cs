@@ -17,7 +17,7 @@ using ZGC.Data.Store;
 
 public class GameController : MonoBehaviour
 {
-    #region UnityDefatult
+    #region UnityDefault
     public static GameController Controller { get; private set; }
     private bool isEnterExit;
 
@@ -100,8 +100,7 @@ public class GameController : MonoBehaviour
         GameAndroidSdk.Instance.CallAndroidSdk(
             () =>
             {
-                string s = GameAndroidSdk.Instance.CallAndroidSdk<string>("GetQuitData");
-                LogOut(s);
+                LogOut(GameAndroidSdk.Instance.CallAndroidSdk<string>("GetQuitData"));
             }, "CallSdk", 1);
     }
 

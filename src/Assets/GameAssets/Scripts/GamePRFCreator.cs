@@ -256,7 +256,7 @@ public class GamePRFCreator : MonoBehaviour
         {
             _CacheList.Sort(SortByCache);
 
-            GamePRFCreatorCache cache = (GamePRFCreatorCache)_CacheList[0];
+            GamePRFCreatorCache cache = _CacheList[0];
             GameObject go = cache.GameObject;
 
             _CacheList.Remove(cache);

@@ -36,8 +36,8 @@ public class DrawBox_MB : MonoBehaviour
 
     private IEnumerator Close_Click()
     {
-        Main.ScaleTo("scale", GameSetting.AnimVect_0, "time", (float)0.25, "easetype", "easeInBack");
-        yield return new WaitForSeconds((float)0.25);
+        Main.ScaleTo("scale", GameSetting.AnimVect_0, "time", 0.25f, "easetype", "easeInBack");
+        yield return new WaitForSeconds(0.25f);
         this.GetCrtr("DrawBox").RemoveAll();
 
         if (this.GetProp<System.Action>("Close") != null) this.GetProp<System.Action>("Close")();
@@ -207,7 +207,7 @@ public class DrawBox_MB : MonoBehaviour
         if (dDrawBoxResult.CanRepeat)
         {
             _TimeWatch = new TimeWatch(dDrawBoxResult.WaitSecond);
-            InvokeRepeating("UpdateTime", 0, (float)0.3);
+            InvokeRepeating("UpdateTime", 0, 0.3f);
         }
     }
 

@@ -22,8 +22,8 @@ public class FriendMake_MB : MonoBehaviour
 
     private IEnumerator Close_Click()
     {
-        Main.ScaleTo("scale", GameSetting.AnimVect_0, "time", (float)0.25, "easetype", "easeInBack");
-        yield return new WaitForSeconds((float)0.25);
+        Main.ScaleTo("scale", GameSetting.AnimVect_0, "time", 0.25f, "easetype", "easeInBack");
+        yield return new WaitForSeconds(0.25f);
         this.GetCrtr("FriendMake").RemoveAll();
 
         if (this.GetProp<System.Action>("Close") != null) this.GetProp<System.Action>("Close")();

@@ -28,8 +28,8 @@ public class GiftResult_MB : MonoBehaviour
 
     private IEnumerator Close_Click()
     {
-        Main.ScaleTo("scale", GameSetting.AnimVect_0, "time", (float)0.25, "easetype", "easeInBack");
-        yield return new WaitForSeconds((float)0.25);
+        Main.ScaleTo("scale", GameSetting.AnimVect_0, "time", 0.25f, "easetype", "easeInBack");
+        yield return new WaitForSeconds(0.25f);
 
         this.GetCrtr("GiftResult").RemoveAll();
     }

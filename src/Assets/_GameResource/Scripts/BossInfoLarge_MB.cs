@@ -58,7 +58,7 @@ public class BossInfoLarge_MB : MonoBehaviour
         {
             var TimeSpan = GameDataHelper.GetBossTime(Data);
             if (TimeSpan.TotalMinutes > 0)
-                Time.text = string.Format("斗神将在 [2bba00]{0}[-] 后撤离", TimeSpan.TotalMinutes >= 60 ? string.Format("{0} 小时 {1} 分钟", TimeSpan.Hours, TimeSpan.Minutes) : string.Format("{0}分钟", (int)TimeSpan.Minutes));
+                Time.text = string.Format("斗神将在 [2bba00]{0}[-] 后撤离", TimeSpan.TotalMinutes >= 60 ? string.Format("{0} 小时 {1} 分钟", TimeSpan.Hours, TimeSpan.Minutes) : string.Format("{0}分钟", TimeSpan.Minutes));
             Description.text = "挑战自己的斗神 [2bba00]胜利[-] 后，下次该斗神将会提升 [2bba00]1[-] 级";
             Title1.SetActive(true);
         }

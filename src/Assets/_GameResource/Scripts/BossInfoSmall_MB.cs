@@ -17,7 +17,7 @@ public class BossInfoSmall_MB : MonoBehaviour
         if (obj == null)
             return;
         if (obj is ZGC.Data.Main.DBossInfo)
-            this.SetProp("DBossInfo", (ZGC.Data.Main.DBossInfo)obj);
+            this.SetProp("DBossInfo", obj);
     }
 
     void OnDBossInfoChange()
@@ -27,7 +27,7 @@ public class BossInfoSmall_MB : MonoBehaviour
         IsDefeat.SetActive(Data.IsDefeat);
         var TimeSpan = GameDataHelper.GetBossTime(Data);
         if (TimeSpan.TotalMinutes > 0)
-            ChatBoxText.text = string.Format("斗神来袭{0}      [2bba00]{1}级 {2}[-]{0}剩余时间{0}      [2bba00]{3}[-]", System.Environment.NewLine, Data.Level, Data.Name, TimeSpan.TotalMinutes >= 60 ? string.Format("{0} 小时 {1} 分钟", TimeSpan.Hours, TimeSpan.Minutes) : string.Format("{0}分钟", (int)TimeSpan.Minutes));
+            ChatBoxText.text = string.Format("斗神来袭{0}      [2bba00]{1}级 {2}[-]{0}剩余时间{0}      [2bba00]{3}[-]", System.Environment.NewLine, Data.Level, Data.Name, TimeSpan.TotalMinutes >= 60 ? string.Format("{0} 小时 {1} 分钟", TimeSpan.Hours, TimeSpan.Minutes) : string.Format("{0}分钟", TimeSpan.Minutes));
     }
 
     void OnImageIDChange()

@@ -45,12 +45,12 @@ public static class GameDataHelper
 
     public static Boolean GetTutorialShowBy0_4()
     {
-        return GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101" && i.Level == 1) != null;
+        return GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1 && i.Level == 1) != null;
     }
 
     public static Boolean GetTutorialShowBy0_5()
     {
-        return GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101" && i.MaxAmount == BaseDataHelper.GetCard("C101").Amount) != null;
+        return GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1 && i.MaxAmount == BaseDataHelper.GetCard(GameData.TUTORIAL_ITEM_NR_1).Amount) != null;
     }
 
     #endregion 教学数据辅助方法
@@ -358,7 +358,7 @@ public static class GameDataHelper
     {
         var count = 0;
 
-        var dPlayerItemList = GameData.DPlayer.ItemList.FindAll(i => i.Nr == "308");
+        var dPlayerItemList = GameData.DPlayer.ItemList.FindAll(i => i.Nr == GameData.RUNE_ITEM_NR);
         foreach (var item in dPlayerItemList)
             count = count + item.Qty;
 
@@ -372,7 +372,7 @@ public static class GameDataHelper
     /// <returns>武将需要的符石回收道具数量。</returns>
     public static Int32 GetCharacterRuneItemCount(DPlayerCharacter character)
     {
-        return Mathf.CeilToInt(Convert.ToSingle(character.MaxGrowAmount - character.MaxAmount) / 10f);
+        return Mathf.CeilToInt(Convert.ToSingle(character.MaxGrowAmount - character.MaxAmount) / GameData.RUNE_AMOUNT);
     }
 
     /// <summary>
@@ -385,13 +385,13 @@ public static class GameDataHelper
 
         if (GameData.DPlayerCharacter.Level <= 10)
         {
-            var dPlayerItemList = GameData.DPlayer.ItemList.FindAll(i => i.Nr == "321");
+            var dPlayerItemList = GameData.DPlayer.ItemList.FindAll(i => i.Nr == GameData.CLEAN_ITEM_NR);
             foreach (var item in dPlayerItemList)
                 count = count + item.Qty;
         }
 
         {
-            var dPlayerItemList = GameData.DPlayer.ItemList.FindAll(i => i.Nr == "322");
+            var dPlayerItemList = GameData.DPlayer.ItemList.FindAll(i => i.Nr == GameData.ADVANCED_CLEAN_ITEM_NR);
             foreach (var item in dPlayerItemList)
                 count = count + item.Qty;
         }
@@ -408,7 +408,7 @@ public static class GameDataHelper
     /// </summary>
     /// <param name="data">武将。</param>
     /// <returns>检测结果。</returns>
-    public static Boolean CheckInBankJobList(object data)
+    public static Boolean CheckInBanJobList(object data)
     {
         if (!GameData.BattleForLevel)
             return false;
@@ -434,8 +434,7 @@ public static class GameDataHelper
     /// <returns>关卡列表。</returns>
     public static List<DLevel> GetDLevelList()
     {
-        var result = BaseDataHelper.GetLevelList();
-        return result;
+        return BaseDataHelper.GetLevelList();
     }
 
     /// <summary>
@@ -727,7 +726,7 @@ public static class GameDataHelper
     /// <returns>如果是则返回 True，否则，返回 False。</returns>
     public static Boolean CheckIsScrollSkill(String skill)
     {
-        return !(BaseDataHelper.GetScrollList().Find(s => ((DItem)s).Name == skill) == null);
+        return !(BaseDataHelper.GetScrollList().Find(s => s.Name == skill) == null);
     }
 
     #endregion 卷轴.
@@ -744,11 +743,11 @@ public static class GameDataHelper
         {
             if (GameData.DPlayerCharacter.Revival == 0 && GameData.DPlayerCharacter.StarText != "S")
             {
-                return i.Nr == "311" || i.Nr == "312";
+                return i.Nr == GameData.REVIVAL_ITEM_NR || i.Nr == GameData.ADVANCED_REVIVAL_ITEM_NR;
             }
             else
             {
-                return i.Nr == "312";
+                return i.Nr == GameData.ADVANCED_REVIVAL_ITEM_NR;
             }
         });
 
@@ -765,11 +764,11 @@ public static class GameDataHelper
 
         if (GameData.DPlayerCharacter.Revival == 0 && GameData.DPlayerCharacter.StarText != "S")
         {
-            result = GameData.DPlayer.ItemList.Find(i => i.Nr == "311");
+            result = GameData.DPlayer.ItemList.Find(i => i.Nr == GameData.REVIVAL_ITEM_NR);
         }
         if (result == null)
         {
-            result = GameData.DPlayer.ItemList.Find(i => i.Nr == "312");
+            result = GameData.DPlayer.ItemList.Find(i => i.Nr == GameData.ADVANCED_REVIVAL_ITEM_NR);
         }
 
         return result;

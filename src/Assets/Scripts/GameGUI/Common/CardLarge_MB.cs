@@ -128,35 +128,35 @@ public class CardLarge_MB : MonoBehaviour
 		this.AmountPBBG.spriteName = AmountPBBGSpriteName1;
 		if (data is DCard)
 		{
-			this.SetProp("DCard", data as DCard);
+			this.SetProp("DCard", data);
 		}
 		else if (data is DPlayerCharacter)
 		{
-			this.SetProp("DPlayerCharacter", data as DPlayerCharacter);
+			this.SetProp("DPlayerCharacter", data);
 		}
 		else if (data is DLevelNPC)
 		{
-			this.SetProp("DLevelNPC", data as DLevelNPC);
+			this.SetProp("DLevelNPC", data);
 		}
 		else if (data is DLevelCharacter)
 		{
-			this.SetProp("DLevelCharacter", data as DLevelCharacter);
+			this.SetProp("DLevelCharacter", data);
 		}
 		else if (data is DChallengeEnemyCharacter)
 		{
-			this.SetProp("DChallengeEnemyCharacter", data as DChallengeEnemyCharacter);
+			this.SetProp("DChallengeEnemyCharacter", data);
 		}
 		else if(data is DPlayerArenaBattleRole)
 		{
-			this.SetProp("DPlayerArenaBattleRole", data as DPlayerArenaBattleRole);
+			this.SetProp("DPlayerArenaBattleRole", data);
 		}
 		else if (data is DBossRole)
 		{
-			this.SetProp("DBossRole", data as DBossRole);
+			this.SetProp("DBossRole", data);
 		}
 		else if (data is DBattleRole)
 		{
-			this.SetProp("DBattleRole", data as DBattleRole);
+			this.SetProp("DBattleRole", data);
 		}
 	}
 	

@@ -29,31 +29,31 @@ public class SCardSmall_MB : MonoBehaviour
 		}
 		else if (data is DCard)
 		{
-			this.SetProp("DCard", (DCard)data);
+			this.SetProp("DCard", data);
 		}
 		else if (data is DPlayerCharacter)
 		{
-			this.SetProp("DPlayerCharacter", (DPlayerCharacter)data);
+			this.SetProp("DPlayerCharacter", data);
 		}
 		else if (data is DLevelNPC)
 		{
-			this.SetProp("DLevelNPC", (DLevelNPC)data);
+			this.SetProp("DLevelNPC", data);
 		}
 		else if (data is DLevelCharacter)
 		{
-            this.SetProp("DLevelCharacter", (DLevelCharacter)data);
+            this.SetProp("DLevelCharacter", data);
 		}
 		else if (data is DChallengeEnemyCharacter)
 		{
-			this.SetProp("DChallengeEnemyCharacter", (DChallengeEnemyCharacter)data);
+			this.SetProp("DChallengeEnemyCharacter", data);
 		}
 		else if (data is DPlayerArenaBattleRole)
 		{
-			this.SetProp("DPlayerArenaBattleRole", (DPlayerArenaBattleRole)data);
+			this.SetProp("DPlayerArenaBattleRole", data);
 		}
         else if (data is DBattleRole)
         {
-            this.SetProp("DBattleRole", (DBattleRole)data);
+            this.SetProp("DBattleRole", data);
         }
 	}
 

@@ -44,8 +44,7 @@ public class DayCheck_MB : MonoBehaviour
 
     private void M_GDCI(GameSeed.Communication.Common.SocketCommand command)
     {
-        GameSeed.Data.JSONConverter _Converter = ZGC.Data.ZGCJSONConverter.Instance;
-        var _DataInfo = _Converter.ConvertTo<ZGC.Data.Main.DDayCheckInfo>(command.Data);
+        var _DataInfo = ZGC.Data.ZGCJSONConverter.Instance.ConvertTo<ZGC.Data.Main.DDayCheckInfo>(command.Data);
         if (_DataInfo.IsSuccess)
         {
             _ItemCreator.CacheAll();
@@ -64,8 +63,7 @@ public class DayCheck_MB : MonoBehaviour
 
     private void M_DC(GameSeed.Communication.Common.SocketCommand command)
     {
-        GameSeed.Data.JSONConverter _Converter = ZGC.Data.ZGCJSONConverter.Instance;
-        var _DataInfo = _Converter.ConvertTo<ZGC.Data.Main.DDayCheckResult>(command.Data);
+        var _DataInfo = ZGC.Data.ZGCJSONConverter.Instance.ConvertTo<ZGC.Data.Main.DDayCheckResult>(command.Data);
         if (_DataInfo.IsSuccess)
         {
             GameMsgMgt.Instance.MsgStringInfo("领取成功");

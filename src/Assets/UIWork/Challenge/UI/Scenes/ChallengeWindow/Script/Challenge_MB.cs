@@ -164,17 +164,17 @@ public class Challenge_MB : MonoBehaviour
                 _SButtonCreator.Get("Continue").SetActive(false);
                 _ButtonCreator.Get("Start").SetProp("Text", "开始");
 
-                GameObject GameObject11 = _ChallengeAwardItemCreator.Get("1");
-                GameObject11.SetProp("Index", 3);
-                GameObject11.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, _Hard));
+                GameObject award1 = _ChallengeAwardItemCreator.Get("1");
+                award1.SetProp("Index", 3);
+                award1.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, _Hard));
 
-                GameObject GameObject22 = _ChallengeAwardItemCreator.Get("2");
-                GameObject22.SetProp("Index", 6);
-                GameObject22.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, _Hard));
+                GameObject award2 = _ChallengeAwardItemCreator.Get("2");
+                award2.SetProp("Index", 6);
+                award2.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, _Hard));
 
-                GameObject GameObject33 = _ChallengeAwardItemCreator.Get("3");
-                GameObject33.SetProp("Index", 9);
-                GameObject33.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, _Hard));
+                GameObject award3 = _ChallengeAwardItemCreator.Get("3");
+                award3.SetProp("Index", 9);
+                award3.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.Level, _Hard));
 
                 WaitContain.transform.localScale = GameSetting.AnimVect_0;
                 NotStartContain.transform.localScale = GameSetting.AnimVect_1;
@@ -185,20 +185,20 @@ public class Challenge_MB : MonoBehaviour
                 _ButtonCreator.Get("Start").SetActive(false);
                 _SButtonCreator.Get("Continue").SetActive(false);
 
-                GameObject GameObject11 = _ChallengeAwardItemCreator.Get("1");
-                GameObject11.SetProp("Index", 3);
-                GameObject11.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, GameData.DPlayer.ChallengeLevel % 10));
-                GameObject11.SetProp("ItemState", ItemStateType.Gain);
+                GameObject award1 = _ChallengeAwardItemCreator.Get("1");
+                award1.SetProp("Index", 3);
+                award1.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, GameData.DPlayer.ChallengeLevel % 10));
+                award1.SetProp("ItemState", ItemStateType.Gain);
 
-                GameObject GameObject22 = _ChallengeAwardItemCreator.Get("2");
-                GameObject22.SetProp("Index", 6);
-                GameObject22.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, GameData.DPlayer.ChallengeLevel % 10));
-                GameObject22.SetProp("ItemState", ItemStateType.Gain);
+                GameObject award2 = _ChallengeAwardItemCreator.Get("2");
+                award2.SetProp("Index", 6);
+                award2.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, GameData.DPlayer.ChallengeLevel % 10));
+                award2.SetProp("ItemState", ItemStateType.Gain);
 
-                GameObject GameObject33 = _ChallengeAwardItemCreator.Get("3");
-                GameObject33.SetProp("Index", 9);
-                GameObject33.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, GameData.DPlayer.ChallengeLevel % 10));
-                GameObject33.SetProp("ItemState", ItemStateType.Gain);
+                GameObject award3 = _ChallengeAwardItemCreator.Get("3");
+                award3.SetProp("Index", 9);
+                award3.SetProp("Data", BaseDataHelper.GetChallengeAward(GameData.DPlayer.ChallengeLevel / 10, GameData.DPlayer.ChallengeLevel % 10));
+                award3.SetProp("ItemState", ItemStateType.Gain);
 
                 WaitContain.transform.localScale = GameSetting.AnimVect_0;
                 NotStartContain.transform.localScale = GameSetting.AnimVect_1;

@@ -97,14 +97,14 @@ public class CharacterChange_MB : MonoBehaviour
 
     private void Init()
     {
-        List<string> reslut = CharacterHelper.GetCharacterChangeResultList(GameData.DPlayerCharacter.Star);
+        List<string> result = CharacterHelper.GetCharacterChangeResultList(GameData.DPlayerCharacter.Star);
         _TileItemCreator.CacheAll();
-        foreach (string one in reslut)
+        foreach (string one in result)
         {
             _TileItemCreator.GetCache("Data", one);
         }
         _TileItemCreator.Parent.GetComponent<UITable>().repositionNow = true;
-        if (reslut.Count > 5)
+        if (result.Count > 5)
         {
             _TileItemCreator.Parent.transform.localPosition = new Vector3(_TileItemCreator.Parent.transform.localPosition.x, -155, _TileItemCreator.Parent.transform.localPosition.z);
             MainBG.transform.localScale = new Vector3(MainBG.transform.localScale.x, 200, MainBG.transform.localScale.z);
@@ -117,13 +117,13 @@ public class CharacterChange_MB : MonoBehaviour
             MainDescription.transform.localPosition = new Vector3(MainDescription.transform.localPosition.x, -150, MainDescription.transform.localPosition.z);
         }
         _ItemBoxCreator.CacheAll();
-        foreach (string one in reslut)
+        foreach (string one in result)
         {
             _ItemBoxCreator.GetCache();
         }
         _ItemBoxCreator.Parent.GetComponent<UIGrid>().repositionNow = true;
-        _TileItemCreator.Parent.transform.localPosition = new Vector3((0 - reslut.Count / 2f) * 65, _TileItemCreator.Parent.transform.localPosition.y, _TileItemCreator.Parent.transform.localPosition.z);
-        _ItemBoxCreator.Parent.transform.localPosition = new Vector3(50 - (reslut.Count * 120 - 20) / 2f, _ItemBoxCreator.Parent.transform.localPosition.y, _ItemBoxCreator.Parent.transform.localPosition.z);
+        _TileItemCreator.Parent.transform.localPosition = new Vector3((0 - result.Count / 2f) * 65, _TileItemCreator.Parent.transform.localPosition.y, _TileItemCreator.Parent.transform.localPosition.z);
+        _ItemBoxCreator.Parent.transform.localPosition = new Vector3(50 - (result.Count * 120 - 20) / 2f, _ItemBoxCreator.Parent.transform.localPosition.y, _ItemBoxCreator.Parent.transform.localPosition.z);
     }
 
     private void NavToMain()

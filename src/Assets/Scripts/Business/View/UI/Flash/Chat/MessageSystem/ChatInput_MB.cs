@@ -16,9 +16,9 @@ public class ChatInput_MB : MonoBehaviour
     private void OnLabelChange()
     {
         InputLabel.text = this.GetProp<string>("Label");
-        bool boo = !string.IsNullOrEmpty(InputLabel.text);
-        InputLabel.SetActive(boo);
-        if (boo)
+        bool hasLabel = !string.IsNullOrEmpty(InputLabel.text);
+        InputLabel.SetActive(hasLabel);
+        if (hasLabel)
         {
             InputLabel.GetComponent<BoxCollider>().size = new Vector3(InputLabel.relativeSize.x, 2.5f);
             InputLabel.GetComponent<BoxCollider>().center = new Vector3(InputLabel.relativeSize.x / 2, 0);
