@@ -141,7 +141,7 @@ public class TradingItemDetail_MB : MonoBehaviour
         {
             GSSenderExtend.Send(this, "Close_Click");
         }
-        else if (vModel.FailReason == "E1119")
+        else if (vModel.FailReason == GameData.TRADING_GOLD_INSUFFICIENT_FAILREASON)
         {
             GameMsgMgt.Instance.MsgStringQuestion("您没有足够的 [ff1919]金币[-] ，需要马上充值吗？",
                 () =>

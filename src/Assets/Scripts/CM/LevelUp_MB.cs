@@ -296,7 +296,7 @@ public class LevelUp_MB : MonoBehaviour
                 GameService.Instance.PostGame("IW_UI", new DUserItem()
                 {
                     CharacterID = GameData.DPlayerCharacter.ID,
-                    ItemNr = "308",
+                    ItemNr = GameData.RUNE_ITEM_NR,
                     Qty = _LevelUpAmountNumberCreator.Get().GetProp<int>("Value")
                 });
                 break;
@@ -929,7 +929,7 @@ public class LevelUp_MB : MonoBehaviour
                 }
                 break;
             case LevelUpType.Amount:
-                int maxAmount = GameData.DPlayerCharacter.MaxAmount + 10 * _LevelUpAmountNumberCreator.Get().GetProp<int>("Value");
+                int maxAmount = GameData.DPlayerCharacter.MaxAmount + GameData.RUNE_AMOUNT * _LevelUpAmountNumberCreator.Get().GetProp<int>("Value");
                 dPlayerCharacter.MaxAmount = maxAmount > dPlayerCharacter.MaxGrowAmount ? dPlayerCharacter.MaxGrowAmount : maxAmount;
 
                 AmountDescription.text = string.Format(@"兵力 : {0} -> [2bba00]{1}[-]",
@@ -1037,7 +1037,7 @@ public class LevelUp_MB : MonoBehaviour
             }
             this.Send("GoToPreView", GSSendType.Upwards);
         }
-        else if (dCharacterResult.FailReason == "E1075")
+        else if (dCharacterResult.FailReason == GameData.REVIVAL_LEVEL_INSUFFICIENT_FAILREASON)
         {
             int level = 0;
             switch (GameData.DPlayerCharacter.Revival)

@@ -14,7 +14,7 @@ public class FriendPresentItem_MB : MonoBehaviour
         Name.text = dFriendPresent.Name;
         Time.text = string.Format(dFriendPresent.Time.ToString("HH:mm"));
         StateContain.SetActive(dFriendPresent.Receive);
-        this.SetProp("ImageID", BaseDataHelper.GetItem("319").ImageID);
+        this.SetProp("ImageID", BaseDataHelper.GetItem(GameData.PRESENT_ITEM_NR).ImageID);
     }
 
     private void OnImageIDChange()

@@ -152,7 +152,7 @@ public class BStore_MB : MonoBehaviour
 
             Refresh_Click();
         }
-        else if (this.GetProp<bool>("IsGold") && result.FailReason == "E1106")
+        else if (this.GetProp<bool>("IsGold") && result.FailReason == GameData.STORE_GOLD_INSUFFICIENT_FAILREASON)
         {
             // 点击金币充值购买的时候 金币不足
             GameMsgMgt.Instance.MsgStringQuestion("您没有足够的 [ff1919]金币[-] ，需要马上充值吗？",

@@ -102,7 +102,7 @@ public class Start_MB : MonoBehaviour
         yield return new WaitForEndOfFrame();
         GameService.Instance.PostMain("G_RD", new DCheckVersion()
         {
-            InnerVersion = 155,
+            InnerVersion = GameData.INNER_VERSION,
             Platform = GameData.PlatForm
         });
 

@@ -156,7 +156,7 @@ public class Store_MB : MonoBehaviour
             GameMsgMgt.Instance.MsgStringInfo("购买成功");
             this.Refresh_Click();
         }
-        else if (this.GetProp<bool>("IsGold") && dStoreBuyResult.FailReason == "E1106")
+        else if (this.GetProp<bool>("IsGold") && dStoreBuyResult.FailReason == GameData.STORE_GOLD_INSUFFICIENT_FAILREASON)
         {
             GameMsgMgt.Instance.MsgStringQuestion("您没有足够的 [ff1919]金币[-] ，需要马上充值吗？",
                  new System.Action(() =>

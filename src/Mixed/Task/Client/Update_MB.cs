@@ -19,7 +19,7 @@ public class Update_MB : MonoBehaviour
 
     void Start()
     {
-        NowVersion.text = "1.5.5";
+        NowVersion.text = GameData.OUTER_VERSION;
         NewVersion.text = GameData.DCheckVersionResult.Version;
         Description.text = GameDataHelper.ConvertSpaceToNewLine(GameData.DCheckVersionResult.Description);
     }

@@ -124,7 +124,7 @@ public class BattleWin_MB : MonoBehaviour
                 _ItemCreator.Parent = _Level_ItemBoxCreator.Get(index.ToString()).GetComponent<ItemBox_MB>().ItemContain;
                 _ItemCreator.Add(new object[]
                 {
-                    "Data", BaseDataHelper.GetItem("999"),
+                    "Data", BaseDataHelper.GetItem(GameData.COPPER_ITEM_NR),
                     "Qty", dd.Copper
                 });
                 index++;

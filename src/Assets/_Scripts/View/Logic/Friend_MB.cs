@@ -287,7 +287,7 @@ public class Friend_MB : MonoBehaviour
 
         this.GetCrtr("ItemDetailRO").Add(
             "TargetTransform", go.transform,
-            "Data", BaseDataHelper.GetItem("319")
+            "Data", BaseDataHelper.GetItem(GameData.PRESENT_ITEM_NR)
         );
     }
 

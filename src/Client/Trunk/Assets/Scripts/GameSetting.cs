@@ -340,7 +340,7 @@ public static class GameSetting
         {
             return new List<SFormation>
             {
-                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101").ID, Position = 1 }
+                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1).ID, Position = 1 }
             };
         }
     }
@@ -351,8 +351,8 @@ public static class GameSetting
         {
             return new List<SFormation>
             {
-                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101").ID, Position = 1 },
-                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == "C104").ID, Position = 4 }
+                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1).ID, Position = 1 },
+                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_2).ID, Position = 4 }
             };
         }
     }
@@ -363,9 +363,9 @@ public static class GameSetting
         {
             return new List<SFormation>
             {
-                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101").ID, Position = 1 },
-                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == "C104").ID, Position = 4 },
-                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == "C103").ID, Position = 2 }
+                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1).ID, Position = 1 },
+                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_2).ID, Position = 4 },
+                new SFormation { CharacterID = GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_3).ID, Position = 2 }
             };
         }
     }
@@ -378,7 +378,7 @@ public static class GameSetting
         {
             return new List<DPlayerCharacter>
             {
-                GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101")
+                GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1)
             };
         }
     }
@@ -389,8 +389,8 @@ public static class GameSetting
         {
             return new List<DPlayerCharacter>
             {
-                GameData.DPlayer.CharacterList.Find(i => i.Nr == "C104"), 
-                GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101")
+                GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_2), 
+                GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1)
             };
         }
     }
@@ -401,9 +401,9 @@ public static class GameSetting
         {
             return new List<DPlayerCharacter>
             {
-                GameData.DPlayer.CharacterList.Find(i => i.Nr == "C103"),
-                GameData.DPlayer.CharacterList.Find(i => i.Nr == "C104"),
-                GameData.DPlayer.CharacterList.Find(i => i.Nr == "C101")
+                GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_3),
+                GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_2),
+                GameData.DPlayer.CharacterList.Find(i => i.Nr == GameData.TUTORIAL_ITEM_NR_1)
             };
         }
     }

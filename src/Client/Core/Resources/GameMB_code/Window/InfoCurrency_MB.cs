@@ -54,15 +54,15 @@ public class InfoCurrency_MB : MonoBehaviour
         {
             case "Copper":
                 go.transform.localPosition = new Vector3(0f, 80f);
-                go.SetProp("Data", BaseDataHelper.GetItem("999"));
+                go.SetProp("Data", BaseDataHelper.GetItem(GameData.COPPER_ITEM_NR));
                 break;
             case "Gold":
                 go.transform.localPosition = new Vector3(0f, -35f);
-                go.SetProp("Data", BaseDataHelper.GetItem("996"));
+                go.SetProp("Data", BaseDataHelper.GetItem(GameData.GOLD_ITEM_NR));
                 break;
             case "Honor":
                 go.transform.localPosition = new Vector3(0f, -150f);
-                go.SetProp("Data", BaseDataHelper.GetItem("995"));
+                go.SetProp("Data", BaseDataHelper.GetItem(GameData.HONOR_ITEM_NR));
                 break;
         }
     }

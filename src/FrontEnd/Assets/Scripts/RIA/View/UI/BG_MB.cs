@@ -6,6 +6,6 @@ public class BG_MB : MonoBehaviour {
     public UILabel Version;
 
     void Awake() {
-        this.Version.text = string.Format("V {0}", "1.5.5");
+        this.Version.text = string.Format("V {0}", GameData.OUTER_VERSION);
     }
 }

@@ -43,14 +43,14 @@ public class ChargingItem_MB : MonoBehaviour
         _AwardItemCreator.Parent = CurrencyItemAwardContain;
         _AwardItemCreator.Add("Data", new DChargingAward()
         {
-            ItemNr = "996",
+            ItemNr = GameData.GOLD_ITEM_NR,
             Qty = _ChargingInfo.Gold,
         });
         if (_ChargingInfo.Copper > 0)
         {
             _AwardItemCreator.Add("Data", new DChargingAward()
             {
-                ItemNr = "999",
+                ItemNr = GameData.COPPER_ITEM_NR,
                 Qty = _ChargingInfo.Copper,
             });
         }

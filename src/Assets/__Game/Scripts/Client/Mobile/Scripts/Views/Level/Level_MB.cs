@@ -480,7 +480,7 @@ public class Level_MB : MonoBehaviour
 
         bool isPass = GameDataHelper.GetDSubLevelModePass(GameData.DSubLevelModeIndex);
         _ItemCreator.RemoveAll();
-        CreateItem(_ItemBoxCreator.Get("1").GetComponent<ItemBox_MB>().ItemContain, "Data", BaseDataHelper.GetItem("999"), "Qty", GameData.DSubLevel.Copper, "ItemState", isPass ? ItemStateType.NORMAL : ItemStateType.ALPHA);
+        CreateItem(_ItemBoxCreator.Get("1").GetComponent<ItemBox_MB>().ItemContain, "Data", BaseDataHelper.GetItem(GameData.COPPER_ITEM_NR), "Qty", GameData.DSubLevel.Copper, "ItemState", isPass ? ItemStateType.NORMAL : ItemStateType.ALPHA);
 
         int index = 2;
         if (!string.IsNullOrEmpty(GameData.DSubLevelMode.ItemNr1))
