@@ -93,7 +93,7 @@ public class TradingSelfItemDetail_MB : MonoBehaviour
         if (data is DPlayerItem)
         {
             go.transform.localPosition = new Vector3(-220f, 10f);
-            this._ItemCreator.Add("Data", (DPlayerItem)data, "Qty", string.Empty);
+            this._ItemCreator.Add("Data", data, "Qty", string.Empty);
             go.GetComponent<GSUIClick>()
               .MethodName = "DPlayerItem_ItemBox_Click";
         }

@@ -40,8 +40,8 @@ public class TradingSelfItem_MB : MonoBehaviour
 
     void OnImageIDChange()
     {
-        var iamgeID = this.GetProp<string>("ImageID");
-        SItem item = GameSetting.GetItemSetting(iamgeID);
+        var imageID = this.GetProp<string>("ImageID");
+        SItem item = GameSetting.GetItemSetting(imageID);
         if (item != null)
         {
             Item.spriteName = item.ItemSpriteName;

@@ -1163,21 +1163,21 @@ public class Formation_MB : MonoBehaviour
 	/// </summary>
 	private void EquipBox_DragEnter(GameObject go)
 	{
-		TileBox_MB cardBox = go.GetComponent<TileBox_MB>();
+		TileBox_MB tileBox = go.GetComponent<TileBox_MB>();
 
-		if (cardBox != null && !cardBox.SR_BG.activeSelf)
+		if (tileBox != null && !tileBox.SR_BG.activeSelf)
 		{
-			cardBox.SR_BR_2.SetActive(true);
+			tileBox.SR_BR_2.SetActive(true);
 		}
 	}
 
 	private void EquipBox_DragLeave(GameObject go)
 	{
-		TileBox_MB cardBox = go.GetComponent<TileBox_MB>();
+		TileBox_MB tileBox = go.GetComponent<TileBox_MB>();
 
-		if (cardBox != null)
+		if (tileBox != null)
 		{
-			cardBox.SR_BR_2.SetActive(false);
+			tileBox.SR_BR_2.SetActive(false);
 		}
 	}
 
@@ -1476,16 +1476,16 @@ public class Formation_MB : MonoBehaviour
 				Position = position
 			};
 
-			GameObject fileBox = Enumerable.SingleOrDefault(
+			GameObject tileBox = Enumerable.SingleOrDefault(
 					Enumerable.Where<GameObject>(this._FTileBoxCreator.GetAll(), ib =>
 					{
 						return ib.GetProp<int>("Position") == position && ib.GetProp("Data") != null;
 					}));
 
-			if (fileBox != null)
+			if (tileBox != null)
 			{
-				battleCharacter.EquipID = fileBox.GetProp<DPlayerItem>("Data").ID;
-				formation.EquipmentID = fileBox.GetProp<DPlayerItem>("Data").ID;
+				battleCharacter.EquipID = tileBox.GetProp<DPlayerItem>("Data").ID;
+				formation.EquipmentID = tileBox.GetProp<DPlayerItem>("Data").ID;
 			}
 
 			this._DBattleCharacterList.Add(battleCharacter);
@@ -1684,7 +1684,7 @@ public class Formation_MB : MonoBehaviour
 
 	private void L_P(SocketCommand command)
 	{
-		DLevelStartResult result = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DLevelStartResult>(command.Data);
+		DLevelStartResult result = ZGCJSONConverter.Instance.ConvertTo<DLevelStartResult>(command.Data);
 
 		if (result.IsSuccess)
 		{
@@ -1735,7 +1735,7 @@ public class Formation_MB : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 
-		GameData.DLevelPlayResult = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DLevelPlayResult>(command.Data);
+		GameData.DLevelPlayResult = ZGCJSONConverter.Instance.ConvertTo<DLevelPlayResult>(command.Data);
 
 		if (GameData.DLevelPlayResult.IsSuccess)
 		{
@@ -1756,7 +1756,7 @@ public class Formation_MB : MonoBehaviour
 
 	private void C_B(SocketCommand command)
 	{
-		DChallengeStartResult result = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DChallengeStartResult>(command.Data);
+		DChallengeStartResult result = ZGCJSONConverter.Instance.ConvertTo<DChallengeStartResult>(command.Data);
 
 		if (result.IsSuccess)
 		{
@@ -1807,7 +1807,7 @@ public class Formation_MB : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 
-		GameData.DChallengeBattleResult = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DChallengeBattleResult>(command.Data);
+		GameData.DChallengeBattleResult = ZGCJSONConverter.Instance.ConvertTo<DChallengeBattleResult>(command.Data);
 
 		if (GameData.DChallengeBattleResult.IsSuccess)
 		{
@@ -1828,7 +1828,7 @@ public class Formation_MB : MonoBehaviour
 
 	private void BS_P(SocketCommand command)
 	{
-		DBossPlayStartResult result = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DBossPlayStartResult>(command.Data);
+		DBossPlayStartResult result = ZGCJSONConverter.Instance.ConvertTo<DBossPlayStartResult>(command.Data);
 
 		if (result.IsSuccess)
 		{
@@ -1877,7 +1877,7 @@ public class Formation_MB : MonoBehaviour
 
 	private void BS_BR(SocketCommand command)
 	{
-		GameData.DBossPlayResult = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DBossPlayResult>(command.Data);
+		GameData.DBossPlayResult = ZGCJSONConverter.Instance.ConvertTo<DBossPlayResult>(command.Data);
 
 		if (GameData.DBossPlayResult.IsSuccess)
 		{
@@ -1898,7 +1898,7 @@ public class Formation_MB : MonoBehaviour
 	
 	private void A_SF(SocketCommand command)
 	{
-		DArenaSetFormationResult result = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DArenaSetFormationResult>(command.Data);
+		DArenaSetFormationResult result = ZGCJSONConverter.Instance.ConvertTo<DArenaSetFormationResult>(command.Data);
 
 		if (result.IsSuccess)
 		{
@@ -1928,7 +1928,7 @@ public class Formation_MB : MonoBehaviour
 		{
 			CancelInvoke("UpdateGetStartState");
 
-			GameData.DBattleTeamStatus = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DBattleTeamStatus>(command.Data);
+			GameData.DBattleTeamStatus = ZGCJSONConverter.Instance.ConvertTo<DBattleTeamStatus>(command.Data);
 			GameController.Controller.Lock("EnterBattle");
 			ArenaWaitContain.SetActive(false);
 			this.Send("GoToView", GSSendType.Message, "BattleView");

@@ -250,7 +250,7 @@ public class TradingSearch_MB : MonoBehaviour {
                 }
 
                 // 兵力成长上限
-                string maxGrowAmount = GetMaxGrowAmountVaue(_CardSelect_MaxGrowAmount);
+                string maxGrowAmount = GetMaxGrowAmountValue(_CardSelect_MaxGrowAmount);
                 if (!string.IsNullOrEmpty(maxGrowAmount)) {
                     GameData.DTradingSearch.List.Add(new DTradingSearchItem {
                         Item = "Amount",
@@ -1000,7 +1000,7 @@ public class TradingSearch_MB : MonoBehaviour {
         return (Convert.ToInt32(actionPointSelect.Substring(actionPointSelect.Length - 1, 1)) + 1).ToString();
     }
 
-    private string GetMaxGrowAmountVaue(string maxGrowAmountSelect) {
+    private string GetMaxGrowAmountValue(string maxGrowAmountSelect) {
         switch (maxGrowAmountSelect) {
             case "高于 500":
                 return "500";
@@ -1089,7 +1089,7 @@ public class TradingSearch_MB : MonoBehaviour {
     #region Listeners
 
     private void T_S(SocketCommand command) {
-        DTradingSearchResult result = ((JSONConverter)ZGCJSONConverter.Instance).ConvertTo<DTradingSearchResult>(command.Data);
+        DTradingSearchResult result = ZGCJSONConverter.Instance.ConvertTo<DTradingSearchResult>(command.Data);
 
         if (result.IsSuccess) {
             this.Send("Close_Click");

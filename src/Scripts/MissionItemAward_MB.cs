@@ -9,12 +9,12 @@ public class MissionItemAward_MB : UnityEngine.MonoBehaviour{
 
     void OnDataChange(){
 
-        DMissionInfoAward compentData = this.GetProp<DMissionInfoAward>("Data");
+        DMissionInfoAward awardData = this.GetProp<DMissionInfoAward>("Data");
 
-        DItem _DItemData = BaseDataHelper.GetItem(compentData.ItemNr);
+        DItem _DItemData = BaseDataHelper.GetItem(awardData.ItemNr);
         this.SetProp("DItem", _DItemData);
         this.SetProp("ImageID", _DItemData.ImageID);
-        Qty.text = string.Format("x {0}", compentData.Qty);
+        Qty.text = string.Format("x {0}", awardData.Qty);
 
     }
 

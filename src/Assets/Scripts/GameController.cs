@@ -641,7 +641,7 @@ public class GameController : MonoBehaviour
     public bool Tutorial(string key1, string key2, string key3, string key4)
     {
         string key = string.Format("{0}-{1}-{2}-{3}", key1, key2, key3, key4);
-        List<STutorial> list = GameSetting.GetTutorialSettingByKey3(key1, key2, key3, key4);
+        List<STutorial> list = GameSetting.GetTutorialSettingByKeys(key1, key2, key3, key4);
         if (list.Count == 0)
             return false;
 

@@ -677,13 +677,13 @@ public class Battle_MB : MonoBehaviour
                     {
                         HideCardBoxForSkill(self.ID);
                     }
-                    foreach (var encroacher in teamStatus.OpponentList)
+                    foreach (var opponent in teamStatus.OpponentList)
                     {
-                        HideCardBoxForSkillTarget(encroacher.ID);
+                        HideCardBoxForSkillTarget(opponent.ID);
                     }
-                    foreach (var encroacher in teamStatus.OpponentList)
+                    foreach (var opponent in teamStatus.OpponentList)
                     {
-                        HideCardBoxForSkill(encroacher.ID);
+                        HideCardBoxForSkill(opponent.ID);
                     }
 
                     UpdateCardSmall(teamStatus.SelfList);
@@ -886,11 +886,11 @@ public class Battle_MB : MonoBehaviour
                         maxIndex = q.GetProp<int>("Index");
                     }
                 });
-                for (int j2 = nextPos; j2 <= maxIndex; j2++)
+                for (int i = nextPos; i <= maxIndex; i++)
                 {
-                    GameObject q2 = FindBattleQueueByIndex(j2);
-                    q2.MoveTo("y", _QueuePos[j2].y, "time", 0.2f);
-                    q2.SetProp("TempIndex", j2 + 1);                    
+                    GameObject queue = FindBattleQueueByIndex(i);
+                    queue.MoveTo("y", _QueuePos[i].y, "time", 0.2f);
+                    queue.SetProp("TempIndex", i + 1);                    
                 }
                 battleQueue.MoveTo("y", _QueuePos[nextPos - 1].y, "time", 0.2f);
                 battleQueue.ScaleTo("scale", GameSetting.AnimVect_1, "time", 0.2f, "delay", 0.25f);
@@ -906,15 +906,15 @@ public class Battle_MB : MonoBehaviour
                         maxIndex = q.GetProp<int>("Index");
                     }
                 });
-                for (int j3 = battleQueue.GetProp<int>("Index") + 1; j3 <= maxIndex; j3++)
+                for (int i = battleQueue.GetProp<int>("Index") + 1; i <= maxIndex; i++)
                 {
-                    if (j3 - 2 < 0)
+                    if (i - 2 < 0)
                     {
                         continue;
                     }
-                    GameObject qi = FindBattleQueueByIndex(j3);
-                    qi.MoveTo("y", _QueuePos[j3 - 2].y, "time", 0.2f, "delay", 0.25f);
-                    qi.SetProp("TempIndex", j3 - 1);
+                    GameObject queue = FindBattleQueueByIndex(i);
+                    queue.MoveTo("y", _QueuePos[i - 2].y, "time", 0.2f, "delay", 0.25f);
+                    queue.SetProp("TempIndex", i - 1);
                 }
                 break;
             case DBPosState.Change:
@@ -924,35 +924,35 @@ public class Battle_MB : MonoBehaviour
                 battleQueue.SetProp("TempIndex", nextPos);
                 if (nextPos > index)
                 {
-                    for (int j4 = index + 1; j4 <= nextPos; j4++)
+                    for (int i = index + 1; i <= nextPos; i++)
                     {
-                        if (j4 - 2 < 0)
+                        if (i - 2 < 0)
                         {
                             continue;
                         }
-                        GameObject qn = FindBattleQueueByIndex(j4);
-                        qn.MoveTo("y", _QueuePos[j4 - 2].y, "time", 0.2f, "delay", 0.25f);
-                        qn.SetProp("TempIndex", j4 - 1);
+                        GameObject queue = FindBattleQueueByIndex(i);
+                        queue.MoveTo("y", _QueuePos[i - 2].y, "time", 0.2f, "delay", 0.25f);
+                        queue.SetProp("TempIndex", i - 1);
                     }
                 }
                 else if (nextPos < index)
                 {
-                    for (int j5 = nextPos; j5 < index; j5++)
+                    for (int i = nextPos; i < index; i++)
                     {
-                        GameObject q4 = FindBattleQueueByIndex(j5);
-                        q4.MoveTo("y", _QueuePos[j5].y, "time", 0.2f, "delay", 0.25f);
-                        q4.SetProp("TempIndex", j5 + 1);
+                        GameObject queue = FindBattleQueueByIndex(i);
+                        queue.MoveTo("y", _QueuePos[i].y, "time", 0.2f, "delay", 0.25f);
+                        queue.SetProp("TempIndex", i + 1);
                     }
                 }
                 battleQueue.MoveTo("x", 0f, "time", 0.2f, "delay", 0.5f);
                 break;
         }
-        foreach(var q5 in _QueueCreator.GetAll())
+        foreach(var queue in _QueueCreator.GetAll())
         {
-            if (q5.GetProp<int>("TempIndex") != 0)
+            if (queue.GetProp<int>("TempIndex") != 0)
             {
-                q5.SetProp("Index", q5.GetProp<int>("TempIndex"));
-                q5.SetProp("TempIndex",0);
+                queue.SetProp("Index", queue.GetProp<int>("TempIndex"));
+                queue.SetProp("TempIndex",0);
             }
         }
     }

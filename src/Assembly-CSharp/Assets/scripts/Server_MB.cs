@@ -15,8 +15,7 @@ public class Server_MB : MonoBehaviour
     void Awake () 
     {
         this.GetOrAddC<GameCMDListener>();
-        GamePRFCreator gpc = this.GetCrtr("BG");
-		gpc.Get().GetComponent<BG_MB>().BG2.SetActive(true);
+		this.GetCrtr("BG").Get().GetComponent<BG_MB>().BG2.SetActive(true);
         _ItemCreator = this.GetCrtr("ServerItem");
     }
 

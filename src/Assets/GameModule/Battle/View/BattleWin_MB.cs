@@ -298,14 +298,14 @@ public class BattleWin_MB : MonoBehaviour
             return;
         }
 
-        object obj1 = itemBox.GetProp("Data");
+        object itemData = itemBox.GetProp("Data");
 
-        if (obj1 == null)
+        if (itemData == null)
         {
             return;
         }
 
-        DItem data = (DItem)obj1;
+        DItem data = (DItem)itemData;
 
         #region 卡牌类型改变判断
 

@@ -198,7 +198,7 @@ public static class GameSetting
         _TutorialSetting = GSExtends.String2Object<List<STutorial>>(data);
     }
 
-    public static List<STutorial> GetTutorialSettingByKey3(string key1, string key2, string key3, string key4)
+    public static List<STutorial> GetTutorialSettingByKeys(string key1, string key2, string key3, string key4)
     {
         return  _TutorialSetting.FindAll(ts => ts.Key1 == key1 && ts.Key2 == key2 && ts.Key3 == key3 && ts.Key4 == key4);
     }

@@ -73,10 +73,10 @@ public class InfoAmount_MB : MonoBehaviour
     #endregion
     public void UpdateContent()
     {
-        var minitue = Mathf.CeilToInt(System.Convert.ToSingle(GameData.DPlayer.MaxSoldierAmount - GameData.DPlayer.SoldierAmount) / GameData.DPlayer.MinuteSoldierAmount);
-        var t = new System.TimeSpan(0, minitue, 0);
+        var minutes = Mathf.CeilToInt(System.Convert.ToSingle(GameData.DPlayer.MaxSoldierAmount - GameData.DPlayer.SoldierAmount) / GameData.DPlayer.MinuteSoldierAmount);
+        var t = new System.TimeSpan(0, minutes, 0);
         Content.text = string.Format("战役模式、副本模式需要消耗粮草{0}竞技场不消耗粮草{0}{0}粮草恢复速度   [2bba00]{1}/分钟[-]{0}预计补满需要   [2bba00]{2}[-]",
             System.Environment.NewLine, GameData.DPlayer.MinuteSoldierAmount, GameData.DPlayer.MaxSoldierAmount == GameData.DPlayer.SoldierAmount ? "已补满" :
-            minitue >= 60 ? string.Format("{0} 小时 {1} 分钟", t.Hours, t.Minutes) : string.Format("{0}分钟", minitue));
+            minutes >= 60 ? string.Format("{0} 小时 {1} 分钟", t.Hours, t.Minutes) : string.Format("{0}分钟", minutes));
     }
 }

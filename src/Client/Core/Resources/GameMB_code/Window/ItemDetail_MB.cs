@@ -47,11 +47,11 @@ public class ItemDetail_MB : MonoBehaviour
 
     void OnDataChange()
     {
-        var temp = this.GetProp("Data");
+        var data = this.GetProp("Data");
 
-        if (temp is DItem)
+        if (data is DItem)
         {
-            DItem item = (DItem)temp;
+            DItem item = (DItem)data;
 
             Description.text = item.Description;
             int copper = item.Type == "Equim" ? ItemHelper.GetSellPrice(item.Nr, this.GetProp<DPlayerItem>("DPlayerItem").Qty) : ItemHelper.GetSellPrice(item.Nr, 1);
@@ -59,7 +59,7 @@ public class ItemDetail_MB : MonoBehaviour
             this.SetProp("CanTrade", copper > 0);
         }
 
-        _ItemBoxCreator.Add(new object[] { "Data", temp });
+        _ItemBoxCreator.Add(new object[] { "Data", data });
     }
     #endregion
 

@@ -109,14 +109,14 @@ public class ArenaCheck_MB : MonoBehaviour       //查看战功
     {
         GameObject sender = this.GetSender();
 
-        var dPlayerItem = sender.GetProp("Data");
+        var data = sender.GetProp("Data");
 
-        if (dPlayerItem == null)
+        if (data == null)
         {
             return;
         }
 
-		var card = ZGC.Business.Core.Helper.BaseDataHelper.GetCard(((DBattleItem)dPlayerItem).Nr);
+		var card = ZGC.Business.Core.Helper.BaseDataHelper.GetCard(((DBattleItem)data).Nr);
 
 		if (card != null)
 		{
@@ -131,7 +131,7 @@ public class ArenaCheck_MB : MonoBehaviour       //查看战功
 			this.GetCrtr("ItemDetailRO")
 			.Add(
 			"TargetTransform", sender.transform,
-			"Data", dPlayerItem
+			"Data", data
 			);
 		}
 	}

@@ -74,7 +74,7 @@ public class Explore_MB : MonoBehaviour
 
                 this.SetActive(Vip, true);
 
-                Vip.spriteName = !global::GameData.DPlayer.IsVIP ? "PI_I_6" : "PI_I_1";
+                Vip.spriteName = !GameData.DPlayer.IsVIP ? "PI_I_6" : "PI_I_1";
 
                 break;
         }
@@ -332,32 +332,32 @@ public class Explore_MB : MonoBehaviour
     {
         List<ZGC.Data.Main.DPlayerCharacter> list = new List<ZGC.Data.Main.DPlayerCharacter>();
 
-        var a1 = Card_1 == null ? null : Card_1.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        var a2 = Card_2 == null ? null : Card_2.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        var a3 = Card_3 == null ? null : Card_3.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        var a4 = Card_4 == null ? null : Card_4.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        var c1 = Card_1 == null ? null : Card_1.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        var c2 = Card_2 == null ? null : Card_2.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        var c3 = Card_3 == null ? null : Card_3.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        var c4 = Card_4 == null ? null : Card_4.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
        
 
-        var a5 = Card_5 == null ? null : Card_5.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        var c5 = Card_5 == null ? null : Card_5.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
        
 
-        var a6 = Card_6 == null ? null : Card_6.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        var c6 = Card_6 == null ? null : Card_6.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
        
         
 
         foreach (var x in GameData.DPlayer.CharacterList)
         {
-            if (a1 != null && x.ID == a1.ID)
+            if (c1 != null && x.ID == c1.ID)
                 continue;
-            if (a2 != null && x.ID == a2.ID)
+            if (c2 != null && x.ID == c2.ID)
                 continue;
-            if (a3 != null && x.ID == a3.ID)
+            if (c3 != null && x.ID == c3.ID)
                 continue;
-            if (a4 != null && x.ID == a4.ID)
+            if (c4 != null && x.ID == c4.ID)
                 continue;
-            if (a5 != null && x.ID == a5.ID)
+            if (c5 != null && x.ID == c5.ID)
                 continue;
-            if (a6 != null && x.ID == a6.ID)
+            if (c6 != null && x.ID == c6.ID)
                 continue;
 
             list.Add(x);
@@ -402,40 +402,40 @@ public class Explore_MB : MonoBehaviour
 
         GameData.FormationUsedAmount = 0;
 
-        var a1 = Card_1 == null ? null : Card_1.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a1 != null)
+        var c1 = Card_1 == null ? null : Card_1.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c1 != null)
         {
-            GameData.FormationUsedAmount += a1.MaxAmount;
+            GameData.FormationUsedAmount += c1.MaxAmount;
         }
 
-        var a2 = Card_2 == null ? null : Card_2.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a2 != null)
+        var c2 = Card_2 == null ? null : Card_2.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c2 != null)
         {
-            GameData.FormationUsedAmount += a2.MaxAmount;
+            GameData.FormationUsedAmount += c2.MaxAmount;
         }
 
-        var a3 = Card_3 == null ? null : Card_3.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a3 != null)
+        var c3 = Card_3 == null ? null : Card_3.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c3 != null)
         {
-            GameData.FormationUsedAmount += a3.MaxAmount;
+            GameData.FormationUsedAmount += c3.MaxAmount;
         }
 
-        var a4 = Card_4 == null ? null : Card_4.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a4 != null)
+        var c4 = Card_4 == null ? null : Card_4.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c4 != null)
         {
-            GameData.FormationUsedAmount += a4.MaxAmount;
+            GameData.FormationUsedAmount += c4.MaxAmount;
         }
 
-        var a5 = Card_5 == null ? null : Card_5.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a5 != null)
+        var c5 = Card_5 == null ? null : Card_5.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c5 != null)
         {
-            GameData.FormationUsedAmount += a5.MaxAmount;
+            GameData.FormationUsedAmount += c5.MaxAmount;
         }
 
-        var a6 = Card_6 == null ? null : Card_6.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a6 != null)
+        var c6 = Card_6 == null ? null : Card_6.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c6 != null)
         {
-            GameData.FormationUsedAmount += a6.MaxAmount;
+            GameData.FormationUsedAmount += c6.MaxAmount;
         }
 
         _ButtonCreator.Get("One").SetProp("Enabled",
@@ -474,61 +474,61 @@ public class Explore_MB : MonoBehaviour
     {
         List<SFormation> list = new List<SFormation>();
 
-        var a1 = Card_1 == null ? null : Card_1.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a1 != null)
+        var c1 = Card_1 == null ? null : Card_1.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c1 != null)
         {
             list.Add(new SFormation()
             {
                 Position = 1,
-                CharacterID = a1.ID
+                CharacterID = c1.ID
             });
         }
-        var a2 = Card_2 == null ? null : Card_2.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a2 != null)
+        var c2 = Card_2 == null ? null : Card_2.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c2 != null)
         {
             list.Add(new SFormation()
             {
                 Position = 2,
-                CharacterID = a2.ID
+                CharacterID = c2.ID
             });
         }
-        var a3 = Card_3 == null ? null : Card_3.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a3 != null)
+        var c3 = Card_3 == null ? null : Card_3.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c3 != null)
         {
             list.Add(new SFormation()
             {
                 Position = 3,
-                CharacterID = a3.ID
+                CharacterID = c3.ID
             });
         }
 
-        var a4 = Card_4 == null ? null : Card_4.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a4 != null)
+        var c4 = Card_4 == null ? null : Card_4.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c4 != null)
         {
             list.Add(new SFormation()
             {
                 Position = 4,
-                CharacterID = a4.ID
+                CharacterID = c4.ID
             });
         }
 
-        var a5 = Card_5 == null ? null : Card_5.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a5 != null)
+        var c5 = Card_5 == null ? null : Card_5.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c5 != null)
         {
             list.Add(new SFormation()
             {
                 Position = 5,
-                CharacterID = a5.ID
+                CharacterID = c5.ID
             });
         }
 
-        var a6 = Card_6 == null ? null : Card_6.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
-        if (a6 != null)
+        var c6 = Card_6 == null ? null : Card_6.GetProp<ZGC.Data.Main.DPlayerCharacter>("Data");
+        if (c6 != null)
         {
             list.Add(new SFormation()
             {
                 Position = 6,
-                CharacterID = a6.ID
+                CharacterID = c6.ID
             });
         }
 

@@ -231,16 +231,16 @@ public class CardMix_MB : MonoBehaviour
 			return false;
 		}
 
-		var sStar = BaseDataHelper.GetCard(leftItem.Nr).Star;
-		var cStar = BaseDataHelper.GetCard(middleItem.Nr).Star;
-		var aStar = BaseDataHelper.GetCard(rightItem.Nr).Star;
+		var leftStar = BaseDataHelper.GetCard(leftItem.Nr).Star;
+		var middleStar = BaseDataHelper.GetCard(middleItem.Nr).Star;
+		var rightStar = BaseDataHelper.GetCard(rightItem.Nr).Star;
 
-		if (sStar != cStar)
+		if (leftStar != middleStar)
 		{
 			return false;
 		}
 
-		if (sStar != aStar)
+		if (leftStar != rightStar)
 		{
 			return false;
 		}
