@@ -1710,7 +1710,7 @@ public class Formation_MB : MonoBehaviour
 				{
 					GameData.DPCBattleResult = new DPCBattleResult()
 					{
-						IsWin = e.Data战斗结果.Result == DBattleCoreResult.胜利
+						IsWin = e.Data战斗结果.Result == DBattleCoreResult.Win
 					};
 					GameData.DPCBattleResult.IsFast = true;
 					GameService.Instance.PostGame("L_BR", GameData.DPCBattleResult);
@@ -1782,7 +1782,7 @@ public class Formation_MB : MonoBehaviour
 				{
 					GameData.DPCBattleResult = new DPCBattleResult()
 					{
-						IsWin = e.Data战斗结果.Result == DBattleCoreResult.胜利
+						IsWin = e.Data战斗结果.Result == DBattleCoreResult.Win
 					};
 					GameData.DPCBattleResult.IsFast = true;
 					GameService.Instance.PostGame("C_BR", GameData.DPCBattleResult);
@@ -1854,7 +1854,7 @@ public class Formation_MB : MonoBehaviour
 				{
 					GameData.DPCBattleResult = new DPCBattleResult()
 					{
-						IsWin = e.Data战斗结果.Result == DBattleCoreResult.胜利
+						IsWin = e.Data战斗结果.Result == DBattleCoreResult.Win
 					};
 					GameData.DPCBattleResult.IsFast = true;
 					GameService.Instance.PostGame("BS_BR", GameData.DPCBattleResult);

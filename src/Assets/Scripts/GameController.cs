@@ -110,7 +110,7 @@ public class GameController : MonoBehaviour
         if (result != "退出游戏")
             return;
         GameData.DReceiveMessageList.Clear();
-        if (GameService.Instance.GameClient != null && GameService.Instance.GameClient.State != GameSeed.Communication.Common.ClientState.Closed)
+        if (GameService.Instance.GameClient != null && GameService.Instance.GameClient.State != GameSeed.Communication.Common.ClientState.CLOSED)
         {
             GameService.Instance.PostGame("M_LO");
             GameService.Instance.CloseGame();

@@ -29,9 +29,7 @@ namespace ZGC.Data
     public enum DBattleCoreResult
     {
         Lose = 0,
-        Win = 1,
-        Win6 = Win,
-        胜利 = Win
+        Win = 1
     }
 }
 

@@ -583,7 +583,7 @@ public class Explore_MB : MonoBehaviour
                             battleMgt.Team1WarEndEvent += new EventHandler<ZGC.Business.Battle.WarEndEventArgs>(
                         (s, e) =>
                         {
-                            GameData.DPCBattleResult = new ZGC.Data.PC.DPCBattleResult() { IsWin = e.Data战斗结果.Result == ZGC.Data.DBattleCoreResult.Win6 };
+                            GameData.DPCBattleResult = new ZGC.Data.PC.DPCBattleResult() { IsWin = e.Data战斗结果.Result == ZGC.Data.DBattleCoreResult.Win };
                             GameData.DPCBattleResult.IsFast = true;
 
                             GameService.Instance.PostGame("E_BR", GameData.DPCBattleResult.IsWin);
@@ -706,7 +706,7 @@ public class Explore_MB : MonoBehaviour
                 battleMgt.Team1WarEndEvent += new EventHandler<ZGC.Business.Battle.WarEndEventArgs>(
                     (s, e) =>
                     {
-                        battleResult.Add(e.Data战斗结果.Result == ZGC.Data.DBattleCoreResult.Win6);
+                        battleResult.Add(e.Data战斗结果.Result == ZGC.Data.DBattleCoreResult.Win);
                     });
 
                 battleMgt.Init();
