@@ -11,7 +11,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using UnityEngine;
 
@@ -29,7 +28,6 @@ public static class Program
 
     public static void Main(string[] args)
     {
-        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         UnityEngine.Object.Instantiate(Resources.Load("Game", typeof(GameObject)));
         new Thread(ReadInput) { IsBackground = true }.Start();
 

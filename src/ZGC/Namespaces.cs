@@ -1,5 +1,4 @@
 // 游戏层的命名空间：脚本会引用，但其中没有任何内容（只需存在）。
-namespace ZGC.Business.Battle { }
 namespace ZGC.Business.Common.Core.DataEntity { }
 namespace ZGC.Business.Core.Data { }
 namespace ZGC.Business.Core.Enum { }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component, Behaviour, Collider, BoxCollider and Camera (Unity 4).
-using System;
 
 namespace UnityEngine
 {

@@ -171,19 +171,6 @@ namespace UnityEngine
             Engine.SendMessage(this, methodName, value);
         }
 
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            for (Transform t = _Transform; t != null; t = t._Parent)
-            {
-                Engine.SendMessage(t._GameObject, methodName, value);
-            }
-        }
-
         #endregion
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
             set { localPosition = _Parent == null ? value : value - _Parent.position; }
         }
 
-        /// <summary>Setting keeps the local values (ENGINE_API); null makes the object a root.</summary>
+        /// <summary>Setting keeps the local values; null makes the object a root.</summary>
         public Transform parent
         {
             get { return _Parent; }

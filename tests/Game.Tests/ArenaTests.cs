@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>The arena: match and battle, rank, log, awards, card exchange and honour shop.</summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>Shops, black market, top-up, trading and warehouse, as a player uses them.</summary>
