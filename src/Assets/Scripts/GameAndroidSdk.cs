@@ -9,7 +9,6 @@ public class GameAndroidSdk
 {
     public static readonly GameAndroidSdk Instance = new GameAndroidSdk();
 
-    private const string PLATFORM = "Gameseed";
     private const string QUIT = "退出游戏";
 
     public void CallAndroidSdk(string method, params object[] args)
@@ -28,7 +27,7 @@ public class GameAndroidSdk
         switch (method)
         {
             case "GetPlatformData":
-                return (T)(object)PLATFORM;
+                return (T)(object)GameData.PLATFORM;
             case "GetQuitData":
                 return (T)(object)QUIT;
             default:
