@@ -39,12 +39,12 @@ public class GameService : MonoBehaviour {
 		private set ;
 	}
 
-	private bool _PosingMain_UnPost = false;
-	private bool _PosingMain_UnResponse = false;
-	private bool _PosingLogin_UnPost = false;
-	private bool _PosingLogin_UnResponse = false;
-	private bool _PosingGame_UnPost = false;
-	private bool _PosingGame_UnResponse = false;
+	private bool _PostingMain_UnPost = false;
+	private bool _PostingMain_UnResponse = false;
+	private bool _PostingLogin_UnPost = false;
+	private bool _PostingLogin_UnResponse = false;
+	private bool _PostingGame_UnPost = false;
+	private bool _PostingGame_UnResponse = false;
 
 	#region property
 
@@ -286,20 +286,20 @@ public class GameService : MonoBehaviour {
 	}
 	
 	public void PostMain_UnPost_Begin() {
-		if(!_PosingMain_UnPost && _MainUnPostList.Count > 0) {
+		if(!_PostingMain_UnPost && _MainUnPostList.Count > 0) {
 			StartCoroutine("PostMain_UnPost");
 		}
 	}
 
 	public void PostMain_UnPost_End() {
-		if(_PosingMain_UnPost) {
+		if(_PostingMain_UnPost) {
 			StopCoroutine("PostMain_UnPost");
-			_PosingMain_UnPost = false;
+			_PostingMain_UnPost = false;
 		}
 	}
 
 	private IEnumerator PostMain_UnPost() {		
-		_PosingMain_UnPost = true;
+		_PostingMain_UnPost = true;
 		
 		if(MainClient == null || MainClient.State == ClientState.CLOSED) {
 			PostMain_Connect();
@@ -330,7 +330,7 @@ public class GameService : MonoBehaviour {
 			}
 		}
 		
-		_PosingMain_UnPost = false;
+		_PostingMain_UnPost = false;
 		
 		if(_MainUnPostList.Count > 0) {
 			PostMain_UnPost_Begin();
@@ -338,22 +338,22 @@ public class GameService : MonoBehaviour {
 	}
 
 	public void PostMain_UnResponse_Begin() {
-		if(!_PosingMain_UnResponse && _MainUnResponseList.Count > 0) {
+		if(!_PostingMain_UnResponse && _MainUnResponseList.Count > 0) {
 			StartCoroutine("PostMain_UnResponse");
 		}
 	}
 
 	public void PostMain_UnResponse_End() {
-		if(_PosingMain_UnResponse) {
-			_PosingMain_UnResponse = false;
+		if(_PostingMain_UnResponse) {
+			_PostingMain_UnResponse = false;
 			StopCoroutine("PostMain_UnResponse");
 		}
 	}
 
 	private IEnumerator PostMain_UnResponse() {
-		_PosingMain_UnResponse = true;
+		_PostingMain_UnResponse = true;
 		
-		while(_PosingMain_UnPost) {
+		while(_PostingMain_UnPost) {
 			yield return new WaitForEndOfFrame();
 		}
 		
@@ -390,7 +390,7 @@ public class GameService : MonoBehaviour {
 			}
 		}
 		
-		_PosingMain_UnResponse = false;
+		_PostingMain_UnResponse = false;
 		
 		if(_MainUnResponseList.Count > 0 && MainClient != null && MainClient.State == ClientState.CLOSED) {
 			PostMain_UnResponse_Begin();
@@ -477,20 +477,20 @@ public class GameService : MonoBehaviour {
 	}
 
 	public void PostLogin_UnPost_Begin() {
-		if(!_PosingLogin_UnPost && _LoginUnPostList.Count > 0) {
+		if(!_PostingLogin_UnPost && _LoginUnPostList.Count > 0) {
 			StartCoroutine("PostLogin_UnPost");
 		}
 	}
 
 	public void PostLogin_UnPost_End() {
-		if(_PosingLogin_UnPost) {
+		if(_PostingLogin_UnPost) {
 			StopCoroutine("PostLogin_UnPost");
-			_PosingLogin_UnPost = false;
+			_PostingLogin_UnPost = false;
 		}
 	}
 
 	private IEnumerator PostLogin_UnPost() {		
-		_PosingLogin_UnPost = true;
+		_PostingLogin_UnPost = true;
 		
 		if(LoginClient == null || LoginClient.State == ClientState.CLOSED) {
 			PostLogin_Connect();
@@ -522,7 +522,7 @@ public class GameService : MonoBehaviour {
 			}
 		}
 		
-		_PosingLogin_UnPost = false;
+		_PostingLogin_UnPost = false;
 		
 		if(_LoginUnPostList.Count > 0) {
 			PostLogin_UnPost_Begin();
@@ -530,22 +530,22 @@ public class GameService : MonoBehaviour {
 	}
 
 	public void PostLogin_UnResponse_Begin() {
-		if(!_PosingLogin_UnResponse && _LoginUnResponseList.Count > 0) {
+		if(!_PostingLogin_UnResponse && _LoginUnResponseList.Count > 0) {
 			StartCoroutine("PostLogin_UnResponse");
 		}
 	}
 
 	public void PostLogin_UnResponse_End() {
-		if(_PosingLogin_UnResponse) {
-			_PosingLogin_UnResponse = false;
+		if(_PostingLogin_UnResponse) {
+			_PostingLogin_UnResponse = false;
 			StopCoroutine("PostLogin_UnResponse");
 		}
 	}
 
 	private IEnumerator PostLogin_UnResponse() {
-		_PosingLogin_UnResponse = true;
+		_PostingLogin_UnResponse = true;
 		
-		while(_PosingLogin_UnPost) {
+		while(_PostingLogin_UnPost) {
 			yield return new WaitForEndOfFrame();
 		}
 		
@@ -582,7 +582,7 @@ public class GameService : MonoBehaviour {
 			}	
 		}
 		
-		_PosingLogin_UnResponse = false;
+		_PostingLogin_UnResponse = false;
 		
 		if(_LoginUnResponseList.Count > 0 && LoginClient != null && LoginClient.State == ClientState.CLOSED) {
 			PostLogin_UnResponse_Begin();
@@ -670,21 +670,21 @@ public class GameService : MonoBehaviour {
 	}
 
 	public void PostGame_UnPost_Begin() {
-		if(!_PosingGame_UnPost && _GameUnPostList.Count > 0) {
+		if(!_PostingGame_UnPost && _GameUnPostList.Count > 0) {
 			StartCoroutine("PostGame_UnPost");
 		}
 	}
 
 	public void PostGame_UnPost_End() {
-		if(_PosingGame_UnPost) {
+		if(_PostingGame_UnPost) {
 			StopCoroutine("PostGame_UnPost");
 
-			_PosingGame_UnPost = false;
+			_PostingGame_UnPost = false;
 		}
 	}
 
 	private IEnumerator PostGame_UnPost() {		
-		_PosingGame_UnPost = true;
+		_PostingGame_UnPost = true;
 		
 		if(GameClient == null || GameClient.State == ClientState.CLOSED) {
 			PostGame_Connect();
@@ -735,7 +735,7 @@ public class GameService : MonoBehaviour {
 
 		GameDebug("========== End Game UnPost ==========");
 
-		_PosingGame_UnPost = false;
+		_PostingGame_UnPost = false;
 		
 		if(_GameUnPostList.Count > 0) {
 			PostGame_UnPost_Begin();
@@ -743,22 +743,22 @@ public class GameService : MonoBehaviour {
 	}
 
 	public void PostGame_UnResponse_Begin() {
-		if(!_PosingGame_UnResponse && _GameUnResponseList.Count > 0) {
+		if(!_PostingGame_UnResponse && _GameUnResponseList.Count > 0) {
 			StartCoroutine("PostGame_UnResponse");
 		}
 	}
 
 	public void PostGame_UnResponse_End() {
-		if(_PosingGame_UnResponse) {
-			_PosingGame_UnResponse = false;
+		if(_PostingGame_UnResponse) {
+			_PostingGame_UnResponse = false;
 			StopCoroutine("PostGame_UnResponse");
 		}
 	}
 
 	private IEnumerator PostGame_UnResponse() {
-		_PosingGame_UnResponse = true;
+		_PostingGame_UnResponse = true;
 		
-		while(_PosingGame_UnPost) {
+		while(_PostingGame_UnPost) {
 			yield return new WaitForEndOfFrame();
 		}
 		
@@ -771,7 +771,7 @@ public class GameService : MonoBehaviour {
 			GameClient.PlayerID = GameData.DPlayer.Name;
 		}
 
-		while(GameClient.State == ClientState.CONNECTING || _PosingGame_UnPost) {
+		while(GameClient.State == ClientState.CONNECTING || _PostingGame_UnPost) {
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -812,7 +812,7 @@ public class GameService : MonoBehaviour {
 
 		GameDebug("========== End Game UnResponse ==========");
 		
-		_PosingGame_UnResponse = false;
+		_PostingGame_UnResponse = false;
 		
 		if(_GameUnResponseList.Count > 0 && GameClient != null && GameClient.State == ClientState.CLOSED) {
 			PostGame_UnResponse_Begin();

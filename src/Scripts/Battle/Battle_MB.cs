@@ -1366,7 +1366,7 @@ public class Battle_MB : MonoBehaviour
 
     #endregion
 
-    #region ReciveMessage
+    #region ReceiveMessage
 
     private IEnumerator L_BR(SocketCommand command)
     {

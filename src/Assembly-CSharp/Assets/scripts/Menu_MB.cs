@@ -62,7 +62,7 @@ public class Menu_MB : MonoBehaviour
 
     #endregion
 
-    #region Data Binging
+    #region Data Binding
     void OnDataChange()
     {
         MenuTrigger_Click();

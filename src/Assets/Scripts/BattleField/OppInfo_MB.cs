@@ -66,8 +66,8 @@ public class OppInfo_MB : MonoBehaviour
         }
         else if (GameData.BattleForBoss)
         {
-            DBossInfo dBosInfo = GameData.BattleForBoss_IsFriend ? GameData.DBossInfo_IsFriend : GameData.DBossInfo;
-            foreach (DBossRole item in dBosInfo.RoleList)
+            DBossInfo dBossInfo = GameData.BattleForBoss_IsFriend ? GameData.DBossInfo_IsFriend : GameData.DBossInfo;
+            foreach (DBossRole item in dBossInfo.RoleList)
             {
                 int position = GameDataHelper.LMRFBToPosition(item.FrontBehind, item.LeftMiddleRight);
                 _CardSmallCreator.Parent = _CardBoxCreator.Get(position.ToString()).GetComponent<CardBox_MB>().CardSmallContain;
@@ -80,7 +80,7 @@ public class OppInfo_MB : MonoBehaviour
                 _TileCreator.Parent = _TileBoxCreator.Get(position.ToString()).GetComponent<TileBox_MB>().TileContain;
                 _TileCreator.Add("Data", BaseDataHelper.GetItem(item.Equiment));
             }
-            type = dBosInfo.BattleType;
+            type = dBossInfo.BattleType;
         }
 
         switch (type)

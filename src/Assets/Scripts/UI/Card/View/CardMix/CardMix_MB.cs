@@ -127,7 +127,7 @@ public class CardMix_MB : MonoBehaviour
 
 		var caption = "选择合成材料";
 		var inventoryList = this.GetCardSelectList(key);
-		var comfirmEvent = new System.Action(() =>
+		var confirmEvent = new System.Action(() =>
 		{
 			GSSenderExtend.Send(GameController.Controller.GetCrtr("ItemPopup").Get(), "Close_Click");
 
@@ -168,7 +168,7 @@ public class CardMix_MB : MonoBehaviour
 			mixButton.SetProp("Enabled", LeftCard != null && MiddleCard != null && RightCard != null);
 		});
 
-		this.GetCrtr("ItemPopup").Add("Caption", caption, "Data", inventoryList, "Comfirm_Click", comfirmEvent);
+		this.GetCrtr("ItemPopup").Add("Caption", caption, "Data", inventoryList, "Comfirm_Click", confirmEvent);
 	}
 
 	//获得合成选择列表
