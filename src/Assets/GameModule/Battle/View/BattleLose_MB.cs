@@ -167,9 +167,7 @@ public class BattleLose_MB : MonoBehaviour
             return;
         }
 
-        GamePRFCreator _DetailCreator = this.GetCrtr("ItemDetailRO");
-
-        _DetailCreator.Add(new object[]
+        this.GetCrtr("ItemDetailRO").Add(new object[]
         {
             "TargetTransform", obj.transform,
             "Data", data

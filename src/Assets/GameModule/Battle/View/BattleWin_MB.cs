@@ -312,9 +312,7 @@ public class BattleWin_MB : MonoBehaviour
         DCard card = BaseDataHelper.GetCard(data.Nr);
         if (card != null)
         {
-            GamePRFCreator _DetailCreator = this.GetCrtr("CardDetailRO");
-
-            _DetailCreator.Add(new object[]
+            this.GetCrtr("CardDetailRO").Add(new object[]
             {
                 "TargetTransform", obj.transform,
                 "Data", card
@@ -322,9 +320,7 @@ public class BattleWin_MB : MonoBehaviour
         }
         else
         {
-            GamePRFCreator _DetailCreator = this.GetCrtr("ItemDetailRO");
-
-            _DetailCreator.Add(new object[]
+            this.GetCrtr("ItemDetailRO").Add(new object[]
             {
                 "TargetTransform", obj.transform,
                 "Data", data
@@ -381,8 +377,7 @@ public class BattleWin_MB : MonoBehaviour
             string.Format("恭喜您获得 [2bba00]{0}[-] ，需要马上使用吗？", box.Name),
             () =>
             {
-                GamePRFCreator _Creator = this.GetCrtr("DrawBox");
-                _Creator.Add(new object[]
+                this.GetCrtr("DrawBox").Add(new object[]
                 {
                     "Data", box,
                     "Close", new Action(() =>
@@ -401,8 +396,7 @@ public class BattleWin_MB : MonoBehaviour
     {
         if (GameData.NeedShowBossInfo && GameData.DBossInfo != null && !GameData.DBossInfo.IsDefeat)
         {
-            GamePRFCreator _Info = this.GetCrtr("BossInfoLarge");
-            _Info.Add(new object[]
+            this.GetCrtr("BossInfoLarge").Add(new object[]
             {
                 "Data", GameData.DBossInfo
             });
